@@ -1,0 +1,10 @@
+using Garvotor.Tweening;
+using UnityEngine;
+
+namespace Game.Logic.Gameplay.Constructor
+{
+    public class ModelPreviewCameraController : CameraController
+    {
+
+    }
+}

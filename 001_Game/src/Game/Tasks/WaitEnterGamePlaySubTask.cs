@@ -1,0 +1,27 @@
+using System.Collections;
+using System.Collections.Generic;
+using Garvotor.Tasks;
+using Garvotor.Tasks.Parameter;
+using Garvotor.Utils;
+using Game.Logic;
+
+namespace Game.Tasks
+{
+    public class WaitEnterGameplaySubTask : AbstractSubTask
+    {
+        public WaitEnterGameplaySubTask(Dictionary<string, ITaskParameter> parameters) : base(parameters)
+        {
+        }
+
+        public override bool AtOnce()
+        {
+            return false;
+        }
+
+        public override IEnumerator Update()
+        {
+            while (MonoBehaviourSingleton<GameLogic>.Instance.GetGameStateGamePlay() == null)
+                yield return null;
+        }
+    }
+}
