@@ -23,6 +23,10 @@ namespace Garvotor.Locks
                 if (LockService.instance == null)
                 {
                     LockService.instance = new LockService();
+                    // The framework's own checkers, under the names its definitions carry.
+                    LockService.instance.AddChecker("device", new DeviceUnlockChecker());
+                    LockService.instance.AddChecker("sessionFlags", new SessionFlagsUnlockChecker());
+                    LockService.instance.AddChecker("taskTriggerId", new TaskTriggerIdUnlockChecker());
                 }
                 return LockService.instance;
             }

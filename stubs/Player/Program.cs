@@ -1,0 +1,135 @@
+// Stand-in for the Unity player (stubs/Player): loads the first scene view, runs frames on the engine
+// stand-in and plays the commands read from standard input, one a line (README lists them):
+//   frames N | wait SECONDS | click PATH | tap PATH | hold PATH SECONDS | drag X1 Y1 X2 Y2 | key NAME | screen | quit
+// Options: --data DIR (the device's storage: PlayerPrefs and files; default .player-data), --scene NAME (first scene, default Boot).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+
+static class Program
+{
+    static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+    static int Main(string[] args)
+    {
+        string data = ".player-data", scene = "Boot";
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            if (args[i] == "--data") data = args[i + 1];
+            else if (args[i] == "--scene") scene = args[i + 1];
+        }
+        Console.OutputEncoding = Encoding.UTF8;
+        Application.persistentDataPath = Path.GetFullPath(data);
+        SceneManager.LoadScene(scene);
+        Engine.RunFrames(2);
+
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            try { Run(line); }
+            catch (Exception e) { Console.WriteLine("player: " + e.Message); }
+        }
+        if (!Engine.QuitRequested) Application.Quit();
+        return 0;
+    }
+
+    static void Run(string line)
+    {
+        var parts = line.Split(' ', 2);
+        var arg = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+        switch (parts[0].ToLowerInvariant())
+        {
+            case "frames": Engine.RunFrames(int.Parse(arg, Inv)); break;
+            case "wait": Engine.RunSeconds(float.Parse(arg, Inv)); break;
+            case "click":
+                if (!Pointer.Click(Find(arg))) Console.WriteLine("player: nothing at " + arg + " takes a click");
+                Engine.RunFrames(2);
+                break;
+            case "tap": Touch(Pointer.ScreenPoint(Find(arg)), 0f); break;
+            case "hold":
+            {
+                int cut = arg.LastIndexOf(' ');
+                Touch(Pointer.ScreenPoint(Find(arg.Substring(0, cut))), float.Parse(arg.Substring(cut + 1), Inv));
+                break;
+            }
+            case "drag":
+            {
+                var n = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, Inv)).ToArray();
+                Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]));
+                break;
+            }
+            case "key":
+            {
+                var key = Enum.GetNames(typeof(KeyCode)).First(k => string.Equals(k, arg, StringComparison.OrdinalIgnoreCase));
+                Device.Next(new UnityEngine.Touch[0], (KeyCode)Enum.Parse(typeof(KeyCode), key));
+                Engine.RunFrames(2);
+                break;
+            }
+            case "screen": PrintScreen(); break;
+            case "quit": Application.Quit(); break;
+            default: Console.WriteLine("player: unknown command " + parts[0]); break;
+        }
+    }
+
+    static GameObject Find(string path) => GameObject.Find(path) ?? throw new ArgumentException("no active object at " + path);
+
+    static UnityEngine.Touch Finger(Vector2 at, Vector2 delta, TouchPhase phase)
+        => new UnityEngine.Touch { position = at, rawPosition = at, deltaPosition = delta, deltaTime = Engine.FrameTime, phase = phase, tapCount = 1 };
+
+    static void Touch(Vector2 at, float seconds)
+    {
+        Device.Next(new[] { Finger(at, Vector2.zero, TouchPhase.Began) });
+        Engine.Frame();
+        for (int i = Mathf.CeilToInt(seconds / Engine.FrameTime); i > 0; i--)
+        {
+            Device.Next(new[] { Finger(at, Vector2.zero, TouchPhase.Stationary) });
+            Engine.Frame();
+        }
+        Device.Next(new[] { Finger(at, Vector2.zero, TouchPhase.Ended) });
+        Engine.RunFrames(2);
+    }
+
+    static void Drag(Vector2 from, Vector2 to)
+    {
+        const int steps = 10;
+        Device.Next(new[] { Finger(from, Vector2.zero, TouchPhase.Began) });
+        Engine.Frame();
+        var step = (to - from) / steps;
+        for (int i = 1; i <= steps; i++)
+        {
+            Device.Next(new[] { Finger(from + step * i, step, TouchPhase.Moved) });
+            Engine.Frame();
+        }
+        Device.Next(new[] { Finger(to, Vector2.zero, TouchPhase.Ended) });
+        Engine.RunFrames(2);
+    }
+
+    static void PrintScreen()
+    {
+        foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+            Print(root.gameObject, 0);
+    }
+
+    static void Print(GameObject go, int depth)
+    {
+        if (!go.activeInHierarchy) return;
+        var sb = new StringBuilder(new string(' ', depth * 2)).Append(go.name);
+        foreach (var c in go.GetComponents<Component>())
+        {
+            if (c is Transform) continue;
+            var text = c.GetType().GetField("text")?.GetValue(c) as string;
+            if (text != null) sb.Append(" \"").Append(text).Append('"');
+            else if (c is UnityEngine.EventSystems.IPointerClickHandler) sb.Append(" [").Append(c.GetType().Name).Append(']');
+        }
+        Console.WriteLine(sb);
+        foreach (Transform child in go.transform) Print(child.gameObject, depth + 1);
+    }
+}

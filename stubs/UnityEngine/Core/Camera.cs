@@ -1,0 +1,79 @@
+// Stand-in for Unity's Camera (engine stand-in, stubs/UnityEngine): nothing is drawn, but the projections
+// between world, viewport and screen are real (perspective and orthographic, looking down local +Z).
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public bool orthographic;
+        public float orthographicSize = 5f;
+        public float depth;
+        public int cullingMask = -1;
+        public Color backgroundColor = Color.black;
+        public Rect rect = new Rect(0f, 0f, 1f, 1f);
+
+        public static Camera main => Object.FindObjectsOfType<Camera>().Where(c => c.enabled && c.CompareTag("MainCamera")).OrderBy(c => c.depth).FirstOrDefault();
+
+        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
+
+        public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
+
+        public int pixelWidth => (int)pixelRect.width;
+
+        public int pixelHeight => (int)pixelRect.height;
+
+        public float aspect => pixelRect.height == 0 ? 1f : pixelRect.width / pixelRect.height;
+
+        float HalfHeightAt(float distance) => orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * distance;
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            var local = transform.InverseTransformDirection(position - transform.position);
+            float half = HalfHeightAt(local.z);
+            if (half == 0) return new Vector3(0.5f, 0.5f, local.z);
+            return new Vector3(0.5f + local.x / (half * aspect) * 0.5f, 0.5f + local.y / half * 0.5f, local.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 viewport)
+        {
+            float half = HalfHeightAt(viewport.z);
+            var local = new Vector3((viewport.x - 0.5f) * 2f * half * aspect, (viewport.y - 0.5f) * 2f * half, viewport.z);
+            return transform.position + transform.rotation * local;
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            var v = WorldToViewportPoint(position);
+            var p = pixelRect;
+            return new Vector3(p.x + v.x * p.width, p.y + v.y * p.height, v.z);
+        }
+
+        public Vector3 ScreenToViewportPoint(Vector3 position)
+        {
+            var p = pixelRect;
+            return new Vector3((position.x - p.x) / p.width, (position.y - p.y) / p.height, position.z);
+        }
+
+        public Vector3 ViewportToScreenPoint(Vector3 position)
+        {
+            var p = pixelRect;
+            return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
+
+        public Ray ViewportPointToRay(Vector3 viewport)
+        {
+            if (orthographic)
+                return new Ray(ViewportToWorldPoint(new Vector3(viewport.x, viewport.y, nearClipPlane)), transform.forward);
+            var far = ViewportToWorldPoint(new Vector3(viewport.x, viewport.y, 1f));
+            return new Ray(transform.position, far - transform.position);
+        }
+
+        public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
+    }
+}

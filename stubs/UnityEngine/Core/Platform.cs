@@ -1,0 +1,156 @@
+// Stand-in for Unity's Time, Application, Screen, SystemInfo and Debug (engine stand-in, stubs/UnityEngine).
+// Time is simulated (a fixed 1/60 s a frame, scaled by timeScale); the device reports a plain phone;
+// Debug writes to standard output (logs, warnings) and standard error (errors, exceptions).
+using System;
+using System.IO;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float timeScale { get; set; } = 1f;
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float fixedTime { get; private set; }
+        public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad => time - levelLoadTime;
+        public static int frameCount { get; private set; }
+        static float levelLoadTime;
+
+        internal static void Advance()
+        {
+            frameCount++;
+            unscaledDeltaTime = Engine.FrameTime;
+            deltaTime = Engine.FrameTime * timeScale;
+            time += deltaTime;
+            unscaledTime += unscaledDeltaTime;
+            fixedTime += fixedDeltaTime * timeScale;
+            realtimeSinceStartup += unscaledDeltaTime;
+        }
+
+        internal static void LevelLoaded() => levelLoadTime = time;
+
+        internal static void Reset()
+        {
+            timeScale = 1f;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = fixedTime = realtimeSinceStartup = levelLoadTime = 0f;
+            frameCount = 0;
+        }
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
+        Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
+        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
+        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Application
+    {
+        static string dataPath;
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        /// <summary>The player sets it (its --data folder); PlayerPrefs and the game's files live there.</summary>
+        public static string persistentDataPath
+        {
+            get => dataPath ??= Path.Combine(Path.GetTempPath(), "unity-standin-data");
+            set => dataPath = value;
+        }
+
+        public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
+        public static string version { get; set; } = "1.0.0";
+        public static string identifier { get; set; } = "com.game.mobile";
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => true;
+        public static bool isPlaying => true;
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static void Quit() => Engine.Quit();
+
+        public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
+
+        internal static void Log(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1080;
+        public static int height { get; set; } = 1920;
+        public static float dpi { get; set; } = 420f;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class SystemInfo
+    {
+        public static int systemMemorySize { get; set; } = 4096;
+        public static int graphicsMemorySize { get; set; } = 1024;
+        public static int maxTextureSize { get; set; } = 8192;
+        public static int processorCount { get; set; } = Environment.ProcessorCount;
+        public static int processorFrequency { get; set; } = 2000;
+        public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
+        public static string deviceModel { get; set; } = "Stand-in Phone";
+        public static string operatingSystem { get; set; } = "Android OS 13 / API-33";
+    }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild { get; set; }
+
+        static void Write(LogType type, object message)
+        {
+            var text = message?.ToString() ?? "Null";
+            if (type == LogType.Log) Console.Out.WriteLine(text);
+            else if (type == LogType.Warning) Console.Out.WriteLine("Warning: " + text);
+            else Console.Error.WriteLine(type + ": " + text);
+            Application.Log(text, string.Empty, type);
+        }
+
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void Log(object message, Object context) => Write(LogType.Log, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogFormat(Object context, string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogWarningFormat(Object context, string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogError(object message, Object context) => Write(LogType.Error, message);
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogErrorFormat(Object context, string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogException(Exception exception) => Write(LogType.Exception, exception);
+        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
+
+        public static void Assert(bool condition)
+        {
+            if (!condition) Write(LogType.Assert, "Assertion failed");
+        }
+
+        public static void Assert(bool condition, object message)
+        {
+            if (!condition) Write(LogType.Assert, message);
+        }
+    }
+}
