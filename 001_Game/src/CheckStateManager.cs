@@ -233,7 +233,7 @@ public class CheckStateManager
         {
             Debug.LogErrorFormat("Check {0} result Fail: got {1} - expected {2}", checkType.ToString(), current, expected);
             // Input stays disabled after a failure, and nothing shown here turns it back on.
-            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new ui<bool>(false));
+            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new TaskParameter<bool>(false));
             
             ShowErrorPopup(checkType, current, expected);
         }

@@ -158,7 +158,7 @@ namespace Game.Logic
         /// </summary>
         private void OnGetBlueprintFailed(Action onFailed)
         {
-            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new ui<bool>(true));
+            TaskConfiguredManager.Instance.Execute("SetInputEnabled", new TaskParameter<bool>(true));
             string errorMessage = "NO_INTERNET";
             MessagePopup.Show("ERROR", errorMessage, (popup, res) => { onFailed.Invoke(); });
         }

@@ -1,0 +1,108 @@
+/*
+ * Starts configured tasks on game events. Each trigger of the task data names a condition (a Lock:
+ * task trigger counters, session flags, ...) and a task; CheckTriggers runs the first trigger whose
+ * condition holds, counts it up ("taskTrigger-<id>", kept by the game and mirrored to PlayerPrefs
+ * for TaskTriggerIdUnlockChecker) and checks again once its task is over. Nothing runs before Init,
+ * while paused, or while a triggered task is still running.
+ */
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Garvotor.Game.Locks;
+using Garvotor.Locks;
+using Garvotor.Locks.Definitions;
+using Garvotor.Tasks;
+using Garvotor.Utils;
+using UnityEngine;
+
+namespace Garvotor.TaskTriggers
+{
+    public abstract class TaskTriggersService
+    {
+        private const string CounterPrefix = "taskTrigger-";
+
+        protected static TaskTriggersService instance;
+
+        private class Trigger
+        {
+            public string Id;
+            public Lock Condition;
+            public string Task;
+        }
+
+        private List<Trigger> triggers;
+        private bool paused = true;
+        private TaskStatus runningTask;
+
+        public static TaskTriggersService Instance
+        {
+            get { return instance; }
+        }
+
+        protected abstract int GetInt(string key, int defaultValue);
+
+        protected abstract void SetInt(string key, int value);
+
+        public void Init()
+        {
+            triggers = TaskConfiguredManager.Instance.Triggers.Select(t => new Trigger
+            {
+                Id = (string)t["id"],
+                Condition = LockHelper.GetLock(t["condition"]),
+                Task = (string)t["task"]
+            }).ToList();
+
+            foreach (var trigger in triggers)
+            {
+                PlayerPrefs.SetInt(CounterPrefix + trigger.Id, GetInt(CounterPrefix + trigger.Id, 0));
+            }
+
+            runningTask = null;
+            paused = false;
+            CheckTriggers();
+        }
+
+        public void Pause()
+        {
+            paused = true;
+        }
+
+        public void Resume()
+        {
+            paused = false;
+            CheckTriggers();
+        }
+
+        public void CheckTriggers()
+        {
+            if (paused || triggers == null || (runningTask != null && !runningTask.Completed))
+            {
+                return;
+            }
+
+            var trigger = triggers.FirstOrDefault(t => LockService.Instance.CheckLock(t.Condition));
+            if (trigger == null)
+            {
+                return;
+            }
+
+            var key = CounterPrefix + trigger.Id;
+            var count = PlayerPrefs.GetInt(key, 0) + 1;
+            PlayerPrefs.SetInt(key, count);
+            SetInt(key, count);
+
+            runningTask = TaskConfiguredManager.Instance.Execute(trigger.Task, null);
+            MonoBehaviourSingleton<TaskManager>.Instance.StartCoroutine(CheckAfter(runningTask));
+        }
+
+        private IEnumerator CheckAfter(TaskStatus task)
+        {
+            while (!task.Completed)
+            {
+                yield return null;
+            }
+
+            CheckTriggers();
+        }
+    }
+}
