@@ -69,7 +69,7 @@ public class GameStateBaseBuilding : GameStateLogic, IGameStateParametrizable, I
         base.OnEnterState();
         _animationsService = new PostGameplayAnimationService();
         _cheatHelper = new MainStateHelper();
-        MonoBehaviourSingleton<MusicManager>.Instance.PlayMusic(Resources.Load<AudioClip>(string.Format("{0}{1}", "AudioClips/Music/", "desert")));
+        MonoBehaviourSingleton<MusicManager>.Instance.PlayMusic(Resources.Load<AudioClip>(string.Format("{0}{1}", "AudioClips/Music/", "desert")), true);
     }
 
     protected override void OnUpdateState()

@@ -50,20 +50,25 @@ static class Program
             case "frames": Engine.RunFrames(int.Parse(arg, Inv)); break;
             case "wait": Engine.RunSeconds(float.Parse(arg, Inv)); break;
             case "click":
-                if (!Pointer.Click(Find(arg))) Console.WriteLine("player: nothing at " + arg + " takes a click");
-                Engine.RunFrames(2);
+            {
+                var target = Find(arg);
+                var clicked = Pointer.Click(target);
+                if (clicked == null) Console.WriteLine("player: the click on " + arg + " reached nothing that takes clicks");
+                else if (!clicked.transform.IsChildOf(target.transform) && !target.transform.IsChildOf(clicked.transform))
+                    Console.WriteLine("player: the click on " + arg + " reached " + clicked.name);
                 break;
-            case "tap": Touch(Pointer.ScreenPoint(Find(arg)), 0f); break;
+            }
+            case "tap": Pointer.Press(Pointer.ScreenPoint(Find(arg))); break;
             case "hold":
             {
                 int cut = arg.LastIndexOf(' ');
-                Touch(Pointer.ScreenPoint(Find(arg.Substring(0, cut))), float.Parse(arg.Substring(cut + 1), Inv));
+                Pointer.Press(Pointer.ScreenPoint(Find(arg.Substring(0, cut))), float.Parse(arg.Substring(cut + 1), Inv));
                 break;
             }
             case "drag":
             {
                 var n = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, Inv)).ToArray();
-                Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]));
+                Pointer.Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]));
                 break;
             }
             case "key":
@@ -80,37 +85,6 @@ static class Program
     }
 
     static GameObject Find(string path) => GameObject.Find(path) ?? throw new ArgumentException("no active object at " + path);
-
-    static UnityEngine.Touch Finger(Vector2 at, Vector2 delta, TouchPhase phase)
-        => new UnityEngine.Touch { position = at, rawPosition = at, deltaPosition = delta, deltaTime = Engine.FrameTime, phase = phase, tapCount = 1 };
-
-    static void Touch(Vector2 at, float seconds)
-    {
-        Device.Next(new[] { Finger(at, Vector2.zero, TouchPhase.Began) });
-        Engine.Frame();
-        for (int i = Mathf.CeilToInt(seconds / Engine.FrameTime); i > 0; i--)
-        {
-            Device.Next(new[] { Finger(at, Vector2.zero, TouchPhase.Stationary) });
-            Engine.Frame();
-        }
-        Device.Next(new[] { Finger(at, Vector2.zero, TouchPhase.Ended) });
-        Engine.RunFrames(2);
-    }
-
-    static void Drag(Vector2 from, Vector2 to)
-    {
-        const int steps = 10;
-        Device.Next(new[] { Finger(from, Vector2.zero, TouchPhase.Began) });
-        Engine.Frame();
-        var step = (to - from) / steps;
-        for (int i = 1; i <= steps; i++)
-        {
-            Device.Next(new[] { Finger(from + step * i, step, TouchPhase.Moved) });
-            Engine.Frame();
-        }
-        Device.Next(new[] { Finger(to, Vector2.zero, TouchPhase.Ended) });
-        Engine.RunFrames(2);
-    }
 
     static void PrintScreen()
     {

@@ -72,6 +72,7 @@ namespace UnityEngine
                 return transform;
             }
             var c = (Component)Activator.CreateInstance(type, true);
+            Views.FillDefaults(c);
             AttachComponent(c);
             Engine.ComponentAdded(c);
             return c;

@@ -14,7 +14,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
-    public class Graphic : UIBehaviour
+    public partial class Graphic : UIBehaviour
     {
         public Color color = Color.white;
         public bool raycastTarget = true;

@@ -1,0 +1,79 @@
+/*
+ * How a popup answered, how a popup or screen is shown, and how a popup animates and can be swiped
+ * away. Spellings that mean the same answer share one value: the ok button's Ok is what callers
+ * test as OK, Yes, RIGHT, ACCEPTED or LeftButton, and Cancel (the close button, the swipe, and a
+ * popup closed without an answer) is CANCEL.
+ */
+namespace Garvotor.UI
+{
+    public enum UIPopupResult
+    {
+        Cancel,
+        CANCEL = Cancel,
+        Ok,
+        OK = Ok,
+        Yes = Ok,
+        RIGHT = Ok,
+        ACCEPTED = Ok,
+        LeftButton = Ok,
+        No,
+        CANCEL_POPUP,
+        CLOSE,
+        PREMIUM,
+        ACTION
+    }
+
+    /// <summary>
+    /// ForceOverlay (the default), Click, TRANSITION, Manual and RemoveAndReturnToPool open over
+    /// whatever is open; QUEUE waits until no popup is open; WaitBlocker waits until the wait
+    /// blocker hides; BACKGROUND_IMMEDIATE opens at once behind the open popups;
+    /// BLOCK_PARENT_AND_HIDE_PARENT hides the popup under it until it closes; IMMEDIATELY_EXCLUSIVE
+    /// closes every other popup first.
+    /// </summary>
+    public enum UIPopupShowMode
+    {
+        ForceOverlay,
+        Click,
+        TRANSITION,
+        Manual,
+        RemoveAndReturnToPool,
+        QUEUE,
+        WaitBlocker,
+        BACKGROUND_IMMEDIATE,
+        BLOCK_PARENT_AND_HIDE_PARENT,
+        IMMEDIATELY_EXCLUSIVE
+    }
+
+    /// <summary>
+    /// HIDE_PREVIOUS (the default) replaces the visible screen; HIDE_ALL and IMMEDIATELY_EXCLUSIVE
+    /// close every open screen (IMMEDIATELY_EXCLUSIVE also every popup); Overlay and MODAL show
+    /// over the visible screen, which stays the visible one.
+    /// </summary>
+    public enum UIScreenShowMode
+    {
+        HIDE_PREVIOUS,
+        HIDE_ALL,
+        IMMEDIATELY_EXCLUSIVE,
+        Overlay,
+        MODAL
+    }
+
+    public enum PopupAnimationType
+    {
+        NoAnim,
+        CenteredScale,
+        LeftSlide,
+        RightSlide,
+        TopSlide,
+        BottomSlide
+    }
+
+    public enum PopupClosingGestureType
+    {
+        NoGesture = 0,
+        SwipeBottomToTop,
+        SwipeTopToBottom,
+        SwipeLeftToRight,
+        SwipeRightToLeft
+    }
+}
