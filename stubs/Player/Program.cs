@@ -1,7 +1,8 @@
 // Stand-in for the Unity player (stubs/Player): loads the first scene view, runs frames on the engine
 // stand-in and plays the commands read from standard input, one a line (README lists them):
 //   frames N | wait SECONDS | click PATH | tap PATH | hold PATH SECONDS | drag X1 Y1 X2 Y2 | key NAME | screen | quit
-// Options: --data DIR (the device's storage: PlayerPrefs and files; default .player-data), --scene NAME (first scene, default Boot).
+// Options: --data DIR (the device's storage: PlayerPrefs and files; default .player-data), --scene NAME (first scene,
+// default Boot), --no-server (do not start the server stand-in, stubs/GameServer, on the port of the local property server.url).
 using System;
 using System.Globalization;
 using System.IO;
@@ -25,6 +26,7 @@ static class Program
         }
         Console.OutputEncoding = Encoding.UTF8;
         Application.persistentDataPath = Path.GetFullPath(data);
+        using var server = args.Contains("--no-server") ? null : GameServer.Server.Start(new Uri(Game.Settings.GameSettings.ServerUrl).Port);
         SceneManager.LoadScene(scene);
         Engine.RunFrames(2);
 

@@ -17,6 +17,7 @@ namespace Game.Tests
         protected GameTest()
         {
             Engine.Reset();
+            Game.Utils.TimeHelper.Reset();
             Application.persistentDataPath = data;
             Application.systemLanguage = SystemLanguage.English;
             PlayerPrefs.DeleteAll();

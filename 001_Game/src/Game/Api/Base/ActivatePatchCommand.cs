@@ -21,7 +21,7 @@ namespace Game.Api.Base
             {
                 return new Validation(RejectCause.ItemNotFound);
             }
-            if (patch.State != Patch.OperationState.Idle)
+            if (patch.State != PatchState.Idle)
             {
                 return new Validation(RejectCause.InvalidState);
             }

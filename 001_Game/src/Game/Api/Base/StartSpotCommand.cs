@@ -58,7 +58,7 @@ namespace Game.Api.Base
 
             if (spot.IsProductive)
             {
-                if (spot.Type == Spot.SpotType.Hypercube)
+                if (spot.Type == ModelType.HYPERCUBE)
                 {
                     var itemStored = new HypercubeInventoryItem(spot.BlueprintId,
                                                                 spot.DisplayName,

@@ -27,7 +27,7 @@ namespace Game.Api.Base
             {
                 return new Validation(RejectCause.ItemNotFound);
             }
-            if (spot.State == Spot.OperationState.Idle)
+            if (spot.State == SpotState.Idle)
             {
                 return new Validation(RejectCause.InvalidState);
             }
@@ -37,7 +37,7 @@ namespace Game.Api.Base
         protected override void PreProcess()
         {
             var spot = BaseFacade.Instance.GetSpot(spotId);
-            if (spot.Type == Spot.SpotType.Hypercube)
+            if (spot.Type == Data.Player.Inventory.ModelType.HYPERCUBE)
             {
                 var itemStored = new PlayerData.HypercubeInventoryItem(spot.BlueprintId,
                                                                        spot.DisplayName,

@@ -6,11 +6,17 @@
  */
 using Garvotor.Locks.Definitions;
 using Newtonsoft.Json.Linq;
+using SimpleJSON;
 
 namespace Garvotor.Game.Locks
 {
     public static class LockHelper
     {
+        public static Lock GetLock(JSONNode data)
+        {
+            return data == null ? null : GetLock(JToken.Parse(data.ToString()));
+        }
+
         public static Lock GetLock(JToken data)
         {
             if (data == null || data.Type == JTokenType.Null)
