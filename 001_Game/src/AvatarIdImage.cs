@@ -32,7 +32,7 @@ public class AvatarIdImage : MonoBehaviour
     {
         UserAvatar userAvatar = PlayerFacade.GetProfile().AvatarId;
         string index = userAvatar.ToString().Substring(userAvatar.ToString().Length-1,1);
-        string genre = PlayerFacade.GetProfile().Gender == Gender.MALE ? AVATARS_MALE_SPRITES_PREFIX : AVATARS_FEMALE_SPRITES_PREFIX;
+        string genre = PlayerFacade.GetProfile().Gender == UserGender.MALE ? AVATARS_MALE_SPRITES_PREFIX : AVATARS_FEMALE_SPRITES_PREFIX;
         string path = string.Format("{0}{1}", "Textures/" + AVATARS_SPRITES_PATH + "/", genre + index);
         Debug.Log("avatar path: "+path);
         myImage.texture = AssetsManager.Load<Texture>(path);

@@ -19,7 +19,7 @@ public class CheatTool
 	private Dictionary<string, string> texts;
 	public bool DebugColor;
 	public bool AutoComplete;
-	public bool AutoTutorial;
+	public bool? AutoTutorial;
 	public bool SkipCheckStates;
 	public string CustomBlueprintId;
 	public bool PlayRandoms = false;

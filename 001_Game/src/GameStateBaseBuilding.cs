@@ -227,12 +227,12 @@ public class GameStateBaseBuilding : GameStateLogic, IGameStateParametrizable, I
 
     /// <summary>
     /// Turns spot highlighting on or off and keeps the main screen's mode in step:
-    /// SELECTING_LOCATION while choosing, DEFAULT otherwise.
+    /// EDITING (selecting a location) while choosing, IDLE otherwise.
     /// </summary>
     public void SetMapSelectionState(bool state)
     {
         MapController.ShowSpostSelectionState(state);
-        SetMainScreenMode(state ? MainScreen.MainScreenMode.SELECTING_LOCATION : MainScreen.MainScreenMode.DEFAULT);
+        SetMainScreenMode(state ? MainScreen.MainScreenMode.EDITING : MainScreen.MainScreenMode.IDLE);
     }
 
     private void SetMainScreenMode(MainScreen.MainScreenMode mode)

@@ -11,7 +11,7 @@ public class LevelUpPopUp : UIPopup
 
     protected override void OnPopupInit(UIPopupParameters parameters)
     {
-        LocalizationHelper.RefreshTemplateLabels(gameObject, "level", Facade.Instance.GetUserLevel());
+        LocalizationHelper.RefreshTemplateLabels(gameObject, "level", PlayerFacade.Instance.GetUserLevel());
         AnimationEventListener.AddAction("finish",Close);
     }
     public override void OnAndroidBackKey()

@@ -23,7 +23,7 @@ public class PrefabSpawner : MonoBehaviour
     void Clean()
     {
         foreach (var ph in PlaceHolders)
-            ph.DestroyChildren();
+            Game.Utils.UnityUtils.DestroyChildren(ph);
     }
 
     public void Start()

@@ -116,6 +116,7 @@ namespace GameServer
             Map("PUT", "users/{u}/profile", r => r.U.SetProfile(r.Body));
             Map("POST", "users/{u}/devices", r => r.U.AddDevice(r.Body));
             Map("GET", "features", r => data.Features.DeepClone());
+            Map("GET", "products", r => data.Products.DeepClone());
             Map("GET", "users/{u}/presets/{id}", r => r.U.PresetStatus(r["id"]));
             Map("PUT", "users/{u}/presets/{id}", r => { r.U.ApplyPreset(r["id"], r.Now); return Credentials(r.U); });
             Map("POST", "users/{u}/cheats/addFunds", r => r.U.AddFundsCheat(r.Body));

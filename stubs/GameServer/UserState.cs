@@ -86,6 +86,7 @@ namespace GameServer
             Challenges = J.Load(Path.Combine(dir, "challenges.json"));
             GameModes = J.Load(Path.Combine(dir, "game-modes.json"));
             Features = J.Load(Path.Combine(dir, "features.json"));
+            Products = J.Load(Path.Combine(dir, "products.json"));
             Levels = J.Objs(J.Load(Path.Combine(dir, "levels.json"))["levels"])
                 .Select(l => (Level: J.Int(l["level"]), MaxXp: J.Int(l["maxXp"]))).OrderBy(l => l.Level).ToList();
         }
@@ -96,6 +97,7 @@ namespace GameServer
         public JsonObject Challenges { get; }
         public JsonObject GameModes { get; }
         public JsonObject Features { get; }
+        public JsonObject Products { get; }
         public List<(int Level, int MaxXp)> Levels { get; }
 
         /// <summary>Level for a total xp: the first level whose maxXp (total xp that ends it) is above it.</summary>

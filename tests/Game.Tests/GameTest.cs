@@ -21,6 +21,7 @@ namespace Game.Tests
             Application.persistentDataPath = data;
             Application.systemLanguage = SystemLanguage.English;
             PlayerPrefs.DeleteAll();
+            Game.PlayerData.Player.Instance.Restart();
         }
 
         /// <summary>Starts the game as the player does: the first scene, then frames.</summary>
@@ -38,7 +39,7 @@ namespace Game.Tests
             StartGame();
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Engine.Reset();
             if (Directory.Exists(data)) Directory.Delete(data, true);

@@ -62,6 +62,14 @@ namespace Garvotor.Localization {
             return labels;
         }
         
+        /// <summary>
+        /// The same, for a single value: every label's {key} becomes value.
+        /// </summary>
+        public static LabelLocalization[] RefreshTemplateLabels(GameObject target, string key, object value)
+        {
+            return RefreshTemplateLabels(target, new Dictionary<string, object> { { key, value } });
+        }
+
         public static void RefreshTemplateLabels(LabelLocalization[] dynamicLabels, Dictionary<string, object> replaceObj)
         {
             foreach (var label in dynamicLabels)

@@ -4,6 +4,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    [System.Flags]
+    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
@@ -15,12 +20,51 @@ namespace UnityEngine
         public int cullingMask = -1;
         public Color backgroundColor = Color.black;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
+        public RenderTexture targetTexture;
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public DepthTextureMode depthTextureMode;
+        public int eventMask = -1;
+        public bool allowHDR = true;
+        public bool allowMSAA = true;
+        public bool useOcclusionCulling = true;
+        public int targetDisplay;
+
+        /// <summary>How many times Render was called: nothing is drawn, the target keeps its blank pixels.</summary>
+        public int RenderCount { get; private set; }
+
+        public static Camera current => main;
+
+        public static int allCamerasCount => allCameras.Length;
+
+        public void Render() => RenderCount++;
+
+        public void ResetAspect() { }
+
+        public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1, 1, -1)) * transform.worldToLocalMatrix;
+
+        public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
+
+        public Matrix4x4 projectionMatrix
+        {
+            get => orthographic
+                ? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)
+                : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+            set { }
+        }
 
         public static Camera main => Object.FindObjectsOfType<Camera>().Where(c => c.enabled && c.CompareTag("MainCamera")).OrderBy(c => c.depth).FirstOrDefault();
 
         public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
 
-        public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
+        /// <summary>The part of the screen (or of the target texture, when set) the camera draws to.</summary>
+        public Rect pixelRect
+        {
+            get
+            {
+                float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height;
+                return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h);
+            }
+        }
 
         public int pixelWidth => (int)pixelRect.width;
 

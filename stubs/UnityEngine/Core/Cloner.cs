@@ -56,6 +56,7 @@ namespace UnityEngine.StandIn
                 rt.anchorMax = srt.anchorMax;
                 rt.pivot = srt.pivot;
                 rt.sizeDelta = srt.sizeDelta;
+                rt.anchoredPosition3D = srt.anchoredPosition3D;
             }
             foreach (var c in source.components.Skip(1).Where(c => !c.destroyed))
             {

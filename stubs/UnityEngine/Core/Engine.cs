@@ -82,10 +82,10 @@ namespace UnityEngine.StandIn
             var rt = new RectTransform();
             rt.go = go;
             go.components[0] = rt;
+            rt.parentTransform = old.parentTransform;
             rt.localPosition = old.localPosition;
             rt.localRotation = old.localRotation;
             rt.localScale = old.localScale;
-            rt.parentTransform = old.parentTransform;
             if (old.parentTransform != null) old.parentTransform.children[old.parentTransform.children.IndexOf(old)] = rt;
             foreach (var child in old.children) { child.parentTransform = rt; rt.children.Add(child); }
             old.destroyed = true;
@@ -162,6 +162,8 @@ namespace UnityEngine.StandIn
             }
             return messageCache[(type, name)] = m;
         }
+
+        internal static bool HasMessage(object target, string name) => FindMessage(target.GetType(), name) != null;
 
         /// <summary>Calls a message like Unity: a missing method is ignored and an exception is logged, not thrown.</summary>
         public static object Invoke(object target, string name, object arg = null)
@@ -378,6 +380,7 @@ namespace UnityEngine.StandIn
                     Invoke(b, "Start");
                 }
             Broadcast("FixedUpdate", b => b.isActiveAndEnabled && b.started);
+            Physics.AutoSimulate();
             RunCoroutines(Phase.Fixed);
             Broadcast("Update", b => b.isActiveAndEnabled && b.started);
             RunTimers();

@@ -141,6 +141,38 @@ namespace UnityEngine
             return result.ToArray();
         }
 
+        /// <summary>Calls the named method on every MonoBehaviour of this (active) object, like Unity's SendMessage.</summary>
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            if (!activeInHierarchy) return;
+            bool received = false;
+            foreach (var mb in GetComponents<MonoBehaviour>())
+                if (Engine.HasMessage(mb, methodName))
+                {
+                    received = true;
+                    Engine.Invoke(mb, methodName, value);
+                }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError($"SendMessage {methodName} has no receiver!");
+        }
+
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            for (var t = transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+        }
+
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+            foreach (Transform child in transform) child.gameObject.BroadcastMessage(methodName, value, options);
+        }
+
         public static GameObject Find(string name)
         {
             if (name.Contains('/'))
@@ -206,6 +238,18 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => go.SendMessage(methodName);
+
+        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
+
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+            => go.SendMessageUpwards(methodName, value, options);
+
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+            => go.BroadcastMessage(methodName, value, options);
     }
 
     public class Behaviour : Component

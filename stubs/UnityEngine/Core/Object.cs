@@ -45,8 +45,12 @@ namespace UnityEngine
         {
             var copy = (Object)MemberwiseClone();
             copy.id = ++nextId;
+            copy.AfterClone();
             return copy;
         }
+
+        /// <summary>Lets a copied asset take its own copies of what it must not share with the original.</summary>
+        internal virtual void AfterClone() { }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null);
 

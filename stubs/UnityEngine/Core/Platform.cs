@@ -58,7 +58,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string dataPath;
+        static string persistentPath;
 
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
@@ -67,8 +67,8 @@ namespace UnityEngine
         /// <summary>The player sets it (its --data folder); PlayerPrefs and the game's files live there.</summary>
         public static string persistentDataPath
         {
-            get => dataPath ??= Path.Combine(Path.GetTempPath(), "unity-standin-data");
-            set => dataPath = value;
+            get => persistentPath ??= Path.Combine(Path.GetTempPath(), "unity-standin-data");
+            set => persistentPath = value;
         }
 
         public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
@@ -81,6 +81,31 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
+
+        public static string productName { get; set; } = "Game";
+        public static string companyName { get; set; } = "Studio";
+        public static string unityVersion => "2018.4.0f1";
+        public static string dataPath => Path.Combine(Engine.ResourcesRoot, "..");
+        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+        public static bool runInBackground { get; set; }
+        public static bool genuine => true;
+        public static bool genuineCheckAvailable => false;
+        public static string installerName => "com.android.vending";
+        public static string cloudProjectId => string.Empty;
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+
+        public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
+
+        /// <summary>The stand-in device's advertising id (fixed), given with tracking off and no error.</summary>
+        public static string AdvertisingIdentifier { get; set; } = "00000000-0000-4000-8000-000000000001";
+
+        public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
+        {
+            delegateMethod?.Invoke(AdvertisingIdentifier, false, string.Empty);
+            return true;
+        }
+
+        public static void Quit(int exitCode) => Engine.Quit();
 
         public static void Quit() => Engine.Quit();
 
@@ -95,6 +120,54 @@ namespace UnityEngine
         public static int height { get; set; } = 1920;
         public static float dpi { get; set; } = 420f;
         public static int sleepTimeout { get; set; }
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static bool autorotateToPortrait { get; set; } = true;
+        public static bool autorotateToPortraitUpsideDown { get; set; }
+        public static bool autorotateToLandscapeLeft { get; set; }
+        public static bool autorotateToLandscapeRight { get; set; }
+        public static bool fullScreen { get; set; } = true;
+        public static Rect safeArea => new Rect(0, 0, width, height);
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+    }
+
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+
+    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+
+        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
+    }
+
+    /// <summary>The phone's hardware: vibration is only counted, and the activity indicator only remembered.</summary>
+    public static class Handheld
+    {
+        public static int VibrationCount { get; private set; }
+
+        public static void Vibrate()
+        {
+            VibrationCount++;
+            Debug.Log("Handheld.Vibrate");
+        }
+
+        public static bool use32BitDisplayBuffer { get; set; } = true;
+
+        public static void StartActivityIndicator() { }
+
+        public static void StopActivityIndicator() { }
+
+        public static bool PlayFullScreenMovie(string path) => false;
     }
 
     public static class SleepTimeout
@@ -142,6 +215,20 @@ namespace UnityEngine
         public static void LogErrorFormat(Object context, string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
         public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
+
+        public static void LogAssertion(object message) => Write(LogType.Assert, message);
+        public static void LogAssertion(object message, Object context) => Write(LogType.Assert, message);
+        public static void LogAssertionFormat(string format, params object[] args) => Write(LogType.Assert, string.Format(format, args));
+
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
+        public static void Break() { }
 
         public static void Assert(bool condition)
         {

@@ -217,6 +217,11 @@ namespace UnityEngine
 
         Rect ParentRect => parentTransform is RectTransform p ? p.rect : new Rect(0, 0, 0, 0);
 
+        // Like Unity, a RectTransform keeps its anchored position: its local position follows from it, the
+        // anchors, the pivot and the parent's rectangle, so it moves with its anchors when the parent is resized.
+        Vector2 anchored;
+        float depthZ;
+
         // The point between the anchors, chosen by the pivot, in the parent's local space.
         Vector2 AnchorReference
         {
@@ -228,20 +233,41 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 anchoredPosition
+        public override Vector3 localPosition
         {
-            get => (Vector2)localPosition - AnchorReference;
+            get
+            {
+                var r = AnchorReference;
+                return new Vector3(anchored.x + r.x, anchored.y + r.y, depthZ);
+            }
             set
             {
                 var r = AnchorReference;
-                localPosition = new Vector3(value.x + r.x, value.y + r.y, localPosition.z);
+                anchored = new Vector2(value.x - r.x, value.y - r.y);
+                depthZ = value.z;
+                hasChanged = true;
+            }
+        }
+
+        public Vector2 anchoredPosition
+        {
+            get => anchored;
+            set
+            {
+                anchored = value;
+                hasChanged = true;
             }
         }
 
         public Vector3 anchoredPosition3D
         {
-            get { var a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
+            get => new Vector3(anchored.x, anchored.y, depthZ);
+            set
+            {
+                anchored = value;
+                depthZ = value.z;
+                hasChanged = true;
+            }
         }
 
         public Rect rect

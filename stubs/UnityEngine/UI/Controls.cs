@@ -8,14 +8,7 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
-    public class Sprite : Object { }
-
-    public class Texture : Object
-    {
-        public int width = 1, height = 1;
-    }
-
-    public class Canvas : Behaviour
+    public partial class Canvas : Behaviour
     {
         public RenderMode renderMode;
         public int sortingOrder;
@@ -49,7 +42,7 @@ namespace UnityEngine
         void Awake() => FitScreen();
     }
 
-    public class CanvasGroup : Behaviour
+    public partial class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
         public bool interactable = true;
@@ -70,7 +63,7 @@ namespace UnityEngine.UI
 
     public class GraphicRaycaster : UIBehaviour { }
 
-    public class Selectable : UIBehaviour
+    public partial class Selectable : UIBehaviour
     {
         public bool interactable = true;
         public Graphic targetGraphic;
@@ -78,7 +71,7 @@ namespace UnityEngine.UI
         public bool IsInteractable() => interactable && isActiveAndEnabled;
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public partial class Button : Selectable, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
 
@@ -90,7 +83,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Image : MaskableGraphic
+    public partial class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
 
@@ -100,7 +93,7 @@ namespace UnityEngine.UI
         public bool preserveAspect;
     }
 
-    public class RawImage : MaskableGraphic
+    public partial class RawImage : MaskableGraphic
     {
         public Texture texture;
     }

@@ -1,5 +1,5 @@
 // Stand-in for Unity UI's mesh building (engine stand-in, stubs/UnityEngine): a graphic fills a VertexHelper
-// with the quad of its rectangle when asked (GetMesh); nothing is drawn from it.
+// with the quad of its rectangle when asked (GetMesh), then lets its mesh effects change it; nothing is drawn from it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -48,6 +48,8 @@ namespace UnityEngine.UI
         {
             var vh = new VertexHelper();
             OnPopulateMesh(vh);
+            foreach (var modifier in GetComponents<IMeshModifier>())
+                if (!(modifier is Behaviour b) || b.enabled) modifier.ModifyMesh(vh);
             return vh;
         }
 

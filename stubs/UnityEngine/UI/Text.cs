@@ -9,7 +9,27 @@ namespace UnityEngine
 
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour { }
+    /// <summary>Base of the UI components: Unity's overridable messages (empty here) and IsActive.</summary>
+    public class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        protected virtual void OnValidate() { }
+        protected virtual void Reset() { }
+        protected virtual void OnRectTransformDimensionsChange() { }
+        protected virtual void OnBeforeTransformParentChanged() { }
+        protected virtual void OnTransformParentChanged() { }
+        protected virtual void OnDidApplyAnimationProperties() { }
+        protected virtual void OnCanvasGroupChanged() { }
+        protected virtual void OnCanvasHierarchyChanged() { }
+
+        public virtual bool IsActive() => isActiveAndEnabled;
+
+        public bool IsDestroyed() => destroyed;
+    }
 }
 
 namespace UnityEngine.UI
@@ -22,9 +42,9 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public class MaskableGraphic : Graphic { }
+    public partial class MaskableGraphic : Graphic { }
 
-    public class Text : MaskableGraphic
+    public partial class Text : MaskableGraphic
     {
         public string text = string.Empty;
         public Font font;
@@ -36,7 +56,7 @@ namespace TMPro
 {
     public class TMP_FontAsset : UnityEngine.Object { }
 
-    public abstract class TMP_Text : UnityEngine.UI.MaskableGraphic
+    public abstract partial class TMP_Text : UnityEngine.UI.MaskableGraphic
     {
         public string text = string.Empty;
         public TMP_FontAsset font;

@@ -15,7 +15,10 @@ namespace Game.Api
 
         public JSONNode Data { get; private set; }
     }
+}
 
+namespace Game.Api.Models
+{
     public enum Valuation
     {
         Like,

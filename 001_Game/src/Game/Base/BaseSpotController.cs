@@ -18,6 +18,7 @@ using Game.PlayerData;
 using Game.TaskTriggers;
 using Game.UI;
 using Game.UI.Popups;
+using BasePopup = Game.UI.Popups.BasePopup;
 using Game.Utils;
 using Game.Trades;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Game.UI.MainScreen;
+using static Game.UI.MainScreen;
 using UnityEngine;
 
 namespace Game.Base

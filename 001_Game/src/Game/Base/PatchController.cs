@@ -10,6 +10,7 @@ using Game.Logic;
 using Game.Metrics;
 using Game.UI;
 using Game.UI.Popups;
+using BasePopup = Game.UI.Popups.BasePopup;
 using Game.Utils;
 using System.Collections.Generic;
 using System.Linq;

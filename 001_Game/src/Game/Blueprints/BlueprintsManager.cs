@@ -241,7 +241,7 @@ public class BlueprintsManager : MonoBehaviourSingleton<BlueprintsManager>, IBlu
 	/// completion inside this coroutine, which fills the same result.
 	/// </summary>
 	private IEnumerator DownloadOrCreateThumbnail(string blueprintId, int blueprintVersion, string thumbnailUrl, AsyncResult<Texture2D> result) {
-		var imageDownloaderAndCache = new ImageDownloader(autoDispose: false);
+		var imageDownloaderAndCache = new ImageDownloader(cacheImage: false);
 		imageDownloaderAndCache.Download(thumbnailUrl);
 		yield return new WaitUntil(() => IsImageDownloadComplete(imageDownloaderAndCache));
 		if (imageDownloaderAndCache.IsOk) {
@@ -293,7 +293,7 @@ public class BlueprintsManager : MonoBehaviourSingleton<BlueprintsManager>, IBlu
 		// previewsCount counts portraits in progress. It is raised before Create, so the first of
 		// two overlapping renders gets 1 and the second gets 2, and OnTextureCreated lowers it
 		// again after removing the portrait object.
-		ModelPortraitManager preview = ModelPortraitManager.Create(blueprint, previewsCount: ++previewsCount);
+		ModelPortraitManager preview = ModelPortraitManager.Create(blueprint, null, ++previewsCount);
 		preview.GenerateAndSaveThumb(0f, delegate(Texture2D texture) {
 			OnTextureCreated(preview, texture, result);
 		});

@@ -87,7 +87,7 @@ namespace Game.Logic
 
         private void MapCreated()
         {
-            var result = HasChallengeResult() ? _gameStateParameters.ChallengeResult : EmptyChallengeResult.Create();
+            var result = HasChallengeResult() ? _gameStateParameters.ChallengeResult : EmptyChallengeResult.Create(null);
             var modelToPlaceId = _gameStateParameters != null ? _gameStateParameters.ModelToPlaceId : null;
             MapController.InitMapScroll(result);
             ExecutePostFreemodeAnimations();

@@ -50,6 +50,3 @@ namespace Garvotor.Game.Popup
 {
 }
 
-namespace Game.Api.Models
-{
-}

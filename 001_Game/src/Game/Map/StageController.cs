@@ -140,7 +140,7 @@ namespace Game.Map
 
         private IEnumerator LoadBlueprint(string blueprintId, int blueprintVersion)
         {
-            AsyncResult<BlueprintDefinition> getBlueprint =
+            AsyncResult<GameData.BlueprintDefinition> getBlueprint =
                 BlueprintsManager.Instance.GetBlueprintDefinition(blueprintId, blueprintVersion);
 
             yield return getBlueprint;

@@ -23,6 +23,14 @@ namespace Game.Settings
         private static Dictionary<string, string> properties;
         private static string loadedFor;
 
+        /// <summary>
+        /// Whether the properties have been read (they are on first use).
+        /// </summary>
+        public static bool Initialized
+        {
+            get { return properties != null; }
+        }
+
         private static Dictionary<string, string> Properties
         {
             get

@@ -7,7 +7,7 @@ using System;
 using Garvotor.UI;
 using UnityEngine;
 using Game.Facades;
-using Game.GameData.ChallengeDefinition;
+using Game.GameData;
 using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.Constructor;
 using Game.Logic.Gameplay.GameRules;

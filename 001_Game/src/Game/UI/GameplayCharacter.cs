@@ -15,7 +15,7 @@ using Garvotor.Utils;
 using Game.Localization;
 using Game.Facades;
 using Game.Logic.Gameplay;
-using Game.GameData.ChallengeDefinition;
+using Game.GameData;
 using System.Collections.Generic;
 
 namespace Game.UI

@@ -4,7 +4,7 @@ using Garvotor.Tweening;
 using Garvotor.UI;
 using Garvotor.Utils.Assets;
 using Game.Facades;
-using Game.GameData.ChallengeDefinition;
+using Game.GameData;
 using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.Constructor;
 using Game.Logic.Gameplay.GameModes;

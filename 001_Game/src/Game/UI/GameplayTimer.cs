@@ -1,6 +1,6 @@
 using System;
 using Garvotor.Tweening;
-using Game.GameData.ChallengeDefinition;
+using GameMode = Game.GameData.ChallengeDefinition.GameMode;
 using Game.Logic.Gameplay;
 using TMPro;
 using UnityEngine;

@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Game.Facades;
 using Game.Data.Player;
+using Inventory = Game.Data.Player.Inventory;
 using Game.Pagination;
 using Game.PlayerData;
 using Game.Utils;

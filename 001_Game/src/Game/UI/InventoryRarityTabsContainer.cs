@@ -3,6 +3,8 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using Game.Data.Player;
+using Inventory = Game.Data.Player.Inventory;
+using Game.PlayerData;
 using Garvotor.Utils.Assets;
 using Garvotor.Utils;
 using Game.UI;

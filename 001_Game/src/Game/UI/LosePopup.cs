@@ -26,7 +26,7 @@ namespace Game.UI
 		public IGameRule LoseRule;
 		public GameModes GamemMode {get; private set; }
 
-		public LosePopupParameters(ChallengeDefinition definition, IGameRule rule, OnPopupClosedDelegate popupClosedDelegate, GameModes gameMode)
+		public LosePopupParameters(ChallengeDefinition definition, IGameRule rule, UIPopup.OnPopupClosedDelegate popupClosedDelegate, GameModes gameMode)
 		{
 			ChallengeDefinition = definition;
 			LoseRule = rule;

@@ -15,9 +15,11 @@ namespace Game.UI
 		public ChallengeDefinition ChallengeDef;
 		public List<IEffect> Effects;
 		public BlueprintDefinition BpDef;
-		public Action OnPlace;
-		public Action OnContinue;
+		public Action OnPlace = delegate { };
+		public Action OnContinue = delegate { };
 		public Action OnRebuild;
 		public StageCompletedData StageCompletedData;
+		public Api.ApiResponse ApiResponse;
+		public string Scene;
     }
 }

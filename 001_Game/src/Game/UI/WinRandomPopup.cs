@@ -28,17 +28,6 @@ using UnityEngine.UI;
 
 namespace Game.UI
 {
-    public class WinPopupParameters : UIPopupParameters
-    {
-        public System.Action OnContinue = delegate { };
-        public System.Action OnPlace = delegate { };
-        public GameData.BlueprintDefinition BpDef;
-        public Api.ApiResponse ApiResponse;
-        public ChallengeDefinition ChallengeDef;
-        public List<IEffect> Effects;
-        public string Scene;
-    }
-
     public class WinRandomPopup : UIPopup, ITakePhotoPopupInstantiator
     {
         public const string POPUP_NAME = "WinRandomPopup";	//	Popup Name

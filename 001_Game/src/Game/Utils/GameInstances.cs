@@ -4,8 +4,15 @@
  */
 using Assets.Scripts.Game.Hypercube;
 using Assets.Scripts.Game.Hypercube.Infrastructure;
+using Assets.Scripts.Game.VideoAds.Controller;
+using Game.Api;
+using Game.Api.Commands;
+using Game.Blueprints;
+using Game.Metrics;
+using Game.TaskTriggers;
 using Game.Utils.Infrastructure;
 using Game.Utils.Storage;
+using Game.VideoAds;
 using Garvotor.UI;
 using Garvotor.Utils;
 
@@ -15,7 +22,9 @@ namespace Game.Utils
     {
         private static IStorage _storage;
         private static IClock _clock;
+        private static ICommandsManager _commandsManager;
         private static HypercubeService _hypercubeService;
+        private static IAdController _adController;
 
         public static IUIManager uiManager
         {
@@ -27,6 +36,26 @@ namespace Game.Utils
             get { return MonoBehaviourSingleton<CoroutineRunner>.Instance; }
         }
 
+        public static IAnalyticsManager analyticsManager
+        {
+            get { return MonoBehaviourSingleton<AnalyticsManager>.Instance; }
+        }
+
+        public static IBlueprintsManager blueprintsManager
+        {
+            get { return MonoBehaviourSingleton<BlueprintsManager>.Instance; }
+        }
+
+        public static IAdController adController
+        {
+            get { return _adController ?? (_adController = new IronSourceAdController()); }
+        }
+
+        public static IGameTaskTriggersManager gameTaskTriggersManager
+        {
+            get { return GameTaskTriggersManager.GetInstance(); }
+        }
+
         public static IStorage storage
         {
             get { return _storage ?? (_storage = new PrefsStorage()); }
@@ -35,6 +64,11 @@ namespace Game.Utils
         public static IClock clock
         {
             get { return _clock ?? (_clock = new SystemClock()); }
+        }
+
+        public static ICommandsManager commandsManager
+        {
+            get { return _commandsManager ?? (_commandsManager = new CommandsManager()); }
         }
 
         public static HypercubeService hypercubeService

@@ -49,6 +49,14 @@ namespace Game.Utils
         }
 
         /// <summary>
+        /// A date as the game sends it: "yyyy-MM-dd HH:mm:ss" in UTC.
+        /// </summary>
+        public static string ToString(DateTime dateTime)
+        {
+            return dateTime.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// A duration as the game shows it: "1h 05m", "4m 09s" or "12s".
         /// </summary>
         public static string ToString(TimeSpan time)

@@ -29,7 +29,7 @@ namespace Game.Tasks.Auto
 
         public override IEnumerator UpdateAuto()
         {
-            GameInstances.commandsManager.CreateProfile("AutoTest", UserGender.MALE, 18, UserAvatar.AVATAR_C);
+            Game.Utils.GameInstances.commandsManager.CreateProfile("AutoTest", UserGender.MALE, 18, UserAvatar.AVATAR_C);
             yield return null;
         }
     }

@@ -9,7 +9,7 @@ using Garvotor.Tasks;
 using Garvotor.UI;
 using Garvotor.Utils;
 using Game.GameData;
-using Game.GameData.Voxel;
+using Side = Game.GameData.Voxel.Side;
 using Game.Inputs;
 using Game.Logic.Gameplay.ElementSpecifiers;
 using Game.Logic.Gameplay.GameModes;
@@ -793,7 +793,7 @@ namespace Game.Logic.Gameplay.Constructor
             {
                 if (controller.CanBeRemoved || forceExplosion)
                 {
-                    controller.ReceiveBombExplotion();
+                    controller.ReceiveBombExplotion(true, false);
                 }
                 else
                 {

@@ -82,7 +82,7 @@ public class RushGameVoxelConstructor : GameVoxelConstructor
     {
         base.OnRuleCompleted(completedRule);
         Game.Logic.Gameplay.GameRules.RuleType.Result ruleType = completedRule.GetRuleType();
-        if (ruleType == Game.Logic.Gameplay.GameRules.RuleType.Result.SOLVED)
+        if (ruleType == Game.Logic.Gameplay.GameRules.RuleType.Result.WIN)
         {
             this.ResetVoxelColors();
             this.GameplayFacade.GetCamera().RushModeActive(false, this);

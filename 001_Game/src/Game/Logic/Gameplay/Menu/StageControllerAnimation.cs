@@ -5,6 +5,7 @@ using Garvotor.Tasks;
 using Garvotor.Utils.Assets;
 using Garvotor.UI;
 using Garvotor.Sound;
+using Garvotor.Utils;
 using Game.UI;
 
 namespace Game.Logic.Gameplay.Menu

@@ -45,7 +45,7 @@ namespace Garvotor.Game.UI.Popups.UserInfoCheatPopup
             {
                 _enableInput = false;
 
-                MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(global::Game.UI.Popups.UserInfoCheatPopup.UserInfoCheatPopup.POPUP_NAME, OnClosed, UIPopupShowMode.RemoveAndReturnToPool);
+                MonoBehaviourSingleton<UIManager>.Instance.ShowPopup(global::Game.UI.Popups.UserInfoCheatPopup.UserInfoCheatPopup.POPUP_NAME, null, OnClosed, UIPopupShowMode.RemoveAndReturnToPool);
             }
         }
 

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Game.Api;
+using Game.Api.Effects;
+using Game.Data.Player.Inventory;
+using Game.Facades;
+using Game.PlayerData;
+using Game.Utils;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The player's data through the game's real commands, against the server stand-in.</summary>
+    public class PlayerDataTests : GameTest
+    {
+        readonly GameServer.Server server;
+
+        public PlayerDataTests()
+        {
+            var port = FreePort();
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), $"server.url=http://127.0.0.1:{port}/\nprofile=Local\n");
+            server = GameServer.Server.Start(port);
+            StartGame();
+        }
+
+        public override void Dispose()
+        {
+            server.Stop();
+            base.Dispose();
+        }
+
+        static int FreePort()
+        {
+            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static ICommandsManager Commands => GameInstances.commandsManager;
+
+        static void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 600 && !done(); i++) Engine.Frame();
+            Assert.True(done());
+        }
+
+        static void SignUpAndLoad()
+        {
+            var loaded = false;
+            Commands.SignUpGuest(c => Commands.GetPlayerState(s => loaded = true));
+            RunUntil(() => loaded);
+        }
+
+        [Fact]
+        public void GuestSignUpStoresCredentialsAndThePlayerStateLoadsIntoTheModel()
+        {
+            SignUpAndLoad();
+            Assert.NotEqual("", PlayerPrefs.GetString("PLAYER_USERID"));
+            Assert.Equal(PlayerPrefs.GetString("PLAYER_USERTOKEN"), PlayerFacade.Instance.GetAccessToken());
+            Assert.True(Player.Instance.IsInitialized);
+            Assert.Equal(200, WalletFacade.Instance.GetSoftCurrency());
+            Assert.Equal(3, InventoryFacade.Instance.GetInventoryItemsQuantity());
+            Assert.Equal(StageState.Activated, MapFacade.Instance.GetStage("stage-1-1").State);
+            Assert.True(BaseFacade.Instance.GetSpot("spot-1b-2").IsLocked);
+        }
+
+        [Fact]
+        public void ARejectedCommandReachesItsCallerAndSendsNothing()
+        {
+            SignUpAndLoad();
+            Validation answer = null;
+            Commands.ActivateStage("stage-1-2", v => answer = v);
+            Assert.Equal(RejectCause.CantAfford, answer.Cause);
+            Assert.Equal(StageState.Deactivated, MapFacade.Instance.GetStage("stage-1-2").State);
+
+            string error = null;
+            Commands.SignUpGuest(c => { }, (code, message) => error = code);
+            Engine.RunFrames(2);
+            Assert.Equal("NotAllowed", error);
+
+            var reloaded = false;
+            Commands.GetPlayerState(s => reloaded = true);
+            RunUntil(() => reloaded);
+            Assert.Equal(StageState.Deactivated, MapFacade.Instance.GetStage("stage-1-2").State);
+        }
+
+        [Fact]
+        public void PaidAndEarnedCurrencyIsCountedOnceAndTellsItsListeners()
+        {
+            SignUpAndLoad();
+            var gemsChanges = 0;
+            WalletFacade.Instance.AddHardCurrencyChangedListener(() => gemsChanges++);
+            var opened = false;
+            Commands.ActivatePatch("patch-1b", null, () => opened = true);
+            RunUntil(() => opened);
+            Assert.Equal(5, WalletFacade.Instance.GetHardCurrency());
+            Assert.Equal(1, gemsChanges);
+
+            Validation again = null;
+            Commands.ActivatePatch("patch-1b", v => again = v);
+            Assert.Equal(RejectCause.InvalidState, again.Cause);
+
+            var reloaded = false;
+            Commands.GetPlayerState(s => reloaded = true);
+            RunUntil(() => reloaded);
+            Assert.Equal(5, WalletFacade.Instance.GetHardCurrency());
+        }
+
+        [Fact]
+        public void SellingAModelTakesOneAndPaysWhatItsRarityIsWorth()
+        {
+            SignUpAndLoad();
+            var sold = false;
+            Commands.SellModel("bp_cube", null, () => sold = true);
+            RunUntil(() => sold);
+            Assert.Equal(1, InventoryFacade.Instance.GetItemByModelId("bp_cube").Quantity);
+            Assert.Equal(215, WalletFacade.Instance.GetSoftCurrency());
+            Assert.Equal(1, PlayerFacade.Instance.GetStats().SoldModelsCount);
+        }
+
+        [Fact]
+        public void WinningAChallengeAppliesItsEffectsAndLevelsUp()
+        {
+            SignUpAndLoad();
+            var levelUps = 0;
+            Player.Instance.OnLevelUp += () => levelUps++;
+            List<IEffect> effects = null;
+            Commands.CompleteChallenge(true, 30, false, e => effects = e);
+            RunUntil(() => effects != null);
+            var model = effects.OfType<AddModel>().Single().Model;
+            Assert.NotNull(InventoryFacade.Instance.GetItemByModelId(model.ModelId));
+            var coins = effects.OfType<AddSoftCurrency>().Sum(e => e.Quantity);
+            Assert.Equal(200 + coins, WalletFacade.Instance.GetSoftCurrency());
+            var level = effects.OfType<SetLevel>().Single();
+            Assert.Equal(level.Xp, PlayerFacade.Instance.GetUserXp());
+            Assert.Equal(level.Level > 1 ? 1 : 0, levelUps);
+        }
+    }
+}
