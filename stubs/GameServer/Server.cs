@@ -133,6 +133,7 @@ namespace GameServer
             Map("GET", "blueprints", r => new JsonArray(Ids(r).Where(data.Blueprints.ContainsKey).Select(id => data.Blueprints[id].DeepClone()).ToArray()));
             Map("GET", "users/{u}/blueprint/{id}", r => r.U.GetBlueprint(r["id"]));
             Map("GET", "users/{u}/blueprint", r => r.U.GetBlueprints(Ids(r)));
+            Map("GET", "users/{u}/models", r => r.U.PersonalModelsPage(r.Query["token"]));
             Map("POST", "users/{u}/blueprint", r => r.U.CreateBlueprint(r.Body));
             Map("PUT", "users/{u}/blueprint/{id}", r => r.U.UpdateBlueprint(r["id"], r.Body));
             Map("PUT", "users/{u}/blueprint/{id}/name", r => r.U.RenameBlueprint(r["id"], r.Body));

@@ -342,6 +342,24 @@ namespace GameServer
 
         private JsonArray Models => InventoryList("models");
         private JsonArray PersonalModels => InventoryList("personalModels");
+
+        private const int ModelsPageSize = 20;
+
+        /// <summary>A page of the player's own models; the token is where the next page starts.</summary>
+        public JsonObject PersonalModelsPage(string token)
+        {
+            int.TryParse(token, out var start);
+            var page = PersonalModels.Skip(start).Take(ModelsPageSize).Select(m => new JsonObject
+            {
+                ["blueprintId"] = m["blueprintId"]?.DeepClone(),
+                ["blueprintVersion"] = m["blueprintVersion"]?.DeepClone(),
+                ["displayName"] = m["displayName"]?.DeepClone(),
+                ["available"] = m["available"]?.DeepClone()
+            }).ToArray();
+            var next = start + page.Length;
+            var last = next >= PersonalModels.Count;
+            return new JsonObject { ["models"] = new JsonArray(page), ["nextToken"] = last ? null : next.ToString(), ["isLast"] = last };
+        }
         private JsonObject HypercubeItem(string id) => J.Objs(Models).FirstOrDefault(m => J.Str(m["id"]) == id);
         private JsonObject PersonalItem(string id) => J.Objs(PersonalModels).FirstOrDefault(m => J.Str(m["id"]) == id);
 

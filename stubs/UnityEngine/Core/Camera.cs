@@ -1,5 +1,6 @@
 // Stand-in for Unity's Camera (engine stand-in, stubs/UnityEngine): nothing is drawn, but the projections
-// between world, viewport and screen are real (perspective and orthographic, looking down local +Z).
+// between world, viewport and screen are real (perspective and orthographic, looking down local +Z); a
+// target texture only sets the pixel size the camera works in.
 using System.Linq;
 
 namespace UnityEngine

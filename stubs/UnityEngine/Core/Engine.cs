@@ -1,6 +1,7 @@
 // The engine stand-in's frame loop (stubs/UnityEngine), standing in for Unity's player loop: it keeps the
 // live objects, calls the MonoBehaviour messages in Unity's order, runs coroutines and Invoke timers,
-// advances the simulated clock by a fixed 1/60 s a frame, loads scene views and destroys at frame end.
+// advances the simulated clock by a fixed 1/60 s a frame, steps rigidbodies after FixedUpdate, loads scene
+// views and destroys at frame end.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's GameObject (engine stand-in, stubs/UnityEngine): components, active state,
-// tags, scene membership and the static finders.
+// tags, scene membership, SendMessage and the static finders.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,6 @@
-// Stand-in for Unity's Time, Application, Screen, SystemInfo and Debug (engine stand-in, stubs/UnityEngine).
-// Time is simulated (a fixed 1/60 s a frame, scaled by timeScale); the device reports a plain phone;
+// Stand-in for Unity's Time, Application, Screen, SystemInfo, Handheld and Debug (engine stand-in, stubs/UnityEngine).
+// Time is simulated (a fixed 1/60 s a frame, scaled by timeScale); the device reports a plain phone (with a
+// fixed advertising id, tracking off);
 // Debug writes to standard output (logs, warnings) and standard error (errors, exceptions).
 using System;
 using System.IO;

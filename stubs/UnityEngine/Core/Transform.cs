@@ -1,5 +1,6 @@
 // Stand-in for Unity's Transform and RectTransform (engine stand-in, stubs/UnityEngine): the hierarchy,
-// local and world position, rotation and scale, and a plain anchored rectangle for UI objects.
+// local and world position, rotation and scale, and a plain anchored rectangle for UI objects (which keeps
+// its anchored position, so it follows its anchors when its parent is resized, as in Unity).
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,6 +1,6 @@
 /*
- * The player's own models: saving a new one (the server gives its id; it joins the inventory),
- * saving an edit (the server gives the new version), renaming and removing one.
+ * The player's own models: saving a new one (the server gives its id; the free mode puts it in
+ * the inventory), saving an edit (the server gives the new version), renaming and removing one.
  */
 using Game.Facades;
 using Game.GameData;
@@ -27,12 +27,6 @@ namespace Game.Api.FreeMode
         protected override string MapResponse(JSONNode response)
         {
             return response["id"].Value;
-        }
-
-        protected override void PostProcess(string modelId)
-        {
-            InventoryFacade.Instance.AddItem(new PersonalInventoryItem(modelId, 1, blueprint.DisplayName, 1), true);
-            playerFacade.IncrementPersonalModelsCount();
         }
     }
 
