@@ -39,10 +39,40 @@ namespace Game.Tests
             StartGame();
         }
 
+        /// <summary>Runs frames until the condition holds, for at most ten seconds of game time.</summary>
+        protected static void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 600 && !done(); i++) Engine.Frame();
+            Assert.True(done());
+        }
+
         public virtual void Dispose()
         {
             Engine.Reset();
             if (Directory.Exists(data)) Directory.Delete(data, true);
+        }
+    }
+
+    /// <summary>A test with the server stand-in running in-process on a free port, which the local properties name.</summary>
+    public abstract class ServedGameTest : GameTest
+    {
+        readonly GameServer.Server server;
+
+        protected ServedGameTest()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), $"server.url=http://127.0.0.1:{port}/\nprofile=Local\n");
+            server = GameServer.Server.Start(port);
+        }
+
+        public override void Dispose()
+        {
+            server.Stop();
+            base.Dispose();
         }
     }
 }

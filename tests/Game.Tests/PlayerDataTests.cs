@@ -15,41 +15,14 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The player's data through the game's real commands, against the server stand-in.</summary>
-    public class PlayerDataTests : GameTest
+    public class PlayerDataTests : ServedGameTest
     {
-        readonly GameServer.Server server;
-
         public PlayerDataTests()
         {
-            var port = FreePort();
-            Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), $"server.url=http://127.0.0.1:{port}/\nprofile=Local\n");
-            server = GameServer.Server.Start(port);
             StartGame();
         }
 
-        public override void Dispose()
-        {
-            server.Stop();
-            base.Dispose();
-        }
-
-        static int FreePort()
-        {
-            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
         static ICommandsManager Commands => GameInstances.commandsManager;
-
-        static void RunUntil(Func<bool> done)
-        {
-            for (int i = 0; i < 600 && !done(); i++) Engine.Frame();
-            Assert.True(done());
-        }
 
         static void SignUpAndLoad()
         {

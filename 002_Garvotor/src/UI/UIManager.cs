@@ -359,6 +359,17 @@ namespace Garvotor.UI
             backKeyCloseEnabled = enabled;
         }
 
+        private void Start()
+        {
+            // A screen that the scene holds in the container (the company splash) is shown at start.
+            foreach (var screen in screensContainer.GetComponentsInChildren<UIScreen>())
+            {
+                screens[screen.name] = screen;
+                screen.Name = screen.name;
+                ShowScreen(screen.name);
+            }
+        }
+
         private void Update()
         {
             if (!backKeyCloseEnabled || !Input.GetKeyDown(KeyCode.Escape))

@@ -1,7 +1,8 @@
 /*
  * Base for the one live instance of a component. Instance finds it in the loaded scenes, also when
  * it is a subclass (MyNotificationsManager answers for NotificationsManager), and reads as null
- * once it is destroyed. Initialize runs once, on Awake or on the first Instance read, whichever
+ * once it is destroyed; an instance registers itself on Awake, so it is still found once its object is
+ * deactivated. Initialize runs once, on Awake or on the first Instance read, whichever
  * comes first.
  */
 using UnityEngine;
@@ -34,6 +35,11 @@ namespace Garvotor.Utils
 
         protected virtual void Awake()
         {
+            if (instance == null)
+            {
+                instance = this as T;
+            }
+
             EnsureInitialized();
         }
 

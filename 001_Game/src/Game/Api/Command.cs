@@ -1,7 +1,7 @@
 /*
  * One change or question sent to the game's server. Execute validates it against the local model
  * (a rejection reaches the caller's validation callback and no request is sent), applies the
- * change locally (PreProcess), then sends the request through its request handler, which decides
+ * change locally (PreProcess) before the callback hears it passed, then sends the request through its request handler, which decides
  * what a failure means (retry, abort, ignore). The answer's effects are applied to the model, the
  * answer is mapped and post-processed, and the result completes. While a command that
  * WaitForResponse is in flight, the wait blocker covers the screen.
@@ -87,6 +87,11 @@ namespace Game.Api
             executionTime = clock.Now();
             var result = new AsyncResult<T>();
             var validation = Validate();
+            if (validation.Success)
+            {
+                PreProcess();
+            }
+
             if (onValidation != null)
             {
                 onValidation(validation);
@@ -98,7 +103,6 @@ namespace Game.Api
                 return result;
             }
 
-            PreProcess();
             GameInstances.coroutineRunner.StartCoroutine(Send(result));
             return result;
         }
