@@ -55,8 +55,9 @@ static class Program
             {
                 var target = Find(arg);
                 var clicked = Pointer.Click(target);
-                if (clicked == null) Console.WriteLine("player: the click on " + arg + " reached nothing that takes clicks");
-                else if (!clicked.transform.IsChildOf(target.transform) && !target.transform.IsChildOf(clicked.transform))
+                // A receiver destroyed by its own click (a button that closed its screen) still took it.
+                if ((object)clicked == null) Console.WriteLine("player: the click on " + arg + " reached nothing that takes clicks");
+                else if (clicked != null && !clicked.transform.IsChildOf(target.transform) && !target.transform.IsChildOf(clicked.transform))
                     Console.WriteLine("player: the click on " + arg + " reached " + clicked.name);
                 break;
             }

@@ -40,7 +40,7 @@ namespace Game.Tests
             Assert.True(Player.Instance.IsInitialized);
             Assert.Equal(200, WalletFacade.Instance.GetSoftCurrency());
             Assert.Equal(3, InventoryFacade.Instance.GetInventoryItemsQuantity());
-            Assert.Equal(StageState.Activated, MapFacade.Instance.GetStage("stage-1-1").State);
+            Assert.Equal(StageState.Activated, MapFacade.Instance.GetStage("island1-stage1").State);
             Assert.True(BaseFacade.Instance.GetSpot("spot-1b-2").IsLocked);
         }
 
@@ -49,9 +49,9 @@ namespace Game.Tests
         {
             SignUpAndLoad();
             Validation answer = null;
-            Commands.ActivateStage("stage-1-2", v => answer = v);
+            Commands.ActivateStage("island1-stage2", v => answer = v);
             Assert.Equal(RejectCause.CantAfford, answer.Cause);
-            Assert.Equal(StageState.Deactivated, MapFacade.Instance.GetStage("stage-1-2").State);
+            Assert.Equal(StageState.Deactivated, MapFacade.Instance.GetStage("island1-stage2").State);
 
             string error = null;
             Commands.SignUpGuest(c => { }, (code, message) => error = code);
@@ -61,7 +61,7 @@ namespace Game.Tests
             var reloaded = false;
             Commands.GetPlayerState(s => reloaded = true);
             RunUntil(() => reloaded);
-            Assert.Equal(StageState.Deactivated, MapFacade.Instance.GetStage("stage-1-2").State);
+            Assert.Equal(StageState.Deactivated, MapFacade.Instance.GetStage("island1-stage2").State);
         }
 
         [Fact]

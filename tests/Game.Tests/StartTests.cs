@@ -3,6 +3,7 @@ using Game.UI;
 using Garvotor.UI;
 using Garvotor.Utils;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests
@@ -10,7 +11,15 @@ namespace Game.Tests
     /// <summary>The game's own start, from the first scene to the base screen, against the server stand-in.</summary>
     public class StartTests : ServedGameTest
     {
+        const string Dock = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/Dock/";
+
         static UIManager UI => MonoBehaviourSingleton<UIManager>.Instance;
+
+        static void RunUntilBase()
+        {
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && UI.GetVisibleScreen().Name == MainScreen.SCREEN_NAME);
+            RunUntil(() => GameObject.Find("BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/Patch_a/Spot_1/SpotView(Clone)") != null);
+        }
 
         [Fact]
         public void TheStartShowsTheSplashesThenTheBaseWithTheServersPlayer()
@@ -25,14 +34,39 @@ namespace Game.Tests
             {
                 var loading = GameLogic.Instance.GetGameStateLoading();
                 if (loading != null) progress.Add(loading.Loader.Progress);
-                return GameLogic.Instance.State == GameState.BaseBuilding && UI.GetVisibleScreen().Name == MainScreen.SCREEN_NAME;
+                return loading == null;
             });
             Assert.Contains(progress, p => p > 0 && p < 1);
-            RunUntil(() => GameObject.Find("BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/Patch_a/Spot_1/SpotView(Clone)") != null);
+
+            RunUntilBase();
             var hud = UI.GetVisibleScreen().GetComponentInChildren<UserUI>();
             RunUntil(() => hud.UserNameTxt.text != "");
             Assert.Equal(new[] { "Guest", "1", "0/100", "200", "20" },
                 new[] { hud.UserNameTxt.text, hud.LvlTxt.text, hud.LvlProgressTxt.text, hud.ScTxt.text, hud.HcTxt.text });
+        }
+
+        [Fact]
+        public void TheDockGoesToTheMapAndBackThroughTheLoaderAndTheBackKeyQuits()
+        {
+            StartGame();
+            RunUntilBase();
+
+            Pointer.Click(GameObject.Find(Dock + "MapButton"));
+            Assert.Equal("LoaderScreen", UI.GetVisibleScreen().Name);
+            RunUntil(() => GameLogic.Instance.State == GameState.Main && UI.GetVisibleScreen().Name == MainScreen.SCREEN_NAME);
+            RunUntil(() => GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)") != null && GameObject.Find("BaseBuildingMap") == null);
+
+            Pointer.Click(GameObject.Find(Dock + "BaseButton"));
+            RunUntilBase();
+
+            Device.Next(new Touch[0], KeyCode.Escape);
+            Engine.Frame();
+            var popup = UI.GetActivePopups()[0];
+            Assert.Equal("ConfirmationPopup", popup.Name);
+            Assert.False(Engine.QuitRequested);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(popup.transform.Find("OkButton").gameObject);
+            RunUntil(() => Engine.QuitRequested);
         }
     }
 }

@@ -72,7 +72,11 @@ namespace Garvotor.UI
 
         public UIScreen ShowScreen(string name, UIBaseParameters parameters = null, UIScreenShowMode mode = UIScreenShowMode.HIDE_PREVIOUS)
         {
-            var screen = GetScreen(name);
+            return Show(GetScreen(name), parameters, mode);
+        }
+
+        private UIScreen Show(UIScreen screen, UIBaseParameters parameters, UIScreenShowMode mode)
+        {
             if (screen == null)
             {
                 return null;
@@ -116,12 +120,18 @@ namespace Garvotor.UI
             return screen;
         }
 
+        /// <summary>
+        /// Each show loads a fresh screen from its prefab (its OnInit builds it anew); one of that name
+        /// still up is replaced.
+        /// </summary>
         private UIScreen GetScreen(string name)
         {
             UIScreen screen;
             if (screens.TryGetValue(name, out screen) && screen != null)
             {
-                return screen;
+                openScreens.Remove(screen);
+                overlays.Remove(screen);
+                Destroy(screen.gameObject);
             }
 
             screen = Create<UIScreen>(ScreensPath + name, screensContainer);
@@ -272,7 +282,7 @@ namespace Garvotor.UI
         #endregion
 
         /// <summary>
-        /// Called by a view when it has closed: a screen is hidden and kept, a popup is removed with
+        /// Called by a view when it has closed: a screen is destroyed (the next show loads it afresh), a popup is removed with
         /// its blocker, the popup it hid comes back, and queued popups open when their turn comes.
         /// </summary>
         internal void OnViewClosed(UIBase view)
@@ -282,7 +292,8 @@ namespace Garvotor.UI
             {
                 openScreens.Remove(screen);
                 overlays.Remove(screen);
-                screen.gameObject.SetActive(false);
+                screens.Remove(screen.Name);
+                Destroy(screen.gameObject);
                 return;
             }
 
@@ -366,7 +377,7 @@ namespace Garvotor.UI
             {
                 screens[screen.name] = screen;
                 screen.Name = screen.name;
-                ShowScreen(screen.name);
+                Show(screen, null, UIScreenShowMode.HIDE_PREVIOUS);
             }
         }
 
