@@ -11,7 +11,8 @@ namespace Game.Tests
     /// <summary>The game's own start, from the first scene to the base screen, against the server stand-in.</summary>
     public class StartTests : ServedGameTest
     {
-        const string Dock = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/Dock/";
+        const string MapTab = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/";
+        const string Dock = MapTab + "Dock/";
 
         static UIManager UI => MonoBehaviourSingleton<UIManager>.Instance;
 
@@ -46,6 +47,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RestartingTheAppSignsInAgainAndReturnsToTheBase()
+        {
+            StartGame();
+            RunUntilBase();
+            var user = Game.Facades.PlayerFacade.Instance.GetUserId();
+
+            GameLogic.Instance.RestartApp();
+            Assert.Equal(GameState.Loading, GameLogic.Instance.State);
+            RunUntil(() => UI.GetVisibleScreen().Name == GameSplashScreen.SCREEN_NAME);
+            RunUntilBase();
+            Assert.Equal(user, Game.Facades.PlayerFacade.Instance.GetUserId());
+            RunUntil(() => UI.GetVisibleScreen().GetComponentInChildren<UserUI>().ScTxt.text == "200");
+        }
+
+        [Fact]
         public void TheDockGoesToTheMapAndBackThroughTheLoaderAndTheBackKeyQuits()
         {
             StartGame();
@@ -67,6 +83,23 @@ namespace Game.Tests
             Engine.RunSeconds(0.5f);
             Pointer.Click(popup.transform.Find("OkButton").gameObject);
             RunUntil(() => Engine.QuitRequested);
+        }
+    
+        [Fact]
+        public void ChoosingALanguageInTheSettingsPopupRerendersItsLabels()
+        {
+            StartGame();
+            RunUntilBase();
+            Pointer.Click(GameObject.Find(MapTab + "MenuButton"));
+            Engine.RunSeconds(0.5f);
+            const string Popup = "UI/Canvas/Popups/SettingsPopup/";
+            Assert.Equal("OK", GameObject.Find(Popup + "CloseButton/Label").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            Pointer.Click(GameObject.Find(Popup + "Languages"));
+            Pointer.Click(GameObject.Find(Popup + "Languages/Dropdown List/Item 1: Español"));
+            Engine.Frame();
+            Assert.Equal("Aceptar", GameObject.Find(Popup + "CloseButton/Label").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("Español", GameObject.Find(Popup + "Languages/Label").GetComponent<TMPro.TextMeshProUGUI>().text);
         }
     }
 }

@@ -559,10 +559,32 @@ namespace TMPro
             RefreshShownValue();
         }
 
-        /// <summary>Opens the list (nothing is shown; choose through value).</summary>
-        public void Show() => expanded = IsInteractable();
+        /// <summary>Opens the list: a "Dropdown List" child with a button per option ("Item i: text"); a click on one chooses it and closes the list.</summary>
+        public void Show()
+        {
+            if (expanded || !IsInteractable()) return;
+            expanded = true;
+            var list = new GameObject("Dropdown List", typeof(RectTransform));
+            list.transform.SetParent(transform, false);
+            for (int i = 0; i < options.Count; i++)
+            {
+                var index = i;
+                var item = new GameObject("Item " + i + ": " + options[i].text, typeof(RectTransform));
+                item.transform.SetParent(list.transform, false);
+                var rect = (RectTransform)item.transform;
+                rect.sizeDelta = new Vector2(400, 80);
+                rect.anchoredPosition = new Vector2(0, -80 * (i + 1));
+                item.AddComponent<Image>();
+                item.AddComponent<Button>().onClick.AddListener(() => { value = index; Hide(); });
+            }
+        }
 
-        public void Hide() => expanded = false;
+        public void Hide()
+        {
+            expanded = false;
+            var list = transform.Find("Dropdown List");
+            if (list != null) Destroy(list.gameObject);
+        }
 
         protected override void Start()
         {
