@@ -115,5 +115,21 @@ namespace Game.Tests
             Assert.Equal(level.Xp, PlayerFacade.Instance.GetUserXp());
             Assert.Equal(level.Level > 1 ? 1 : 0, levelUps);
         }
+
+        [Fact]
+        public void AFetchedBlueprintIsCachedOnDiskAndReadFromThereNextTime()
+        {
+            SignUpAndLoad();
+            var blueprints = Garvotor.Utils.MonoBehaviourSingleton<Game.Blueprints.BlueprintsManager>.Instance;
+            var first = blueprints.GetBlueprints(new List<string> { "bp_cube" });
+            RunUntil(() => first.IsDone);
+            Assert.Equal("Cube", first.Data[0].DisplayName);
+
+            var cached = Path.Combine(Application.persistentDataPath, "cache", "bp_cube.json");
+            File.WriteAllText(cached, File.ReadAllText(cached).Replace("\"Cube\"", "\"Cached cube\""));
+            var second = blueprints.GetBlueprints(new List<string> { "bp_cube", "bp_tower" });
+            RunUntil(() => second.IsDone);
+            Assert.Equal(new[] { "Cached cube", "Tower" }, second.Data.Select(b => b.DisplayName));
+        }
     }
 }
