@@ -1,7 +1,7 @@
 /*
  * How a popup answered, how a popup or screen is shown, and how a popup animates and can be swiped
  * away. Spellings that mean the same answer share one value: the ok button's Ok is what callers
- * test as OK, Yes, RIGHT, ACCEPTED or LeftButton, and Cancel (the close button, the swipe, and a
+ * test as OK, Yes, RIGHT, ACCEPTED or LeftButton (and a tooltip's confirm, ACTION), and Cancel (the close button, the swipe, and a
  * popup closed without an answer) is CANCEL.
  */
 namespace Garvotor.UI
@@ -16,11 +16,11 @@ namespace Garvotor.UI
         RIGHT = Ok,
         ACCEPTED = Ok,
         LeftButton = Ok,
+        ACTION = Ok,
         No,
         CANCEL_POPUP,
         CLOSE,
-        PREMIUM,
-        ACTION
+        PREMIUM
     }
 
     /// <summary>
