@@ -348,7 +348,7 @@ namespace UnityEngine.EventSystems
             ((RectTransform)t).GetWorldCorners(corners);
             float xMin = Mathf.Min(corners[0].x, corners[2].x), xMax = Mathf.Max(corners[0].x, corners[2].x);
             float yMin = Mathf.Min(corners[0].y, corners[2].y), yMax = Mathf.Max(corners[0].y, corners[2].y);
-            return screenPoint.x >= xMin && screenPoint.x <= xMax && screenPoint.y >= yMin && screenPoint.y <= yMax;
+            return xMax > xMin && yMax > yMin && screenPoint.x >= xMin && screenPoint.x <= xMax && screenPoint.y >= yMin && screenPoint.y <= yMax;
         }
 
         static IEnumerable<Graphic> DrawOrder(Transform t, Vector2 screenPoint, Vector3[] corners)
