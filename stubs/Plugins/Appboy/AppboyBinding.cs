@@ -1,29 +1,36 @@
 // Stand-in for the Appboy (Braze) SDK (stubs/Plugins/Appboy): it logs the user, attributes, events and
-// purchases it is given; the news feed it answers with holds the cards set in StandInFeed (none unless
-// set), delivered to FeedUpdated when a refresh is requested, as the SDK's feed listener would be.
+// purchases it is given; a news feed refresh reads the cards of NewsFeed.json beside this file and hands
+// them to FeedUpdated, as the SDK's feed listener would, with card images on CardImageHost and the cards
+// the user has seen (impressions, kept per user in PlayerPrefs) marked viewed.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
 using Appboy.Models;
 using Appboy.Models.Cards;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace Appboy
 {
     public static class AppboyBinding
     {
-        static readonly List<Card> standInFeed = new List<Card>();
+        const string ViewedKey = "Appboy.ViewedCards.";
+        static string userId = "";
 
         /// <summary>Raised with the whole news feed after RequestFeedRefresh.</summary>
         public static event Action<Feed> FeedUpdated;
 
-        /// <summary>The cards the stand-in service has for this user (empty: no campaign is running).</summary>
-        public static List<Card> StandInFeed
+        /// <summary>The data file the feed is read from (stubs/Plugins/Appboy/NewsFeed.json of the project).</summary>
+        public static string FeedFile
         {
-            get { return standInFeed; }
+            get { return Path.GetFullPath(Path.Combine(Engine.ResourcesRoot, "..", "..", "stubs", "Plugins", "Appboy", "NewsFeed.json")); }
         }
 
         public static void ChangeUser(string userId)
         {
+            AppboyBinding.userId = userId ?? "";
             Debug.Log("Appboy: change user " + userId);
         }
 
@@ -65,7 +72,7 @@ namespace Appboy
 
         public static void RequestFeedRefresh()
         {
-            var feed = new Feed(new List<Card>(standInFeed));
+            var feed = new Feed(ReadFeed());
             Debug.Log("Appboy: news feed refreshed, " + feed.Cards.Count + " cards");
             if (FeedUpdated != null)
             {
@@ -81,16 +88,61 @@ namespace Appboy
         public static void LogFeedCardImpression(string cardId)
         {
             Debug.Log("Appboy: card impression " + cardId);
-            Card card = standInFeed.Find(c => c.ID == cardId);
-            if (card != null)
+            var viewed = ViewedCards();
+            if (!viewed.Contains(cardId))
             {
-                card.Viewed = true;
+                viewed.Add(cardId);
+                PlayerPrefs.SetString(ViewedKey + userId, string.Join(",", viewed));
+                PlayerPrefs.Save();
             }
         }
 
         public static void LogFeedCardClick(string cardId)
         {
             Debug.Log("Appboy: card click " + cardId);
+        }
+
+        static List<string> ViewedCards()
+        {
+            return PlayerPrefs.GetString(ViewedKey + userId, "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+        }
+
+        /// <summary>The cards of the data file (none when it is missing), with this user's seen ones marked viewed.</summary>
+        static List<Card> ReadFeed()
+        {
+            var cards = new List<Card>();
+            if (!File.Exists(FeedFile))
+            {
+                return cards;
+            }
+            var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
+            var viewed = ViewedCards();
+            using (var doc = JsonDocument.Parse(File.ReadAllText(FeedFile), options))
+            {
+                foreach (var c in doc.RootElement.GetProperty("cards").EnumerateArray())
+                {
+                    var id = c.GetProperty("id").GetString();
+                    cards.Add(new Card
+                    {
+                        ID = id,
+                        Type = (CardType)Enum.Parse(typeof(CardType), c.GetProperty("type").GetString()),
+                        Title = Text(c, "title"),
+                        Description = Text(c, "description"),
+                        ImageUrl = Text(c, "image") == null ? null : CardImageHost.UrlFor(Text(c, "image")),
+                        Url = Text(c, "url"),
+                        Created = DateTimeOffset.UtcNow.AddDays(-c.GetProperty("daysOld").GetInt32()).ToUnixTimeSeconds(),
+                        Viewed = viewed.Contains(id),
+                        Extras = new Dictionary<string, string>()
+                    });
+                }
+            }
+            return cards;
+        }
+
+        static string Text(JsonElement card, string name)
+        {
+            JsonElement value;
+            return card.TryGetProperty(name, out value) ? value.GetString() : null;
         }
 
         static void LogAttribute(string key, object value)
