@@ -25,19 +25,29 @@ namespace GameServer
         private readonly object gate = new object();
         private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-        private Server(int port)
+        private readonly string stateFile;
+
+        private Server(int port, string stateFile)
         {
             Port = port;
+            this.stateFile = stateFile;
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             AddRoutes();
+            if (stateFile == null || !File.Exists(stateFile)) return;
+            var saved = JsonNode.Parse(File.ReadAllText(stateFile));
+            foreach (var user in (JsonArray)saved["users"]) users[J.Str(user["id"])] = User.Load(data, rng, (JsonObject)user);
+            foreach (var link in (JsonObject)saved["socialLinks"]) socialLinks[link.Key] = J.Str(link.Value);
         }
 
         public int Port { get; }
 
-        /// <summary>Starts listening on http://127.0.0.1:{port}/ and returns; requests are served in the background.</summary>
-        public static Server Start(int port)
+        /// <summary>
+        /// Starts listening on http://127.0.0.1:{port}/ and returns; requests are served in the background.
+        /// With a state file, the users are read from it and written to it after each request, so they outlive the server.
+        /// </summary>
+        public static Server Start(int port, string stateFile = null)
         {
-            var server = new Server(port);
+            var server = new Server(port, stateFile);
             server.listener.Start();
             Task.Run(server.Loop);
             return server;
@@ -203,6 +213,16 @@ namespace GameServer
 
         // ---- HTTP ----
 
+        private void Save()
+        {
+            var saved = new JsonObject
+            {
+                ["users"] = new JsonArray(users.Values.Select(u => (JsonNode)u.Save()).ToArray()),
+                ["socialLinks"] = new JsonObject(socialLinks.Select(l => KeyValuePair.Create(l.Key, (JsonNode)l.Value))),
+            };
+            File.WriteAllText(stateFile, saved.ToJsonString());
+        }
+
         private void Handle(HttpListenerContext context)
         {
             var request = context.Request;
@@ -217,6 +237,7 @@ namespace GameServer
                 lock (gate)
                 {
                     result = Dispatch(request.HttpMethod, parts, body, request.QueryString, now, request.Headers["Authorization"]) ?? new JsonObject();
+                    if (stateFile != null) Save();
                 }
             }
             catch (ApiError e)

@@ -140,6 +140,28 @@ namespace GameServer
 
         public string Id { get; }
         public string Token { get; }
+
+        /// <summary>What outlives a restart of the server: the state, own models and devices.</summary>
+        public JsonObject Save() => new JsonObject
+        {
+            ["id"] = Id, ["token"] = Token, ["state"] = S.DeepClone(), ["devices"] = Devices.DeepClone(),
+            ["blueprints"] = new JsonObject(Blueprints.Select(b => KeyValuePair.Create(b.Key, (JsonNode)b.Value.DeepClone()))),
+            ["blueprintSeq"] = blueprintSeq, ["challengeSeq"] = challengeSeq,
+        };
+
+        public static User Load(GameData data, Random rng, JsonObject saved)
+        {
+            var user = new User(data, rng, J.Str(saved["id"]), J.Str(saved["token"]), 0)
+            {
+                S = (JsonObject)saved["state"].DeepClone(),
+                blueprintSeq = J.Int(saved["blueprintSeq"]),
+                challengeSeq = J.Int(saved["challengeSeq"]),
+            };
+            foreach (var pair in (JsonObject)saved["blueprints"]) user.Blueprints[pair.Key] = (JsonObject)pair.Value.DeepClone();
+            foreach (var device in (JsonArray)saved["devices"]) user.Devices.Add(device.DeepClone());
+            return user;
+        }
+
         public JsonObject S { get; private set; }
         public Dictionary<string, JsonObject> Blueprints { get; } = new Dictionary<string, JsonObject>();
         public JsonObject Challenge { get; private set; }

@@ -19,14 +19,17 @@ static class Program
     static int Main(string[] args)
     {
         string data = ".player-data", scene = "Boot";
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        for (int i = 0; i + 1 < args.Length; i++)
         {
-            if (args[i] == "--data") data = args[i + 1];
-            else if (args[i] == "--scene") scene = args[i + 1];
+            if (args[i] == "--data") data = args[++i];
+            else if (args[i] == "--scene") scene = args[++i];
         }
         Console.OutputEncoding = Encoding.UTF8;
         Application.persistentDataPath = Path.GetFullPath(data);
-        using var server = args.Contains("--no-server") ? null : GameServer.Server.Start(new Uri(Game.Settings.GameSettings.ServerUrl).Port);
+        Directory.CreateDirectory(Application.persistentDataPath);
+        // The server's users are kept beside the device's storage, so the next start finds the player's account.
+        using var server = args.Contains("--no-server") ? null
+            : GameServer.Server.Start(new Uri(Game.Settings.GameSettings.ServerUrl).Port, Path.Combine(Application.persistentDataPath, "server-state.json"));
         SceneManager.LoadScene(scene);
         Engine.RunFrames(2);
 
