@@ -1,6 +1,6 @@
 /*
  * The settings popup that the menu buttons open: its languages dropdown shows the current
- * language and, when another is chosen, switches the game to it.
+ * language (the dropdown's view hands a choice to LanguagesDropdown.OnValueChanged).
  */
 using Garvotor.UI;
 
@@ -13,7 +13,6 @@ namespace Game.UI
         protected override void OnPopupInit(UIPopupParameters parameters)
         {
             Languages.Initialize();
-            Languages.Dropdown.onValueChanged.AddListener(value => Languages.OnValueChanged());
         }
     }
 }
