@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using Game.Api;
 using Game.Api.Accounts;
 using Game.Facades;
@@ -54,6 +55,17 @@ namespace Game.Tests
             GameInstances.adController.PlayAd(() => ends.Add("failed"), () => ends.Add("finished"), "HypercubeTrie");
             Engine.RunSeconds(3);
             Assert.Equal(new[] { "finished" }, ends);
+        }
+
+        [Fact]
+        public void WithoutTheAdNetworksKeyARewardedVideoFails()
+        {
+            File.AppendAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "ironSource.appKey=\n");
+            StartToBase();
+            var ends = new List<string>();
+            GameInstances.adController.PlayAd(() => ends.Add("failed"), () => ends.Add("finished"), "HypercubeTrie");
+            Engine.RunSeconds(3);
+            Assert.Equal(new[] { "failed" }, ends);
         }
 
         [Fact]

@@ -67,7 +67,13 @@ public class IronSource
     const string StandInRewardName = "Virtual Item";
     const int StandInRewardAmount = 1;
 
-    static readonly IronSource agent = new IronSource();
+    static IronSource agent = new IronSource();
+
+    static IronSource()
+    {
+        // A fresh start of the engine is a fresh process for the SDK.
+        UnityEngine.StandIn.Engine.Resetting += () => agent = new IronSource();
+    }
 
     bool initialized;
     bool rewardedVideo;

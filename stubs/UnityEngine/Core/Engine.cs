@@ -414,9 +414,13 @@ namespace UnityEngine.StandIn
             Broadcast("OnApplicationFocus", b => b.awoken, !paused);
         }
 
+        /// <summary>Raised by Reset, for stand-ins that keep process-wide state (an SDK's agent) to start afresh too.</summary>
+        public static event Action Resetting;
+
         /// <summary>Destroys every object and clears the clock, input and scenes: a fresh start (tests use it).</summary>
         public static void Reset()
         {
+            Resetting?.Invoke();
             foreach (var go in objects.Where(g => g.transform.parent == null).ToArray()) DestroyNow(go);
             objects.Clear();
             behaviours.Clear();
