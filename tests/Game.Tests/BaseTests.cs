@@ -1,3 +1,4 @@
+using Game.Base;
 using Game.Facades;
 using Game.Logic;
 using Game.UI;
@@ -13,6 +14,7 @@ namespace Game.Tests
     public class BaseTests : ServedGameTest
     {
         const string Lot1 = "BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/";
+        const string InventoryCell = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabInventory(Clone)/Tabs/Slide/InventoryTabHypercube(Clone)/Scroll/Content/InventoryItemcommon(Clone)";
 
         public BaseTests()
         {
@@ -21,6 +23,18 @@ namespace Game.Tests
         }
 
         static string Text(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
+
+        /// <summary>Taps the idle spot, chooses the first inventory model and taps the spot again; waits until the model shows on it.</summary>
+        static void PlaceFirstModelOn(GameObject spot)
+        {
+            Pointer.Press(Pointer.ScreenPoint(spot));
+            RunUntil(() => GameObject.Find(InventoryCell) != null);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find(InventoryCell));
+            Engine.RunSeconds(0.5f);
+            Pointer.Press(Pointer.ScreenPoint(spot));
+            RunUntil(() => spot.transform.Find("modelParent/model").GetComponent<SpriteRenderer>().sprite != null);
+        }
 
         [Fact]
         public void EachLotOfTheBaseShowsTheUnlockedOneOpensWithItsFreePatchAndALockedOneShowsItsLevel()
@@ -43,6 +57,34 @@ namespace Game.Tests
             Pointer.Click(GameObject.Find("UI/Canvas/Popups/PopupToolTipUnlock/BuyButton"));
             RunUntil(() => GameObject.Find(Lot1 + "Patch_b/Spot_1/SpotView(Clone)") != null);
             Assert.Equal(5, WalletFacade.Instance.GetHardCurrency());
+        }
+
+        [Fact]
+        public void TappingAnIdleSpotOpensTheInventoryAndTheChosenModelIsPlacedThereAndProduces()
+        {
+            int models = InventoryFacade.Instance.GetInventoryItemsQuantity();
+            PlaceFirstModelOn(GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)"));
+            Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            Assert.Equal(models - 1, InventoryFacade.Instance.GetInventoryItemsQuantity());
+        }
+
+        [Fact]
+        public void TheProductionIndicatorFillsByTheClockAndTappingTheReadySpotCollectsItsCoins()
+        {
+            var spot = GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)");
+            PlaceFirstModelOn(spot);
+            var status = GameObject.Find("UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/ProductionStatusContainer/ProductionStatus(Clone)").GetComponent<BaseSpotProductionStatusController>();
+            int coins = WalletFacade.Instance.GetSoftCurrency();
+
+            Engine.RunSeconds(15f); // the first collect of this spot takes its tutorial time, 30 s
+            Assert.InRange(status.Spinner.fillAmount, 0.4f, 0.6f);
+            Engine.RunSeconds(15f);
+            Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsReady);
+            Assert.Equal("Completed", status.ProductionStatusAnimator.CurrentState);
+
+            Pointer.Press(Pointer.ScreenPoint(spot));
+            RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == coins + 10);
+            Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
         }
     }
 }
