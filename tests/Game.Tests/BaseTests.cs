@@ -2,6 +2,7 @@ using Game.Base;
 using Game.Facades;
 using Game.Logic;
 using Game.UI;
+using Game.Utils;
 using Garvotor.UI;
 using Garvotor.Utils;
 using UnityEngine;
@@ -14,6 +15,7 @@ namespace Game.Tests
     public class BaseTests : ServedGameTest
     {
         const string Lot1 = "BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/";
+        const string MapTab = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/";
         const string InventoryCell = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabInventory(Clone)/Tabs/Slide/InventoryTabHypercube(Clone)/Scroll/Content/InventoryItemcommon(Clone)";
 
         public BaseTests()
@@ -85,6 +87,89 @@ namespace Game.Tests
             Pointer.Press(Pointer.ScreenPoint(spot));
             RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == coins + 10);
             Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+        }
+
+        [Fact]
+        public void TheTimeSkipperPlaysARewardedVideoThatMovesTheProducingSpotsAheadAndRegistersItsFirstUse()
+        {
+            PlaceFirstModelOn(GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)"));
+            Assert.False(BaseFacade.Instance.GetSpot("spot-1a-1").IsReady);
+            Assert.False(PlayerFacade.Instance.GetStats().HasEverTimeSkipped);
+
+            Pointer.Click(GameObject.Find(MapTab + "TimeSkipper"));
+            Engine.RunSeconds(0.5f);
+            Assert.Equal("Watch a video to move every producing model 30m ahead", Text("UI/Canvas/Popups/TimeSkipperPopup/Text"));
+
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/TimeSkipperPopup/WatchAdButton"));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/TimeSkipperPopup") == null);
+            Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsReady);
+            RunUntil(() => PlayerFacade.Instance.GetStats().HasEverTimeSkipped);
+        }
+
+        [Fact]
+        public void CollectAllShowsOnceTheTutorialIsDoneLightsUpWithReadySpotsCollectsThemAllAndGoesOff()
+        {
+            Assert.Null(GameObject.Find(MapTab + "CollectAll")); // a new user is still in the tutorial
+            GameInstances.commandsManager.SetPreference("taskTrigger-" + PlayerFacade.TutorialEndTrigger, "1"); // as the tutorial's end trigger counts itself
+            Engine.RunSeconds(1f);
+            Restart();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)") != null);
+
+            var collectAll = GameObject.Find(MapTab + "CollectAll");
+            var animator = collectAll.transform.Find("Anim").GetComponent<Animator>();
+            PlaceFirstModelOn(GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)"));
+            PlaceFirstModelOn(GameObject.Find(Lot1 + "Patch_a/Spot_2/SpotView(Clone)"));
+            Assert.NotEqual("CollectAllOnCubesLoop", animator.CurrentState);
+            int coins = WalletFacade.Instance.GetSoftCurrency();
+
+            Engine.RunSeconds(30f); // the first spot is ready: one is enough
+            Assert.Equal("CollectAllOnCubesLoop", animator.CurrentState);
+            Engine.RunSeconds(270f); // the second spot's model takes 5 min
+            Pointer.Click(collectAll);
+            RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == coins + 20);
+            Assert.False(BaseFacade.Instance.GetSpot("spot-1a-1").IsReady);
+            Assert.False(BaseFacade.Instance.GetSpot("spot-1a-2").IsReady);
+            Assert.Equal("CollectAllOff", animator.CurrentState);
+        }
+
+        [Fact]
+        public void AnUnboughtPatchShortOfGemsOffersTheShopAndALockedLotsPatchSendsToTheMapToLevelUp()
+        {
+            WalletFacade.Instance.UpdateHardCurrency(-10); // 10 gems left, the patch costs 15
+            Pointer.Press(Pointer.ScreenPoint(GameObject.Find(Lot1 + "Patch_b")));
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/PopupToolTipUnlock/BuyButton"));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/NoMoreCurrencyPopup") != null);
+            Assert.Equal("You don't have enough gems.", Text("UI/Canvas/Popups/NoMoreCurrencyPopup/Info"));
+            Assert.Null(GameObject.Find(Lot1 + "Patch_b/Spot_1/SpotView(Clone)"));
+            Assert.Equal(10, WalletFacade.Instance.GetHardCurrency());
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/NoMoreCurrencyPopup/CloseButton"));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/NoMoreCurrencyPopup") == null);
+
+            Pointer.Press(Pointer.ScreenPoint(GameObject.Find("BaseBuildingMap/Lot_2(Clone)/Lot_2View(Clone)/Patch_a")));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/LockedIslandInfoPopup") != null);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/LockedIslandInfoPopup/OkButton"));
+            RunUntil(() => GameLogic.Instance.State == GameState.Main);
+        }
+
+        [Fact]
+        public void AProducingSpotsOptionsRemoveItsModelBackToTheInventory()
+        {
+            var spot = GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)");
+            int models = InventoryFacade.Instance.GetInventoryItemsQuantity();
+            PlaceFirstModelOn(spot);
+            Engine.RunSeconds(1f);
+
+            Pointer.Press(Pointer.ScreenPoint(spot));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/PopupToolTipOptions/RemoveButton") != null);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/PopupToolTipOptions/RemoveButton"));
+            RunUntil(() => BaseFacade.Instance.GetSpot("spot-1a-1").IsIdle);
+            Assert.Equal(models, InventoryFacade.Instance.GetInventoryItemsQuantity());
+            Assert.Null(spot.transform.Find("modelParent/model").GetComponent<SpriteRenderer>().sprite);
+            Assert.True(PlayerFacade.Instance.GetStats().HasEverRemovedModel);
         }
     }
 }

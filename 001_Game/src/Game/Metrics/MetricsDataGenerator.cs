@@ -443,7 +443,7 @@ namespace Game.Metrics
 		public static Dictionary<string, object> DataForTimeSkipperClicked()
 		{
 			return new Dictionary<string, object> {
-				{"first_time", PlayerFacade.Instance.GetStats().HasEverTimeSkipped},
+				{"first_time", !PlayerFacade.Instance.GetStats().HasEverTimeSkipped},
 				{"stages_completed", MapFacade.Instance.GetCompletedStages()},
 				{"current_island", MapFacade.Instance.GetMaxIslandReached()},
 				{"coins_balance", WalletFacade.Instance.GetSoftCurrency()},
