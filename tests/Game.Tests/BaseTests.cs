@@ -155,11 +155,42 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AProducingSpotsOptionsRemoveItsModelBackToTheInventory()
+        public void AProducingSpotsOptionsReplaceItsModelAndRemoveItBackToTheInventory()
         {
             var spot = GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)");
             int models = InventoryFacade.Instance.GetInventoryItemsQuantity();
             PlaceFirstModelOn(spot);
+            Engine.RunSeconds(1f);
+
+            Pointer.Press(Pointer.ScreenPoint(spot));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/PopupToolTipOptions/ReplaceButton") != null);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/PopupToolTipOptions/ReplaceButton"));
+            RunUntil(() => GameObject.Find(InventoryCell) != null);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find(InventoryCell));
+            RunUntil(() => PlayerFacade.Instance.GetStats().HasEverReplacedModel);
+            Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            Assert.Equal(models - 1, InventoryFacade.Instance.GetInventoryItemsQuantity());
+            Engine.RunSeconds(1f);
+
+            // a model placed from the inventory's preview onto the producing spot replaces it once confirmed
+            Pointer.Click(GameObject.Find(MapTab + "Dock/InventoryButton"));
+            RunUntil(() => GameObject.Find(InventoryCell) != null);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find(InventoryCell));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/InventoryModelPreviewPopup/PlaceButton") != null);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/InventoryModelPreviewPopup/PlaceButton"));
+            Engine.RunSeconds(1f);
+            string placed = BaseFacade.Instance.GetSpot("spot-1a-1").BlueprintId;
+
+            Pointer.Press(Pointer.ScreenPoint(spot));
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton"));
+            RunUntil(() => BaseFacade.Instance.GetSpot("spot-1a-1").BlueprintId != placed);
+            Assert.Equal(models - 1, InventoryFacade.Instance.GetInventoryItemsQuantity());
             Engine.RunSeconds(1f);
 
             Pointer.Press(Pointer.ScreenPoint(spot));
