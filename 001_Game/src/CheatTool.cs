@@ -42,7 +42,7 @@ public class CheatTool
 		SkipCheckStates = true;
 		PlayRandoms = Game.Settings.LocalProperties.GetBool("cheat.playRandoms")==true;
 		PlayStages = Game.Settings.LocalProperties.GetBool("cheat.playStages")==true;
-		GameMode = GameModes.Normal;
+		GameMode = GameModes.NONE;
 	}
 
 	public static CheatTool Instance
@@ -93,7 +93,7 @@ public class CheatTool
 	public void CompleteStage(Stage stage, System.Action onSeCompleted)
 	{
 		Debug.Log("Cheat stage");
-		if (stage.State == StageState.Locked)
+		if (stage.State == StageState.Deactivated)
 			GameInstances.commandsManager.ActivateStage(stage.Id, null, null);
 		if (stage.State == StageState.Activated)
 		{

@@ -128,7 +128,8 @@ namespace GameServer
             Map("GET", "features", r => data.Features.DeepClone());
             Map("GET", "products", r => data.Products.DeepClone());
             Map("GET", "users/{u}/presets/{id}", r => r.U.PresetStatus(r["id"]));
-            Map("PUT", "users/{u}/presets/{id}", r => { r.U.ApplyPreset(r["id"], r.Now); return Credentials(r.U); });
+            // A preset is chosen before any sign-up: it makes a new user, prepared by the recipe.
+            Map("PUT", "presets/{id}", r => { var user = NewUser(r.Now); user.ApplyPreset(r["id"], r.Now); return Credentials(user); });
             Map("POST", "users/{u}/cheats/addFunds", r => r.U.AddFundsCheat(r.Body));
             // base
             Map("PUT", "users/{u}/lots/{id}/activate", r => r.U.ActivateLot(r["id"]));

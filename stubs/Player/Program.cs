@@ -1,6 +1,6 @@
 // Stand-in for the Unity player (stubs/Player): loads the first scene view, runs frames on the engine
 // stand-in and plays the commands read from standard input, one a line (README lists them):
-//   frames N | wait SECONDS | click PATH | tap PATH | hold PATH SECONDS | drag X1 Y1 X2 Y2 | key NAME | screen | quit
+//   frames N | wait SECONDS | click PATH | tap PATH | hold PATH SECONDS | drag X1 Y1 X2 Y2 | key NAME | shake | screen | quit
 // Options: --data DIR (the device's storage: PlayerPrefs and files; default .player-data), --scene NAME (first scene,
 // default Boot), --no-server (do not start the server stand-in, stubs/GameServer, on the port of the local property server.url).
 using System;
@@ -84,6 +84,11 @@ static class Program
                 Engine.RunFrames(2);
                 break;
             }
+            case "shake":
+                Input.acceleration = new Vector3(0f, 3f, 0f);
+                Engine.RunSeconds(0.3f);
+                Input.acceleration = new Vector3(0f, -1f, 0f);
+                break;
             case "screen": PrintScreen(); break;
             case "quit": Application.Quit(); break;
             default: Console.WriteLine("player: unknown command " + parts[0]); break;

@@ -183,6 +183,7 @@ namespace Game.Map
                 case GameModes.Leak:
                     cheatTool.GameMode = GameModes.Normal;
                     break;
+                case GameModes.NONE:
                 case GameModes.Normal:
                     cheatTool.GameMode = GameModes.Lump;
                     break;

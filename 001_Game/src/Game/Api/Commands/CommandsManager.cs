@@ -268,7 +268,7 @@ namespace Game.Api.Commands
 
         public void ApplyPlayerPresets(string presetId, Action<Credentials> onSuccess, Action<string, string> onError = null)
         {
-            Run(new ServerCommand<Credentials>("PUT", "users/{userId}/presets/{0}", null, response => new Credentials(response["id"].Value, response["accessToken"].Value), null, true, presetId), null, onSuccess, onError);
+            Run(new ServerCommand<Credentials>("PUT", "presets/{0}", null, response => new Credentials(response["id"].Value, response["accessToken"].Value), null, true, presetId), null, onSuccess, onError);
         }
 
         private static void RunVoid(Command<Void> command, Action<Validation> onValidation, Action onSuccess, Action<string, string> onError)

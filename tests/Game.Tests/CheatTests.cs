@@ -1,0 +1,164 @@
+using System.IO;
+using Game.Facades;
+using Game.Logic;
+using Game.PlayerData;
+using Game.Utils;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The debug and cheat tools (J36) from the player's start, with allowCheats in the local properties.</summary>
+    public class CheatTests : ServedGameTest
+    {
+        const string Panel = "UI/Canvas/Front/Cheats/Panel/CheatGroup Main/";
+        const string Presets = "UI/Canvas/Popups/PlayerPresetsPopup/";
+
+        /// <summary>Starts the game with cheats allowed on this device, or in a debug build, and closes the player presets
+        /// that a first start offers; runs past the two seconds the panel waits before a shake.</summary>
+        static void StartAtBase(bool cheats = true)
+        {
+            if (cheats) File.AppendAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "allowCheats=true\n");
+            StartGame();
+            if (cheats || Debug.isDebugBuild)
+            {
+                RunUntil(() => GameObject.Find(Presets) != null);
+                Engine.RunSeconds(0.5f);
+                Pointer.Click(GameObject.Find(Presets + "CloseButton"));
+            }
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find("UI/Canvas/Screens/MainScreen") != null);
+            Engine.RunSeconds(2.5f);
+        }
+
+        static void Shake()
+        {
+            Input.acceleration = new Vector3(0f, 3f, 0f);
+            Engine.RunSeconds(0.3f);
+            Input.acceleration = new Vector3(0f, -1f, 0f);
+            Engine.RunFrames(2);
+        }
+
+        /// <summary>Ends touches in the four quarters of the screen, in a Z: up left, up right, down left, down right.</summary>
+        static void TapZ()
+        {
+            foreach (var at in new[] { new Vector2(100, 1150), new Vector2(980, 1150), new Vector2(100, 750), new Vector2(980, 750) })
+                Pointer.Press(at);
+            Engine.RunSeconds(0.5f);
+        }
+
+        static void Click(string path) => Assert.NotNull(Pointer.Click(GameObject.Find(path)));
+
+        public override void Dispose()
+        {
+            // The tool's options and the panel's shown state are the session's statics.
+            typeof(CheatTool).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            typeof(CheatUI).GetField("isEnabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+            Debug.isDebugBuild = false;
+            base.Dispose();
+        }
+
+        [Fact]
+        public void WithoutAllowCheatsNoPresetsPanelOrUserInfoShowAndTheHudsStayOff()
+        {
+            StartAtBase(cheats: false);
+            Shake();
+            Engine.RunSeconds(2.5f);
+            Shake();
+            TapZ();
+            Assert.Null(GameObject.Find("UI/Canvas/Front/Cheats"));
+            Assert.Null(GameObject.Find("UI/Canvas/Front/UserInfoCheatPopup"));
+            Assert.False(GameObject.Find("UI/Canvas/HUDVersion").GetComponent<HUDVersion>().enabled);
+            Assert.False(GameObject.Find("UI/Canvas/HudFPS").GetComponent<HudFPS>().enabled);
+        }
+
+        [Fact]
+        public void ShakingShowsTheMainPanelWhoseTogglesSetTheToolOptions()
+        {
+            StartAtBase();
+            Assert.Null(GameObject.Find(Panel));
+            Shake();
+            Click(Panel + "AutoComplete Off");
+            Click(Panel + "PlayStages Off");
+            Click(Panel + "NONE");
+            Engine.RunFrames(2);
+            Assert.NotNull(GameObject.Find(Panel + "AutoComplete On"));
+            Assert.True(CheatTool.Instance.AutoComplete);
+            Assert.True(CheatTool.Instance.PlayStages);
+            Assert.Equal(Logic.Gameplay.GameModes.GameModes.Lump, CheatTool.Instance.GameMode);
+            Click(Panel + "CloseUI");
+            Assert.Null(GameObject.Find(Panel));
+        }
+
+        [Fact]
+        public void ClearAllDataRestartsAsANewPlayer()
+        {
+            StartAtBase();
+            var first = PlayerFacade.Instance.GetUserId();
+            Shake();
+            Click(Panel + "Clear all data");
+            RunUntil(() => PlayerFacade.Instance.GetUserId() != first && GameLogic.Instance.State == GameState.BaseBuilding);
+            Assert.NotEmpty(PlayerFacade.Instance.GetUserId());
+            Assert.Equal(200, WalletFacade.Instance.GetSoftCurrency());
+        }
+
+        [Fact]
+        public void AutoCompleteBuysAndCompletesTheTappedStageOnceTheShopCheatAddedTheCoins()
+        {
+            StartAtBase();
+            new ShopPopupHelper();
+            Shake();
+            Click("UI/Canvas/Front/Cheats/Panel/CheatGroup Shop/Coins x1.000");
+            RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == 1200);
+            Click(Panel + "AutoComplete Off");
+            Click(Panel + "CloseUI");
+
+            Click("UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/Dock/MapButton");
+            RunUntil(() => GameObject.Find("Map/map_2(Clone)/Stage_2/Stage(Clone)") != null);
+            Engine.RunSeconds(1f);
+            Pointer.Press(Pointer.ScreenPoint(GameObject.Find("Map/map_2(Clone)/Stage_2/Stage(Clone)")));
+            RunUntil(() => MapFacade.Instance.GetStage("island1-stage2").State == StageState.Completed);
+            Assert.Equal(3, MapFacade.Instance.GetStage("island1-stage2").Grade);
+            Assert.Equal(950, WalletFacade.Instance.GetSoftCurrency());
+        }
+
+        [Fact]
+        public void TheZTapPatternOpensTheUserInfoWithUserIdAndVersion()
+        {
+            StartAtBase();
+            TapZ();
+            const string popup = "UI/Canvas/Front/UserInfoCheatPopup/";
+            Assert.Equal("USER ID: " + PlayerFacade.Instance.GetUserId(), GameObject.Find(popup + "userId").GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal("VERSION: 1.0.0", GameObject.Find(popup + "Version").GetComponent<TMPro.TMP_Text>().text);
+        }
+
+        [Fact]
+        public void AChosenPlayerPresetSignsTheDeviceUpAsThatPreparedPlayer()
+        {
+            File.AppendAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "allowCheats=true\n");
+            StartGame();
+            RunUntil(() => GameObject.Find(Presets) != null);
+            Engine.RunSeconds(0.5f);
+            Click(Presets + "PresetsButton");
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find("UI/Canvas/Screens/MainScreen") != null);
+            Assert.Equal(StageState.Completed, MapFacade.Instance.GetStage("island1-stage1").State);
+        }
+    
+        [Fact]
+        public void InADebugBuildTheHudsRunAndOnlyAStateCheckMismatchShowsTheError()
+        {
+            Debug.isDebugBuild = true;
+            StartAtBase(cheats: false);
+            Assert.True(GameObject.Find("UI/Canvas/HUDVersion").GetComponent<HUDVersion>().enabled);
+            Assert.True(GameObject.Find("UI/Canvas/HudFPS").GetComponent<HudFPS>().enabled);
+
+            CheckStateManager.Instance.CheckActivateStage(CheckStateManager.CurrentState, "island1-stage1");
+            Engine.RunSeconds(0.5f);
+            Assert.Null(GameObject.Find("UI/Canvas/Front/MessagePopup"));
+
+            CheckStateManager.Instance.CheckActivateStage(CheckStateManager.CurrentState, "island1-stage2");
+            Engine.RunSeconds(0.5f);
+            Assert.NotNull(GameObject.Find("UI/Canvas/Front/MessagePopup"));
+        }
+    }
+}
