@@ -1,6 +1,6 @@
 // Stand-in for the Unity player (stubs/Player): loads the first scene view, runs frames on the engine
 // stand-in and plays the commands read from standard input, one a line (README lists them):
-//   frames N | wait SECONDS | click PATH | tap PATH | hold PATH SECONDS | drag X1 Y1 X2 Y2 | key NAME | shake | screen | quit
+//   frames N | wait SECONDS | click PATH | tap PATH | hold PATH SECONDS | drag X1 Y1 X2 Y2 | type PATH TEXT | key NAME | shake | screen | quit
 // Options: --data DIR (the device's storage: PlayerPrefs and files; default .player-data), --scene NAME (first scene,
 // default Boot), --no-server (do not start the server stand-in, stubs/GameServer, on the port of the local property server.url).
 using System;
@@ -81,6 +81,16 @@ static class Program
             {
                 var key = Enum.GetNames(typeof(KeyCode)).First(k => string.Equals(k, arg, StringComparison.OrdinalIgnoreCase));
                 Device.Next(new UnityEngine.Touch[0], (KeyCode)Enum.Parse(typeof(KeyCode), key));
+                Engine.RunFrames(2);
+                break;
+            }
+            case "type":
+            {
+                int cut = arg.LastIndexOf(' ');
+                var field = Find(arg.Substring(0, cut));
+                var input = field.GetComponent<UnityEngine.UI.InputField>();
+                if (input != null) input.text = arg.Substring(cut + 1);
+                else field.GetComponent<TMPro.TMP_InputField>().text = arg.Substring(cut + 1);
                 Engine.RunFrames(2);
                 break;
             }

@@ -123,6 +123,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AutoCompleteWinsTheTappedHypercubeWithoutPlaying()
+        {
+            StartAtBase();
+            int models = InventoryFacade.Instance.GetInventoryItemsQuantity();
+            Shake();
+            Click(Panel + "AutoComplete Off");
+            Click(Panel + "CloseUI");
+            Click("UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/HypercubeContainer/LimitedHypercube(Clone)");
+            RunUntil(() => InventoryFacade.Instance.GetInventoryItemsQuantity() == models + 1);
+            Assert.Equal(1, PlayerFacade.Instance.GetStats().WonRandomCount);
+            Assert.Equal(GameState.BaseBuilding, GameLogic.Instance.State);
+        }
+
+        [Fact]
+        public void CompleteStagesCompletesTheTypedNumberOfStagesAndRestarts()
+        {
+            StartAtBase();
+            Shake();
+            GameObject.Find(Panel + "CompleteManyStagesInputField").GetComponent<UnityEngine.UI.InputField>().text = "2";
+            Click(Panel + "CompleteStages");
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/MessagePopup") != null);
+            Engine.RunSeconds(0.5f);
+            Click("UI/Canvas/Front/MessagePopup/OkButton");
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && MapFacade.Instance.GetStage("island1-stage2").State == StageState.Completed);
+        }
+
+        [Fact]
         public void TheZTapPatternOpensTheUserInfoWithUserIdAndVersion()
         {
             StartAtBase();
