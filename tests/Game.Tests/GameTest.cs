@@ -18,6 +18,8 @@ namespace Game.Tests
         {
             Engine.Reset();
             Game.Utils.TimeHelper.Reset();
+            foreach (var field in typeof(Game.Utils.GameInstances).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
+                field.SetValue(null, null); // a new process starts without the last one's services
             Application.persistentDataPath = data;
             Application.systemLanguage = SystemLanguage.English;
             PlayerPrefs.DeleteAll();
