@@ -192,7 +192,7 @@ public class CheatUI : MonoBehaviourSingleton<CheatUI>
         {
             groups.Add(group, new List<string>());
         }
-        groups[group].Add(name);
+        if (!groups[group].Contains(name)) groups[group].Add(name);
         SetDirty();
     }
 

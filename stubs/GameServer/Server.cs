@@ -162,6 +162,7 @@ namespace GameServer
             Map("GET", "users/{u}/stages/{id}/stats", r => r.U.StageStats(r["id"]));
             // inventory
             Map("PUT", "users/{u}/inventory/{model}/sell", r => r.U.Sell(r["model"]));
+            Map("POST", "users/{u}/purchases", r => r.U.ClaimPurchase(r.Body));
         }
 
         private static IEnumerable<string> Ids(Request r) => r.Query.GetValues("id") ?? Array.Empty<string>();

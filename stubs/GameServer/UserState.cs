@@ -440,6 +440,21 @@ namespace GameServer
             return Fx(new JsonArray()); // the client pays or rewards this itself (its command's PreProcess)
         }
 
+        // ---- shop ----
+
+        /// <summary>A bought product: the gem store's price is paid here in gems; an app store's receipt cannot be checked, so it is refused.</summary>
+        public JsonObject ClaimPurchase(JsonObject body)
+        {
+            var product = J.Objs(data.Products["products"]).FirstOrDefault(p => J.Str(p["id"]) == J.Str(body["productId"]));
+            if (product == null) NotFound("product", J.Str(body["productId"]));
+            if (J.Str(product["market"]) != "IN_GAME_STORE") throw ApiError.Reject("NotAllowed", "receipt not verified");
+            var fx = new JsonArray();
+            Pay(new JsonObject { ["hc"] = J.Int(product["cost"]["value"]) }, fx);
+            Give(product["reward"], fx);
+            Inc("purchasesCount");
+            return Fx(fx);
+        }
+
         // ---- personal blueprints ----
 
         public JsonObject GetBlueprint(string id)

@@ -101,6 +101,8 @@ namespace Game.Api
 
         void GetProducts(Action<List<ShopProduct>> onSuccess, Action<string, string> onError = null);
 
+        void ClaimPurchase(Game.Shop.Transactions.Transaction transaction, Action onSuccess, Action<string, string> onError = null);
+
         void GetPlayerPresetsStatus(string presetId, Action<string> onSuccess, Action<string, string> onError = null);
 
         void ApplyPlayerPresets(string presetId, Action<Credentials> onSuccess, Action<string, string> onError = null);

@@ -253,6 +253,21 @@ namespace Game.Api.Commands
             Run(new ServerCommand<List<ShopProduct>>("GET", "products", null, response => response["products"].AsArray.Childs.Select(ToProduct).ToList()), null, onSuccess, onError);
         }
 
+        /// <summary>
+        /// Hands a bought product's transaction to the server, which pays and delivers it (the wallet changes come back as effects).
+        /// </summary>
+        public void ClaimPurchase(Game.Shop.Transactions.Transaction transaction, Action onSuccess, Action<string, string> onError = null)
+        {
+            var body = new JSONClass
+            {
+                {"market", new JSONData(transaction.Market.Id)},
+                {"productId", new JSONData(transaction.ProductId)},
+                {"transactionId", new JSONData(transaction.TransactionId)},
+                {"receipt", new JSONData(transaction.Receipt.Data)}
+            };
+            RunVoid(new ServerCommand<Void>("POST", "users/{userId}/purchases", body, null, null, true), null, onSuccess, onError);
+        }
+
         private static ShopProduct ToProduct(JSONNode product)
         {
             var cost = product["cost"];
