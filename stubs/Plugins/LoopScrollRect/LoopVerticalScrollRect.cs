@@ -1,6 +1,7 @@
 // Stand-in for the LoopScrollRect plugin (stubs/Plugins/LoopScrollRect), in the form the game uses: a
 // vertical ScrollRect filled from prefab pools. Each refill puts one cell per item under content (from
-// the item type's pool, else a new instance of its prefab), tells the cell its index, then reports it.
+// the item type's pool, else a new instance of its prefab), tells the cell its index, then reports it, and
+// lays the content out at once.
 // Its normalizedPosition runs from 0 at the first item to 1 at the last (y), as the plugin's does.
 using System;
 using System.Collections.Generic;
@@ -105,6 +106,10 @@ namespace UnityEngine.UI
                 {
                     OnItemCreated(cell);
                 }
+            }
+            if (content != null)
+            {
+                LayoutRebuilder.ForceRebuildLayoutImmediate(content); // the content takes the cells' size at once, as the plugin sizes it
             }
         }
 

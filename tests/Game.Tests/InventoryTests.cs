@@ -1,0 +1,77 @@
+using System.Linq;
+using Game.Blueprints;
+using Game.Data.Player.Inventory;
+using Game.Facades;
+using Game.Logic;
+using Game.PlayerData;
+using Game.UI;
+using Game.Utils;
+using Garvotor.Utils;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The inventory tab, its model previews and selling, from the player's start against the server stand-in.</summary>
+    public class InventoryTests : ServedGameTest
+    {
+        const string MapTab = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/";
+        const string Tabs = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabInventory(Clone)/Tabs/";
+
+        public InventoryTests()
+        {
+            StartGame();
+            WaitForBase();
+        }
+
+        static void WaitForBase() => RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/InventoryButton") != null);
+
+        static void Tap(string path)
+        {
+            RunUntil(() => GameObject.Find(path) != null);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find(path));
+        }
+
+        /// <summary>The cells a tab of the slide shows (0 common, 1 rare, 2 exceptional, 3 personal), dummies left out.</summary>
+        static InventoryItemViewBase[] Cells(int tab)
+        {
+            var slide = GameObject.Find(Tabs + "Slide");
+            return slide == null || slide.transform.childCount <= tab ? new InventoryItemViewBase[0] : slide.transform.GetChild(tab).GetComponentsInChildren<InventoryItemViewBase>()
+                .Where(cell => cell.ItemGameobjectsParent.activeSelf).ToArray();
+        }
+
+        [Fact]
+        public void TheInventoryShowsACellPerModelOnItsRarityTabClearsTheUnseenMarkOnceSeenAndPagesInThePersonalModels()
+        {
+            var cube = BlueprintsManager.Instance.GetBlueprintDefinition("bp_cube", 1);
+            RunUntil(() => cube.IsDone);
+            int saved = 0;
+            for (int i = 0; i < 21; i++) GameInstances.commandsManager.SaveNewUserModel(cube.Data, id => saved++);
+            RunUntil(() => saved == 21);
+            Player.Instance.Restart(); // as a new process: the start loads the first page of 20
+            Restart();
+            WaitForBase();
+            InventoryFacade.Instance.AddItem(new HypercubeInventoryItem("bp_tower", "Tower", "bp_tower", 1, ModelRarity.RARE, 1), true); // as a won model joins it
+
+            Tap(MapTab + "Dock/InventoryButton");
+            RunUntil(() => Cells(0).Length == 2 && Cells(0).All(cell => cell.Thumb.sprite != null));
+            Assert.Equal("Duck x1", Cells(0)[0].GetComponentInChildren<TMPro.TMP_Text>().text);
+
+            Tap(Tabs + "HypercubeMode/RareTab");
+            var tower = Cells(1).Single();
+            Assert.True(tower.UnseenImage.activeSelf);
+            Assert.True(GameObject.Find(Tabs + "HypercubeMode/RareTab/Active").activeSelf);
+            Tap(Tabs + "HypercubeMode/CommonTab");
+            Assert.False(tower.UnseenImage.activeSelf);
+            Assert.False(InventoryFacade.Instance.IsItemUnseen(InventoryFacade.Instance.GetItemByModelId("bp_tower")));
+
+            Tap(Tabs + "PersonalModeBtn");
+            Assert.Equal(20, Cells(3).Length);
+            Tap(Tabs + "Slide/InventoryTabPersonal(Clone)/LoadModelsButton");
+            RunUntil(() => Cells(3).Length == 21);
+            Assert.True(InventoryFacade.Instance.IsLastPage());
+        }
+    }
+}
