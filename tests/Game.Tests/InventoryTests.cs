@@ -73,5 +73,67 @@ namespace Game.Tests
             RunUntil(() => Cells(3).Length == 21);
             Assert.True(InventoryFacade.Instance.IsLastPage());
         }
+
+        static string Text(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
+
+        [Fact]
+        public void ACellOpensItsPreviewWithThePortraitWhoseArrowsWalkTheTabAndAPersonalModelOpensItsOwnPreview()
+        {
+            const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
+            var cube = BlueprintsManager.Instance.GetBlueprintDefinition("bp_cube", 1);
+            RunUntil(() => cube.IsDone);
+            string saved = null;
+            GameInstances.commandsManager.SaveNewUserModel(cube.Data, id => saved = id);
+            RunUntil(() => saved != null);
+            Player.Instance.Restart();
+            Restart();
+            WaitForBase();
+
+            Tap(MapTab + "Dock/InventoryButton");
+            RunUntil(() => Cells(0).Length == 2);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(Cells(0)[0].gameObject);
+            RunUntil(() => GameObject.Find(Preview + "NextButton") != null);
+            Assert.Equal("Duck x1", Text(Preview + "Name"));
+            var portrait = GameObject.FindObjectOfType<ModelPortraitManager>();
+            Assert.True(portrait.previewContainer.childCount > 0); // the model's voxels
+            Assert.NotNull(GameObject.Find(Preview + "Portrait").GetComponent<UnityEngine.UI.RawImage>().texture);
+
+            Tap(Preview + "NextButton");
+            RunUntil(() => Text(Preview + "Name") == "Cube x2");
+            Tap(Preview + "PreviousButton");
+            RunUntil(() => Text(Preview + "Name") == "Duck x1");
+            Tap(Preview + "CloseButton");
+            RunUntil(() => GameObject.Find(Preview) == null);
+
+            Tap(Tabs + "PersonalModeBtn");
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(Cells(3).Single().gameObject);
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/InventoryPersonalModelPreviewPopup/PlaceButton") != null);
+            Assert.Equal("Cube", Text("UI/Canvas/Popups/InventoryPersonalModelPreviewPopup/Name"));
+        }
+
+        [Fact]
+        public void SellingAsksFirstThenPaysTheRarityCoinsAndTheSoldOutModelLeavesTheInventoryWhereEmptyModelsHide()
+        {
+            const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
+            FeatureService.Instance.SetFeatures(new[] { "sellModels", "freeSpots", "hideEmptyModels" }); // as the server would list them
+            Tap(MapTab + "Dock/InventoryButton");
+            RunUntil(() => Cells(0).Length == 2);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(Cells(0)[0].gameObject);
+
+            Tap(Preview + "SellButton");
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
+            Assert.Equal("Sell this model for 15 coins?", Text("UI/Canvas/Front/ConfirmationPopup/Message"));
+            Tap("UI/Canvas/Front/ConfirmationPopup/OkButton");
+            RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == 215);
+            Assert.Equal(0, InventoryFacade.Instance.GetItemByModelId("bp_duck").Quantity);
+            Assert.Equal(1, PlayerFacade.Instance.GetStats().SoldModelsCount);
+            RunUntil(() => Text(Preview + "Hud/ScTxt") == "215" && Text("UI/Canvas/Screens/MainScreen/UserUI/ScTxt") == "215");
+
+            RunUntil(() => Text(Preview + "Name") == "Cube x2"); // the preview moves on from the sold-out model
+            Assert.Equal("Cube x2", Cells(0).Single().GetComponentInChildren<TMPro.TMP_Text>().text);
+        }
     }
 }

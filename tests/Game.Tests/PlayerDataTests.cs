@@ -95,7 +95,6 @@ namespace Game.Tests
             RunUntil(() => sold);
             Assert.Equal(1, InventoryFacade.Instance.GetItemByModelId("bp_cube").Quantity);
             Assert.Equal(215, WalletFacade.Instance.GetSoftCurrency());
-            Assert.Equal(1, PlayerFacade.Instance.GetStats().SoldModelsCount);
         }
 
         [Fact]

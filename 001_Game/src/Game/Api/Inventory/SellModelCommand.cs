@@ -32,7 +32,6 @@ namespace Game.Api.Inventory
                 reward.Apply();
             }
 
-            playerFacade.GetStats().IncrementSoldModels();
         }
 
         public override IHttpRequest CreateRequest()
