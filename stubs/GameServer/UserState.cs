@@ -673,8 +673,8 @@ namespace GameServer
             return Fx(fx);
         }
 
-        /// <summary>Marks the stage Completed keeping the best grade (and the stats of the best run), activates the
-        /// next stage of the island, or makes the next island's first stage Deactivated (buyable), and gives the
+        /// <summary>Marks the stage Completed keeping the best grade (and the stats of the best run), makes the
+        /// next stage of the island, or the next island's first stage, Deactivated (buyable), and gives the
         /// stage's "reward" coins and "xp".</summary>
         private void Complete(int i, int s, int grade, JsonObject stats, JsonArray fx)
         {
@@ -693,7 +693,7 @@ namespace GameServer
             if (s + 1 < stages.Count)
             {
                 var next = stages[s + 1];
-                if (J.Str(next["state"]) == "Locked" || J.Str(next["state"]) == "Deactivated") next["state"] = "Activated";
+                if (J.Str(next["state"]) == "Locked") next["state"] = "Deactivated";
             }
             else if (i + 1 < islands.Count)
             {

@@ -1,7 +1,9 @@
 /*
  * One stage of an island: the model it builds, its state (locked, to buy, active, completed), the
  * price to buy it, and once completed its grade and stats. Activating and completing raise the
- * events the map listens to and flag the change for the map's animations.
+ * events the map listens to and flag the change for the map's animations. A stage the player cannot
+ * reach yet ("Locked") is one to buy that is locked, as the map shows it; completing a stage opens
+ * the next one (of its island, or the next island's first) to be bought, as the server does.
  */
 using System;
 using Game.Data.Player.World.Events;
@@ -17,12 +19,19 @@ namespace Game.PlayerData
         public event EventHandler<ActivateStageEventArgs> stageActivated;
         public event EventHandler<CompleteStageEventArgs> stageCompleted;
 
+        private bool locked;
+
         public Stage(Island island, int number, JSONNode data)
         {
             Island = island;
             Number = number;
             Id = data["id"].Value;
             State = EnumUtils.Parse<StageState>(data["state"].Value, true);
+            locked = State == StageState.Locked;
+            if (locked)
+            {
+                State = StageState.Deactivated;
+            }
             DisplayName = data["displayName"].Value;
             BlueprintId = data["blueprintId"].Value;
             BlueprintVersion = data["blueprintVersion"].AsInt;
@@ -50,13 +59,18 @@ namespace Game.PlayerData
 
         public bool IsLocked
         {
-            get { return !GameSettings.DebugIgnoreLocks && (State == StageState.Locked || Island.IsLocked); }
+            get { return !GameSettings.DebugIgnoreLocks && (locked || Island.IsLocked); }
         }
 
         public void Activate()
         {
             State = StageState.Activated;
-            AnimateActivated = true;
+            locked = false;
+            if (!Island.IsActivated)
+            {
+                Island.Activate();
+            }
+
             if (stageActivated != null)
             {
                 stageActivated(this, new ActivateStageEventArgs(this));
@@ -72,10 +86,22 @@ namespace Game.PlayerData
             if (firstTime)
             {
                 AnimateCompleted = true;
+                OpenNext();
                 if (stageCompleted != null)
                 {
                     stageCompleted(this, new CompleteStageEventArgs(this));
                 }
+            }
+        }
+
+        private void OpenNext()
+        {
+            var nextIsland = Number < Island.Stages.Count ? Island : Island.World.GetIsland(Island.Number + 1);
+            var next = nextIsland == null ? null : nextIsland.Stages[nextIsland == Island ? Number : 0];
+            if (next != null && next.locked)
+            {
+                next.locked = false;
+                next.AnimateActivated = true;
             }
         }
     }
