@@ -1,6 +1,7 @@
 using Game.Api;
 using Game.Data.Challenge;
 using Game.Facades;
+using Game.GameData;
 using Game.Logic;
 using Game.PlayerData;
 using Game.UI;
@@ -126,6 +127,30 @@ namespace Game.Tests
 
             Pointer.Click(GameObject.Find(Preview + "RebuildButton"));
             RunUntil(() => GameLogic.Instance.State == GameState.GamePlay);
+        }
+
+        [Fact]
+        public void BackFromAWonStageTheMapAnimatesItsCompletionAndTheOpenedStageRaisesTheXpAndScrollsToTheNextStage()
+        {
+            Commands.AddFunds("sc", 200);
+            Commands.ActivateStage("island1-stage2");
+            RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == 100);
+            var stage = MapFacade.Instance.GetStage("island1-stage2");
+            int prevXp = PlayerFacade.Instance.GetUserXp();
+            Commands.CompleteStage(new StageCompletedData(stage.Id, 2));
+            RunUntil(() => PlayerFacade.Instance.GetUserXp() == prevXp + 40);
+
+            GameLogic.Instance.SwitchToState(GameState.Main, new StageChallengeDefinition(stage).GetGameWonParameters(prevXp));
+            RunUntil(() => GameLogic.Instance.GetGameStateMain()?.MapController != null && GameLogic.Instance.GetGameStateMain().PostChallengeActionsStarted);
+            Assert.False(GameLogic.Instance.GetGameStateMain().PostChallengeActionsFinished);
+            Assert.Equal("StagesCompleted", Look(1, 2));
+            Assert.Equal("StagesLocked", Look(1, 3));
+            RunUntil(() => GameLogic.Instance.GetGameStateMain().PostChallengeActionsFinished);
+
+            Assert.Equal(Vector3.one, Stage(1, 2).transform.Find("Grade/Star_2").localScale);
+            Assert.Equal("StagesUnlocked", Look(1, 3));
+            Assert.Equal(0.4f, GameObject.Find("UI/Canvas/Screens/MainScreen/UserUI/XpBar").GetComponent<UnityEngine.UI.Slider>().value, 3);
+            Assert.Equal(Stage(1, 3).transform.position.y, Camera.position.y, 3);
         }
     }
 }
