@@ -87,6 +87,7 @@ namespace Game.Tests
             GoToMap();
             Pointer.Press(Pointer.ScreenPoint(Stage(1, 2)));
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/NoMoreCurrencyPopup") != null);
+            Assert.Equal("You don't have enough coins.", Text("UI/Canvas/Popups/NoMoreCurrencyPopup/Info"));
             Assert.Equal(StageState.Deactivated, MapFacade.Instance.GetStage("island1-stage2").State);
             Engine.RunSeconds(0.5f);
             Pointer.Click(GameObject.Find("UI/Canvas/Popups/NoMoreCurrencyPopup/CloseButton"));
