@@ -48,7 +48,7 @@ namespace Game.Tests
         static Transform Camera => GameObject.Find("Map/MapCamera").transform;
 
         [Fact]
-        public void TheMapShowsEachStageByItsStateAndTheCameraStartsAtTheCurrentStageDragsWithinItsLimitsAndPlaysTheIslandsMusic()
+        public void TheMapShowsEachStageByItsStateItsCameraDragsWithinItsLimitsPlaysEachIslandsMusicAndComesBackWhereItWas()
         {
             Commands.CompleteStage(new StageCompletedData("island1-stage1", 2));
             RunUntil(() => MapFacade.Instance.GetStage("island1-stage1").State == StageState.Completed);
@@ -63,7 +63,6 @@ namespace Game.Tests
             Assert.Equal(Vector3.zero, grade.Find("Star_3").localScale);
             Assert.Equal("StagesBuy", Look(1, 2));
             Assert.Equal("StagesLocked", Look(1, 3));
-            Assert.Equal(Stage(1, 2).transform.position.y, Camera.position.y, 3);
             Assert.NotNull(GameObject.Find("Sound/SoundChannel volcano"));
 
             for (int i = 0; i < 4; i++)
@@ -78,6 +77,11 @@ namespace Game.Tests
                 Pointer.Drag(new Vector2(540, 200), new Vector2(540, 1700));
                 Engine.RunSeconds(1f);
             }
+            Assert.Equal(-4f, Camera.position.y, 3);
+
+            Pointer.Click(GameObject.Find(MapTab + "Dock/BaseButton"));
+            RunUntilBase();
+            GoToMap();
             Assert.Equal(-4f, Camera.position.y, 3);
         }
 
@@ -144,6 +148,7 @@ namespace Game.Tests
             GameLogic.Instance.SwitchToState(GameState.Main, new StageChallengeDefinition(stage).GetGameWonParameters(prevXp));
             RunUntil(() => GameLogic.Instance.GetGameStateMain()?.MapController != null && GameLogic.Instance.GetGameStateMain().PostChallengeActionsStarted);
             Assert.False(GameLogic.Instance.GetGameStateMain().PostChallengeActionsFinished);
+            Assert.Equal(Stage(1, 2).transform.position.y, Camera.position.y, 3);
             Assert.Equal("StagesCompleted", Look(1, 2));
             Assert.Equal("StagesLocked", Look(1, 3));
             RunUntil(() => GameLogic.Instance.GetGameStateMain().PostChallengeActionsFinished);
