@@ -4,6 +4,7 @@
 // Options: --data DIR (the device's storage: PlayerPrefs and files; default .player-data), --scene NAME (first scene,
 // default Boot), --no-server (do not start the server stand-in, stubs/GameServer, on the port of the local property server.url).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -90,7 +91,23 @@ static class Program
         }
     }
 
-    static GameObject Find(string path) => GameObject.Find(path) ?? throw new ArgumentException("no active object at " + path);
+    /// <summary>An active object by hierarchy path; a step "Name[n]" takes the n-th active child of that name (from 0), for clones that share one.</summary>
+    static GameObject Find(string path)
+    {
+        if (!path.Contains('[')) return GameObject.Find(path) ?? throw new ArgumentException("no active object at " + path);
+        IEnumerable<Transform> level = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+        Transform found = null;
+        foreach (var step in path.Split('/'))
+        {
+            var open = step.IndexOf('[');
+            var name = open < 0 ? step : step.Substring(0, open);
+            var index = open < 0 ? 0 : int.Parse(step.Substring(open + 1, step.Length - open - 2), Inv);
+            found = level.Where(t => t.name == name && t.gameObject.activeInHierarchy).Skip(index).FirstOrDefault()
+                ?? throw new ArgumentException("no active object at " + path);
+            level = found.Cast<Transform>();
+        }
+        return found.gameObject;
+    }
 
     static void PrintScreen()
     {

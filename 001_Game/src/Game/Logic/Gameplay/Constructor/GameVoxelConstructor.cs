@@ -648,7 +648,6 @@ namespace Game.Logic.Gameplay.Constructor
             }
 
             _colorsMenu.ReturnVoxelToStock(((VoxelController)controller).CurrentColor);
-            controller.SetVisibility(false);
 
             var islandNumber = MapFacade.GetMaxIslandReached();
             MonoBehaviourSingleton<AnalyticsManager>.Instance.SendEvent(MetricEvents.EVENT_ERASED_VOXEL, MetricsDataGenerator.DataForErasedVoxel(_blueprintDef.Id, islandNumber, Facades.PlayerFacade.Instance.IsPlayerInTutorial(), LvlDefinition, !controller.IsCorrect));
@@ -660,6 +659,8 @@ namespace Game.Logic.Gameplay.Constructor
             {
                 RemoveIncorrectVoxel();
             }
+            // Hidden last: hiding gives the voxel back its blueprint colour, and so makes it correct.
+            controller.SetVisibility(false);
         }
 
         private void InitialVoxelCreated(IVoxelController controller)

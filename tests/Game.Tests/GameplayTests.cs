@@ -1,0 +1,99 @@
+using System.Linq;
+using Game.Facades;
+using Game.Logic;
+using Game.Logic.Gameplay;
+using Game.Logic.Gameplay.Constructor;
+using Game.Logic.Gameplay.Menu;
+using Garvotor.UI;
+using Garvotor.Utils;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Building a model in a level, from the map's first stage, by tapping nodes as the player does.</summary>
+    public class GameplayTests : ServedGameTest
+    {
+        const string MapTab = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/";
+
+        static GameVoxelConstructor Constructor => GameplayFacade.Instance.GetConstructor();
+
+        static void PlayFirstStage()
+        {
+            StartGame();
+            RunUntil(() => GameObject.Find(MapTab + "Dock/MapButton") != null);
+            Pointer.Click(GameObject.Find(MapTab + "Dock/MapButton"));
+            RunUntil(() => GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)") != null);
+            Pointer.Press(Pointer.ScreenPoint(GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)")));
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Engine.RunSeconds(1); // the colour menu comes in
+        }
+
+        /// <summary>Selects the colour in the menu and taps a node in sight that builds the voxel at the position.</summary>
+        static bool Place(Vector3 position, string color)
+        {
+            var node = Object.FindObjectsOfType<VoxelNodeController>().FirstOrDefault(n => n.gameObject.activeInHierarchy
+                && n.NeighborDefinition.Position == position
+                && UnityEngine.EventSystems.EventSystem.RaycastUnder(Pointer.ScreenPoint(n.view))?.GetComponentInParent<VoxelNodeController>() == n);
+            if (node == null) return false;
+            Pointer.Click(Object.FindObjectsOfType<VoxelColorItemView>().First(i => i.Color == color).ColorSelectedButton.gameObject);
+            Pointer.Press(Pointer.ScreenPoint(node.view));
+            return true;
+        }
+
+        /// <summary>Builds the blueprint's missing voxels with their colours, each once a node of it is in sight.</summary>
+        static void Build()
+        {
+            var left = Constructor.BluePrintDefinition.VoxelsDef.ToList();
+            for (int turns = 0; left.Count > 0 && turns < 4; turns++)
+            {
+                while (left.RemoveAll(v => Place(v.Position, v.Color)) > 0) { }
+                if (left.Count > 0) Pointer.Drag(new Vector2(100, 1300), new Vector2(700, 1300)); // orbits the camera
+            }
+            Assert.Empty(left);
+        }
+
+        [Fact]
+        public void TappingNodesBuildsTheModelRightOrWrongAndHoldingRemovesAVoxelUntilTheLevelIsWon()
+        {
+            PlayFirstStage();
+            var data = Constructor.GameStateData;
+            var first = Constructor.BluePrintDefinition.VoxelsDef.First(v => v.Position.y == 0);
+            var wrong = Constructor.BluePrintDefinition.Palette.First(c => c != first.Color);
+
+            Assert.True(Place(first.Position, wrong));
+            var voxel = Constructor.ControllersMatrix[(int)first.Position.x][0][(int)first.Position.z];
+            Assert.True(voxel.IsVisible);
+            Assert.False(voxel.IsCorrect);
+            Assert.Equal(1, data.CurrentIncorrectVoxels);
+            Assert.Equal(0, data.CorrectVoxelsStreak);
+
+            Pointer.Press(Pointer.ScreenPoint(voxel.gameObject), 1f);
+            RunUntil(() => !voxel.IsVisible);
+            Assert.Equal(0, data.CurrentIncorrectVoxels);
+
+            Build();
+            Assert.Equal(data.ModelTotalObligatoryVoxels, data.CurrentCorrectObligatoryVoxels);
+            RunUntil(() => data.State == GameplayState.Won);
+            Assert.Equal(1, data.TotalErrorsCount);
+        }
+
+        [Fact]
+        public void WinningAStoryStageCompletesItOnTheServerShowsTheWinPopupAndReturnsToTheMap()
+        {
+            PlayFirstStage();
+            Build();
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/WinStagePopup/ContinueButton") != null);
+            RunUntil(() => MapFacade.Instance.GetStage("island1-stage1").State == Game.PlayerData.StageState.Completed);
+            Assert.Equal(3, MapFacade.Instance.GetStage("island1-stage1").Grade);
+            Assert.Equal("Voxels 8", GameObject.Find("UI/Canvas/Popups/WinStagePopup/Stats/Data/Voxels").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            Engine.RunSeconds(1); // the popup opens
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/WinStagePopup/ContinueButton"));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/WinStagePopup/Ranking/Ranking(Clone)") != null); // the first win of a model ranks it
+            RunUntil(() => GameLogic.Instance.State == GameState.Main && GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)") != null);
+            Assert.Null(GameObject.Find("EmptyLevel(Clone)"));
+        }
+    }
+}
