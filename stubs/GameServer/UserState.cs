@@ -498,7 +498,7 @@ namespace GameServer
             bp["displayName"] = name;
             PersonalItem(id)?.Set("displayName", name);
             foreach (var model in PlacedModels(id)) model["displayName"] = name;
-            return new JsonObject();
+            return new JsonObject { ["version"] = J.Int(bp["version"]) };
         }
 
         public JsonObject DeleteBlueprint(string id)

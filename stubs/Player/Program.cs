@@ -1,6 +1,6 @@
 // Stand-in for the Unity player (stubs/Player): loads the first scene view, runs frames on the engine
 // stand-in and plays the commands read from standard input, one a line (README lists them):
-//   frames N | wait SECONDS | click PATH | tap PATH | hold PATH SECONDS | drag X1 Y1 X2 Y2 | key NAME | screen | quit
+//   frames N | wait SECONDS | click PATH | tap PATH | hold PATH SECONDS | drag X1 Y1 X2 Y2 | key NAME | type PATH TEXT | screen | quit
 // Options: --data DIR (the device's storage: PlayerPrefs and files; default .player-data), --scene NAME (first scene,
 // default Boot), --no-server (do not start the server stand-in, stubs/GameServer, on the port of the local property server.url).
 using System;
@@ -82,6 +82,15 @@ static class Program
                 var key = Enum.GetNames(typeof(KeyCode)).First(k => string.Equals(k, arg, StringComparison.OrdinalIgnoreCase));
                 Device.Next(new UnityEngine.Touch[0], (KeyCode)Enum.Parse(typeof(KeyCode), key));
                 Engine.RunFrames(2);
+                break;
+            }
+            case "type":
+            {
+                int cut = arg.IndexOf(' ');
+                var input = Find(arg.Substring(0, cut)).GetComponent<UnityEngine.UI.InputField>();
+                input.ActivateInputField();
+                input.TypeText(arg.Substring(cut + 1));
+                Engine.RunFrames(1);
                 break;
             }
             case "screen": PrintScreen(); break;
