@@ -59,6 +59,19 @@ namespace Game.Tests
             Engine.RunSeconds(0.5f);
         }
 
+        /// <summary>Builds a one-voxel model in the editor and saves it under the name; back in the base.</summary>
+        static PersonalInventoryItem SaveModel(string modelName)
+        {
+            EnterFreeMode();
+            TapFloor(5, 5);
+            Click(Editor + "SaveButton");
+            Click(Editor + "SaveButton");
+            GameObject.Find(SavePopup + "ModelName/Input").GetComponent<UnityEngine.UI.InputField>().TypeText(modelName);
+            Click(SavePopup + "SaveButton");
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab) != null);
+            return (PersonalInventoryItem)InventoryFacade.Instance.GetOrderedPersonalInventoryItemList().Single();
+        }
+
         [Fact]
         public void TheEditorPlacesPaintsAndErasesByBrushAndSavesTheNamedModelAsAPersonalModel()
         {
@@ -94,6 +107,96 @@ namespace Game.Tests
             var model = MonoBehaviourSingleton<Game.Blueprints.BlueprintsManager>.Instance.GetPersonalBlueprintDefinition(saved.BlueprintId, saved.BlueprintVersion);
             RunUntil(() => model.IsDone);
             Assert.Equal(new[] { "#E53935", "#1E88E5" }, model.Data.VoxelsDef.Select(v => v.Color).OrderBy(c => c == "#1E88E5"));
+        }
+    
+        [Fact]
+        public void APersonalModelIsRenamedSharedAsAnImageAndRemoved()
+        {
+            var model = SaveModel("My tower");
+            OpenPersonalPreview();
+
+            Click(Preview + "RenameButton");
+            GameObject.Find("UI/Canvas/Popups/RenameModelPopup/Input").GetComponent<UnityEngine.UI.InputField>().TypeText("Big tower");
+            Click("UI/Canvas/Popups/RenameModelPopup/RenameButton");
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/RenameModelPopup") == null);
+            Assert.Equal("Big tower", model.DisplayName);
+            Assert.Equal("Big tower", GameObject.Find(Preview + "Name").GetComponent<TMPro.TMP_Text>().text);
+
+            var log = new System.IO.StringWriter();
+            var stdout = System.Console.Out;
+            System.Console.SetOut(log);
+            try { Click(Preview + "ShareButton"); }
+            finally { System.Console.SetOut(stdout); }
+            var image = System.IO.Path.Combine(Application.temporaryCachePath, "personal_models_screenshots", "temporal_model_thumb.png");
+            Assert.True(System.IO.File.Exists(image));
+            Assert.Contains("NativeShare: share " + image.Replace('\\', '/'), log.ToString());
+
+            Click(Preview + "RemoveButton");
+            Click("UI/Canvas/Front/ConfirmationPopup/OkButton");
+            RunUntil(() => InventoryFacade.Instance.GetItemByBlueprintId(model.BlueprintId) == null);
+            Restart(); // the server forgot it too
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab) != null);
+            Assert.Empty(InventoryFacade.Instance.GetOrderedPersonalInventoryItemList());
+        }
+    
+        static void OpenPersonalPreview()
+        {
+            Click(MapTab + "Dock/InventoryButton");
+            Click("UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabInventory(Clone)/Tabs/Slide/InventoryTabPersonal(Clone)/Scroll/Content/InventoryItempersonal(Clone)");
+            RunUntil(() => GameObject.Find(Preview) != null);
+            Engine.RunSeconds(0.5f);
+        }
+
+        const string Preview = "UI/Canvas/Popups/InventoryPersonalModelPreviewPopup/";
+
+        [Fact]
+        public void AnEditedModelIsSavedUnderItsIdWithTheServersNewVersion()
+        {
+            var model = SaveModel("My tower");
+            OpenPersonalPreview();
+            Click(Preview + "EditButton");
+            RunUntil(() => Constructor != null && Constructor.IsPlaying && Shown(5, 0, 5)); // the saved voxel, centred on the floor
+
+            Click(Editor + "Colors/Items/Color#1E88E5");
+            Click(Editor + "Brushes/Paint");
+            TapTop(5, 0, 5);
+            Click(Editor + "SaveButton"); // an edited model keeps its name: no rotation step, no name
+            Assert.NotNull(GameObject.Find(SavePopup));
+            Assert.Null(GameObject.Find(SavePopup + "ModelName"));
+            Click(SavePopup + "SaveButton");
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab) != null);
+
+            var edited = InventoryFacade.Instance.GetOrderedPersonalInventoryItemList().Single();
+            Assert.Equal(model.BlueprintId, edited.BlueprintId);
+            Assert.Equal("My tower", edited.DisplayName);
+            Assert.Equal(2, edited.BlueprintVersion);
+            var blueprint = MonoBehaviourSingleton<Game.Blueprints.BlueprintsManager>.Instance.GetPersonalBlueprintDefinition(edited.BlueprintId, 2);
+            RunUntil(() => blueprint.IsDone);
+            Assert.Equal("#1E88E5", blueprint.Data.VoxelsDef.Single().Color);
+        }
+
+        [Fact]
+        public void AnEmptyModelOrOneInTwoPiecesIsNotSavedAndTheEditorSaysWhyWhileUndoStepsBackTenChanges()
+        {
+            EnterFreeMode();
+            Click(Editor + "SaveButton");
+            Assert.Equal("Place at least one cube to save your model.", GameObject.Find("UI/Canvas/Front/MessagePopup/Message").GetComponent<TMPro.TMP_Text>().text);
+            Click("UI/Canvas/Front/MessagePopup/OkButton");
+
+            TapFloor(5, 5);
+            TapFloor(8, 7);
+            Assert.True(Shown(8, 0, 7));
+            Click(Editor + "SaveButton");
+            Assert.Equal("Every cube of your model must touch another one.", GameObject.Find("UI/Canvas/Front/MessagePopup/Message").GetComponent<TMPro.TMP_Text>().text);
+            Click("UI/Canvas/Front/MessagePopup/OkButton");
+            Assert.Null(GameObject.Find(SavePopup));
+
+            for (int y = 0; y < 10; y++) TapTop(8, y, 7); // twelve changes in all
+            Assert.True(Shown(8, 10, 7));
+            for (int i = 0; i < 10; i++) Assert.True(Constructor.Undo());
+            Assert.False(Constructor.Undo()); // only the last ten are kept
+            Assert.True(Shown(8, 0, 7) && Shown(5, 0, 5));
+            Assert.False(Shown(8, 1, 7));
         }
     }
 }

@@ -144,9 +144,14 @@ namespace Garvotor.UI
             return screen;
         }
 
+        /// <summary>
+        /// An open screen of that name, or one closed in this frame: it stays until its object goes at the end of the
+        /// frame, as a screen stays while it animates out.
+        /// </summary>
         public UIScreen GetActiveScreen(string name)
         {
-            return openScreens.FirstOrDefault(s => s.Name == name);
+            UIScreen closed;
+            return openScreens.FirstOrDefault(s => s.Name == name) ?? (screens.TryGetValue(name, out closed) && closed != null ? closed : null);
         }
 
         public T GetActiveScreen<T>(string name) where T : UIScreen
@@ -292,7 +297,6 @@ namespace Garvotor.UI
             {
                 openScreens.Remove(screen);
                 overlays.Remove(screen);
-                screens.Remove(screen.Name);
                 Destroy(screen.gameObject);
                 return;
             }
