@@ -87,10 +87,10 @@ static class Program
             }
             case "type":
             {
-                int cut = arg.LastIndexOf(' ');
+                int cut = arg.IndexOf(' ');
                 var field = Find(arg.Substring(0, cut));
                 var input = field.GetComponent<UnityEngine.UI.InputField>();
-                if (input != null) input.text = arg.Substring(cut + 1);
+                if (input != null) { input.ActivateInputField(); input.TypeText(arg.Substring(cut + 1)); }
                 else field.GetComponent<TMPro.TMP_InputField>().text = arg.Substring(cut + 1);
                 Engine.RunFrames(2);
                 break;

@@ -60,7 +60,9 @@ namespace Game.Tests
         public void ShortOfGemsTheNoCurrencyPopupLeadsToTheShopWhichShowsTheAddFundsCheatsWhereAllowed()
         {
             File.AppendAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "allowCheats=true\n");
-            Start();
+            StartGame();
+            Tap("UI/Canvas/Popups/PlayerPresetsPopup/CloseButton"); // cheats offer the player presets on a first start
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "HcButton") != null);
             WalletFacade.Instance.UpdateHardCurrency(-10); // the patch costs 15
             Pointer.Press(Pointer.ScreenPoint(GameObject.Find("BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/Patch_b")));
             Tap("UI/Canvas/Popups/PopupToolTipUnlock/BuyButton");
