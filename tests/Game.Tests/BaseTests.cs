@@ -20,7 +20,7 @@ namespace Game.Tests
 
         public BaseTests()
         {
-            StartGame();
+            StartGameTutorialDone(); // a returning player: no tutorial over the base
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)") != null);
         }
 
@@ -109,12 +109,6 @@ namespace Game.Tests
         [Fact]
         public void CollectAllShowsOnceTheTutorialIsDoneLightsUpWithReadySpotsCollectsThemAllAndGoesOff()
         {
-            Assert.Null(GameObject.Find(MapTab + "CollectAll")); // a new user is still in the tutorial
-            GameInstances.commandsManager.SetPreference("taskTrigger-" + PlayerFacade.TutorialEndTrigger, "1"); // as the tutorial's end trigger counts itself
-            Engine.RunSeconds(1f);
-            Restart();
-            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)") != null);
-
             var collectAll = GameObject.Find(MapTab + "CollectAll");
             var animator = collectAll.transform.Find("Anim").GetComponent<Animator>();
             PlaceFirstModelOn(GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)"));

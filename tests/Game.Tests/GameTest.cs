@@ -69,6 +69,19 @@ namespace Game.Tests
             server = GameServer.Server.Start(port);
         }
 
+        /// <summary>
+        /// Starts as a returning player whose tutorial is done: a first start signs up a guest, the tutorial's end trigger
+        /// is counted in the player's preferences (as that trigger counts itself), and the game starts again.
+        /// </summary>
+        protected static void StartGameTutorialDone()
+        {
+            StartGame();
+            RunUntil(() => Game.Logic.GameLogic.Instance.State == Game.Logic.GameState.BaseBuilding);
+            Game.Utils.GameInstances.commandsManager.SetPreference("taskTrigger-" + Game.Facades.PlayerFacade.TutorialEndTrigger, "1");
+            Engine.RunSeconds(1f);
+            Restart();
+        }
+
         public override void Dispose()
         {
             server.Stop();

@@ -27,7 +27,7 @@ namespace Game.Tests
         [Fact]
         public void TheNewsFeedButtonShowsTheCardsWithTheirImagesAndMarksThemRead()
         {
-            StartGame();
+            StartGameTutorialDone();
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && UI.GetVisibleScreen().Name == MainScreen.SCREEN_NAME);
             RunUntil(() => GameObject.Find("BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/Patch_a/Spot_1/SpotView(Clone)") != null);
             Assert.Equal(4, Appboy.UnreadNewsfeedsCount);

@@ -64,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void TheDockGoesToTheMapAndBackThroughTheLoaderAndTheBackKeyQuits()
         {
-            StartGame();
+            StartGameTutorialDone();
             RunUntilBase();
 
             Pointer.Click(GameObject.Find(Dock + "MapButton"));
@@ -88,7 +88,7 @@ namespace Game.Tests
         [Fact]
         public void ChoosingALanguageInTheSettingsPopupRerendersItsLabels()
         {
-            StartGame();
+            StartGameTutorialDone();
             RunUntilBase();
             Pointer.Click(GameObject.Find(MapTab + "MenuButton"));
             Engine.RunSeconds(0.5f);
