@@ -54,5 +54,28 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find(MapTab + "CollectAll") != null);
             Assert.Equal(new[] { 1, 0 }, new[] { Counter("starterModels"), Counter("firstHypercube") });
         }
+
+        [Fact]
+        public void AnIslandUnlockedOnTheMapShowsTheUnlockedFeaturePopupWithItsNameAndColoursUntilConfirmed()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
+            Pointer.Click(GameObject.Find(MapTab + "Dock/MapButton"));
+            RunUntil(() => GameLogic.Instance.State == GameState.Main && GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)") != null);
+
+            MapFacade.Instance.GetIsland(2).Activate();
+            const string Popup = "UI/Canvas/Popups/UnlockedGameFeaturePopup/Island/";
+            RunUntil(() => GameObject.Find(Popup + "Message") != null);
+            Engine.RunSeconds(0.5f);
+            var message = GameObject.Find(Popup + "Message").GetComponent<TMPro.TMP_Text>();
+            Assert.Equal("Underwater Island is open: new stages wait for you on the map.", message.text);
+            Assert.Equal((Color)new Color32(0xB0, 0xEC, 0xFF, 0xFF), message.color);
+            Assert.Equal((Color)new Color32(0x38, 0xC6, 0xF4, 0xFF), GameObject.Find(Popup + "Background").GetComponent<Game.UI.UIGradient>().EffectGradient.Evaluate(0));
+
+            Pointer.Click(GameObject.Find(Popup + "ConfirmButton"));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/UnlockedGameFeaturePopup") == null);
+            Engine.RunSeconds(1f);
+            Assert.Null(GameObject.Find("UI/Canvas/Popups/UnlockedGameFeaturePopup")); // shown once per unlock
+        }
     }
 }
