@@ -1,6 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Game.Facades;
 using Game.Logic;
+using Game.Tasks;
+using Game.Tasks.CheckState;
+using Game.Tasks.Popups;
 using Game.Utils;
+using Garvotor.Sound;
+using Garvotor.Tasks;
+using Garvotor.Tasks.Parameter;
+using Garvotor.Utils;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -76,6 +86,56 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/UnlockedGameFeaturePopup") == null);
             Engine.RunSeconds(1f);
             Assert.Null(GameObject.Find("UI/Canvas/Popups/UnlockedGameFeaturePopup")); // shown once per unlock
+        }
+
+        static Dictionary<string, ITaskParameter> Params(object values) =>
+            values.GetType().GetProperties().ToDictionary(p => p.Name, p => (ITaskParameter)new TaskParameter<object>(p.GetValue(values)));
+
+        static TaskStatus Run(params Func<AbstractSubTask>[] steps)
+        {
+            var status = MonoBehaviourSingleton<TaskManager>.Instance.Run(steps);
+            Engine.RunFrames(3);
+            return status;
+        }
+
+        [Fact]
+        public void EachSubTaskFamilyDoesItsPartOnTheBase()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
+
+            var values = Params(new { });
+            Run(() => new GetUserNameSubTask(values), () => new GetCurrencyStateSubTask(values));
+            Assert.Equal(new object[] { "Guest", 200, 20 }, new[] { values["output"].Value, values["sc"].Value, values["hc"].Value });
+
+            Run(() => new SetHudButtonStateSubTask(Params(new { buttons = "MapButton,InventoryButton", visible = false })));
+            Assert.Null(GameObject.Find(MapTab + "Dock/MapButton"));
+            Run(() => new SetHudButtonStateSubTask(Params(new { buttons = "MapButton,InventoryButton", visible = true })));
+
+            var inventoryShown = Run(() => new WaitSubscreenSubTask(Params(new { subscreen = "Inventory" })));
+            Assert.False(inventoryShown.Completed);
+            Pointer.Click(GameObject.Find(MapTab + "Dock/InventoryButton"));
+            RunUntil(() => inventoryShown.Completed);
+
+            var hand = Params(new { asset = "HelpingHand", anim = "Tap", position = new Vector3(0, 200, 0), delay = 0.5f, waitEnd = true });
+            var handShown = Run(() => new ShowHelpingHandSubTask(hand));
+            var handObject = (GameObject)hand["prefab"].Value;
+            Assert.Equal(Vector3.zero, handObject.transform.localScale);
+            Engine.RunSeconds(0.5f);
+            Assert.Equal(new object[] { Vector3.one, "Tap", false }, new object[] { handObject.transform.localScale, handObject.GetComponent<Animator>().CurrentState, handShown.Completed });
+            handObject.GetComponent<Game.UI.HelpingHand>().Remove();
+            RunUntil(() => handShown.Completed);
+
+            Run(() => new PlayMusicSubTask(Params(new { audioName = "Tutorial", fadeTime = 0f })));
+            Assert.Contains(MonoBehaviourSingleton<SoundManager>.Instance.GetComponentsInChildren<SoundChannel>(), c => !c.IsUISound && c.AudioClip.name.EndsWith("Tutorial"));
+
+            var blocker = Params(new { });
+            Run(() => new CreateBlockerSubTask(blocker));
+            var canvas = GameObject.Find("Canvas").transform.GetComponentInParent<UnityEngine.UI.CanvasScaler>();
+            Assert.Equal(canvas.referenceResolution.y, ((GameObject)blocker["prefab"].Value).GetComponentInChildren<BoxCollider>().size.y);
+            Pointer.Click(GameObject.Find(MapTab + "Dock/MapButton")); // the blocker takes the tap
+            Engine.RunSeconds(1f);
+            Assert.Equal(GameState.BaseBuilding, GameLogic.Instance.State);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Game.TaskTriggers
 
         protected override int GetInt(string key, int defaultValue)
         {
-            if (PlayerFacade.Instance.GetPreferences() == null) return 0;
+            if (PlayerFacade.Instance.GetPreferences() == null) return defaultValue;
 
             int? saved = PlayerFacade.Instance.GetPreferences().GetInt(key);
             return saved ?? defaultValue;

@@ -56,9 +56,8 @@ namespace Game.Tasks
                 if (IsStageStateAsExpected(stage))
                 {
                     Completed = true;
+                    UnbindCallbacks();
                 }
-                
-                UnbindCallbacks();
             }
             else if (args is CompleteStageEventArgs stageCompleteEvent)
             {
@@ -67,9 +66,8 @@ namespace Game.Tasks
                 if (IsStageStateAsExpected(stage))
                 {
                     Completed = true;
+                    UnbindCallbacks();
                 }
-                
-                UnbindCallbacks();
             }
         }
         

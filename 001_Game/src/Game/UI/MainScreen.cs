@@ -123,6 +123,7 @@ namespace Game.UI
             SelectionState = selectionState;
             MonoBehaviourSingleton<AnalyticsManager>.Instance.SendEvent(MetricEvents.EVENT_NAV_VIEW_INVENTORY);
             _inventorySubscreen.Show(true);
+            if (OnShowSubScreen != null) OnShowSubScreen(this, new ShowScreenEventArgs("Inventory"));
             TriggersFacade.Instance.CheckTriggers();
         }
 

@@ -44,8 +44,8 @@ namespace Game.Tasks.Popups
 			
 			var blocker3D = new GameObject("BlockerTask3D", typeof(RectTransform));
 			blockerCollider3D = blocker3D.AddComponent<BoxCollider>();
-			blockerCollider3D.transform.SetParent(manager.PopupsContainer, false);
-			blockerCollider3D.size = new Vector3(canvasScaler.referenceResolution.x,canvasScaler.referenceResolution.x, 1);
+			blockerCollider3D.transform.SetParent(blockerTransform, false);
+			blockerCollider3D.size = new Vector3(canvasScaler.referenceResolution.x,canvasScaler.referenceResolution.y, 1);
 
 			TrySetParameterValue("prefab", blocker);
 
