@@ -129,6 +129,14 @@ namespace Game.Tests
             Run(() => new PlayMusicSubTask(Params(new { audioName = "Tutorial", fadeTime = 0f })));
             Assert.Contains(MonoBehaviourSingleton<SoundManager>.Instance.GetComponentsInChildren<SoundChannel>(), c => !c.IsUISound && c.AudioClip.name.EndsWith("Tutorial"));
 
+            var spot = BaseFacade.Instance.GetSpotController("spot-1a-1").gameObject;
+            Run(() => new AnimAnimableComponentSubTask(Params(new { componentId = "spot-1a-1", animation = "pulse" })));
+            Assert.NotNull(spot.GetComponent<Garvotor.Tweening.TweenScale>());
+            Run(() => new TapAnimableObjSubTask(Params(new { id = "patch-1b" })));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/PopupToolTipUnlock") != null); // as a tap on the patch
+            Run(() => new CloseAllPopupsSubTask(values));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/PopupToolTipUnlock") == null);
+
             var blocker = Params(new { });
             Run(() => new CreateBlockerSubTask(blocker));
             var canvas = GameObject.Find("Canvas").transform.GetComponentInParent<UnityEngine.UI.CanvasScaler>();
