@@ -144,6 +144,11 @@ namespace Game.Tests
             Pointer.Click(GameObject.Find(MapTab + "Dock/MapButton")); // the blocker takes the tap
             Engine.RunSeconds(1f);
             Assert.Equal(GameState.BaseBuilding, GameLogic.Instance.State);
+
+            var notifications = MonoBehaviourSingleton<Garvotor.LocalNotifications.NotificationsManager>.Instance;
+            notifications.DeepLink = "freemode"; // as a notification's payload leaves it
+            Run(() => new OpenDeepLinkSubTask(values));
+            Assert.Equal(new object[] { GameState.FreeMode, null }, new object[] { GameLogic.Instance.State, notifications.DeepLink });
         }
     }
 }
