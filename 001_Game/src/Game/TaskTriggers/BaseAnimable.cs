@@ -73,8 +73,7 @@ namespace Game.TaskTriggers
         {
             if (!_registered)
             {
-                _registered = true;
-                GameTaskTriggersManager.GetInstance().RegisterAnimableComponent(ComponentId, this);
+                _registered = GameTaskTriggersManager.GetInstance().RegisterAnimableComponent(ComponentId, this);
             }
         }
 

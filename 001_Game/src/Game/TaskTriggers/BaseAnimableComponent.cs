@@ -44,8 +44,7 @@ namespace Game.TaskTriggers
         {
             if (registered == false)
             {
-                registered = true;
-                GameTaskTriggersManager.GetInstance().RegisterAnimableComponent(ComponentId, this);
+                registered = GameTaskTriggersManager.GetInstance().RegisterAnimableComponent(ComponentId, this);
             }
         }
 

@@ -16,15 +16,16 @@ namespace Game.TaskTriggers
 
 		private Dictionary<string, IAnimableComponent> animableComponents;
 
-		public void RegisterAnimableComponent(string id, IAnimableComponent component)
+		public bool RegisterAnimableComponent(string id, IAnimableComponent component)
 		{
 			if (animableComponents.ContainsKey(id))
 			{
 				Debug.LogError("Animable Component ID " + id + " already exists. Click to check duplicated", component.GetGameObject());
-				return;
+				return false;
 			}
 
 			animableComponents.Add(id, component);
+			return true;
 		}
 
 		public void UnregisterAnimableComponent(string id)
