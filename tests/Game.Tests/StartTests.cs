@@ -49,7 +49,7 @@ namespace Game.Tests
         [Fact]
         public void RestartingTheAppSignsInAgainAndReturnsToTheBase()
         {
-            StartGame();
+            StartGameTutorialDone();
             RunUntilBase();
             var user = Game.Facades.PlayerFacade.Instance.GetUserId();
 

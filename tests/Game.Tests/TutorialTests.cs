@@ -66,6 +66,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterTheGameRestartsItselfMidTutorialTheNextTriggerRuns()
+        {
+            StartGame();
+            RunUntil(() => DialogueText()?.StartsWith("Hi! I'm Screeny.") == true);
+
+            GameLogic.Instance.RestartApp(); // its tasks are cleared with the dialogue
+            RunUntil(() => GameLogic.Instance.State == GameState.GamePlay); // the tutorial level's trigger
+            Assert.Equal(new[] { 1, 1 }, new[] { Counter("intro"), Counter("tutorialLevel") });
+        }
+
+        [Fact]
         public void AnIslandUnlockedOnTheMapShowsTheUnlockedFeaturePopupWithItsNameAndColoursUntilConfirmed()
         {
             StartGameTutorialDone();

@@ -52,14 +52,7 @@ namespace Garvotor.TaskTriggers
                 Task = (string)t["task"]
             }).ToList();
 
-            foreach (var trigger in triggers)
-            {
-                PlayerPrefs.SetInt(CounterPrefix + trigger.Id, GetInt(CounterPrefix + trigger.Id, 0));
-            }
-
-            runningTask = null;
-            paused = false;
-            CheckTriggers();
+            Resume();
         }
 
         public void Pause()
@@ -67,8 +60,18 @@ namespace Garvotor.TaskTriggers
             paused = true;
         }
 
+        /// <summary>
+        /// Goes on after a restart of the game (whose tasks were cleared): the counters are read again
+        /// from the player's and nothing is taken as still running.
+        /// </summary>
         public void Resume()
         {
+            foreach (var trigger in triggers ?? new List<Trigger>())
+            {
+                PlayerPrefs.SetInt(CounterPrefix + trigger.Id, GetInt(CounterPrefix + trigger.Id, 0));
+            }
+
+            runningTask = null;
             paused = false;
             CheckTriggers();
         }
