@@ -15,18 +15,12 @@ namespace Game.Tests
         const string Panel = "UI/Canvas/Front/Cheats/Panel/CheatGroup Main/";
         const string Presets = "UI/Canvas/Popups/PlayerPresetsPopup/";
 
-        /// <summary>Starts the game with cheats allowed on this device, or in a debug build, and closes the player presets
-        /// that a first start offers; runs past the two seconds the panel waits before a shake.</summary>
+        /// <summary>Starts the game with cheats allowed on this device, or in a debug build, as a player whose tutorial is done;
+        /// runs past the two seconds the panel waits before a shake.</summary>
         static void StartAtBase(bool cheats = true)
         {
             if (cheats) File.AppendAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "allowCheats=true\n");
-            StartGame();
-            if (cheats || Debug.isDebugBuild)
-            {
-                RunUntil(() => GameObject.Find(Presets) != null);
-                Engine.RunSeconds(0.5f);
-                Pointer.Click(GameObject.Find(Presets + "CloseButton"));
-            }
+            StartGameTutorialDone();
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find("UI/Canvas/Screens/MainScreen") != null);
             Engine.RunSeconds(2.5f);
         }

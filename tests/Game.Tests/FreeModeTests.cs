@@ -21,7 +21,7 @@ namespace Game.Tests
 
         public FreeModeTests()
         {
-            StartGame();
+            StartGameTutorialDone();
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/FreeModeButton") != null);
         }
 

@@ -71,6 +71,26 @@ namespace Game.Tests
             server = GameServer.Server.Start(port);
         }
 
+        /// <summary>
+        /// Starts as a returning player whose tutorial is done: a first start signs up a guest, the tutorial's end trigger
+        /// is counted in the player's preferences (as that trigger counts itself), and the game starts again.
+        /// </summary>
+        protected static void StartGameTutorialDone()
+        {
+            const string presets = "UI/Canvas/Popups/PlayerPresetsPopup/CloseButton"; // offered to a first start where cheats are allowed
+            StartGame();
+            RunUntil(() => Game.Logic.GameLogic.Instance.State == Game.Logic.GameState.BaseBuilding || GameObject.Find(presets) != null);
+            if (GameObject.Find(presets) != null)
+            {
+                Engine.RunSeconds(0.5f);
+                Pointer.Click(GameObject.Find(presets));
+                RunUntil(() => Game.Logic.GameLogic.Instance.State == Game.Logic.GameState.BaseBuilding);
+            }
+            Game.Utils.GameInstances.commandsManager.SetPreference("taskTrigger-" + Game.Facades.PlayerFacade.TutorialEndTrigger, "1");
+            Engine.RunSeconds(1f);
+            Restart();
+        }
+
         public override void Dispose()
         {
             server.Stop();

@@ -21,7 +21,7 @@ namespace Game.Tests
 
         static void PlayFirstStage()
         {
-            StartGame();
+            StartGameTutorialDone();
             RunUntil(() => GameObject.Find(MapTab + "Dock/MapButton") != null);
             Pointer.Click(GameObject.Find(MapTab + "Dock/MapButton"));
             RunUntil(() => GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)") != null);

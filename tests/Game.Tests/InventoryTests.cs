@@ -21,7 +21,7 @@ namespace Game.Tests
 
         public InventoryTests()
         {
-            StartGame();
+            StartGameTutorialDone();
             WaitForBase();
         }
 

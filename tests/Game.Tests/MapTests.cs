@@ -22,7 +22,7 @@ namespace Game.Tests
 
         public MapTests()
         {
-            StartGame();
+            StartGameTutorialDone();
             RunUntilBase();
         }
 

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Game.Facades;
+using Game.Logic;
+using Game.Tasks;
+using Game.Tasks.CheckState;
+using Game.Tasks.Popups;
+using Game.Utils;
+using Garvotor.Sound;
+using Garvotor.Tasks;
+using Garvotor.Tasks.Parameter;
+using Garvotor.Utils;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The tutorial flow (task triggers and their tasks from the task data) from a new player's start.</summary>
+    public class TutorialTests : ServedGameTest
+    {
+        const string Dialogue = "UI/Canvas/Popups/DialoguePopup/";
+        const string MapTab = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/";
+
+        static int Counter(string trigger) => PlayerFacade.Instance.GetPreferences().GetInt("taskTrigger-" + trigger) ?? 0;
+
+        static string DialogueText() => GameObject.Find(Dialogue + "DialogueBoxRight/Text")?.GetComponent<TMPro.TMP_Text>().text;
+
+        /// <summary>Taps the dialogue on until it closes: a tap shows the whole page, the next one turns it.</summary>
+        static void ReadDialogue()
+        {
+            for (int i = 0; i < 20 && GameObject.Find(Dialogue + "NextButton") != null; i++)
+            {
+                Pointer.Click(GameObject.Find(Dialogue + "NextButton"));
+                Engine.RunSeconds(0.5f);
+            }
+            Assert.Null(GameObject.Find("UI/Canvas/Popups/DialoguePopup"));
+        }
+
+        [Fact]
+        public void ANewPlayersTutorialRunsItsTriggersInOrderOnceGoesOnAfterARestartAndEndsForGood()
+        {
+            StartGame();
+            RunUntil(() => DialogueText()?.StartsWith("Hi! I'm Screeny.") == true);
+            Assert.NotNull(GameObject.Find(Dialogue + "Character/screeny(Clone)"));
+            Assert.Equal(GameState.BaseBuilding, GameLogic.Instance.State);
+            Assert.Equal(new[] { 1, 0 }, new[] { Counter("intro"), Counter("tutorialLevel") });
+            Assert.Null(GameObject.Find(MapTab + "CollectAll")); // still in the tutorial
+
+            ReadDialogue();
+            RunUntil(() => GameLogic.Instance.State == GameState.GamePlay); // the tutorial level
+            Assert.Equal(new[] { 1, 1, 0 }, new[] { Counter("intro"), Counter("tutorialLevel"), Counter("starterModels") });
+            Engine.RunSeconds(1f);
+
+            Restart();
+            RunUntil(() => PlayerFacade.Instance.GetPreferences() != null && Counter("starterModels") == 1);
+            Assert.Equal(new[] { 1, 1 }, new[] { Counter("intro"), Counter("tutorialLevel") });
+            Assert.Null(GameObject.Find("UI/Canvas/Popups/DialoguePopup"));
+
+            GameInstances.commandsManager.SetPreference("taskTrigger-" + PlayerFacade.TutorialEndTrigger, "1");
+            Engine.RunSeconds(1f);
+            Restart();
+            RunUntil(() => GameObject.Find(MapTab + "CollectAll") != null);
+            Assert.Equal(new[] { 1, 0 }, new[] { Counter("starterModels"), Counter("firstHypercube") });
+        }
+
+        [Fact]
+        public void AfterTheGameRestartsItselfMidTutorialTheNextTriggerRuns()
+        {
+            StartGame();
+            RunUntil(() => DialogueText()?.StartsWith("Hi! I'm Screeny.") == true);
+
+            GameLogic.Instance.RestartApp(); // its tasks are cleared with the dialogue
+            RunUntil(() => GameLogic.Instance.State == GameState.GamePlay); // the tutorial level's trigger
+            Assert.Equal(new[] { 1, 1 }, new[] { Counter("intro"), Counter("tutorialLevel") });
+        }
+
+        [Fact]
+        public void AnIslandUnlockedOnTheMapShowsTheUnlockedFeaturePopupWithItsNameAndColoursUntilConfirmed()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
+            Pointer.Click(GameObject.Find(MapTab + "Dock/MapButton"));
+            RunUntil(() => GameLogic.Instance.State == GameState.Main && GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)") != null);
+
+            MapFacade.Instance.GetIsland(2).Activate();
+            const string Popup = "UI/Canvas/Popups/UnlockedGameFeaturePopup/Island/";
+            RunUntil(() => GameObject.Find(Popup + "Message") != null);
+            Engine.RunSeconds(0.5f);
+            var message = GameObject.Find(Popup + "Message").GetComponent<TMPro.TMP_Text>();
+            Assert.Equal("Underwater Island is open: new stages wait for you on the map.", message.text);
+            Assert.Equal((Color)new Color32(0xB0, 0xEC, 0xFF, 0xFF), message.color);
+            Assert.Equal((Color)new Color32(0x38, 0xC6, 0xF4, 0xFF), GameObject.Find(Popup + "Background").GetComponent<Game.UI.UIGradient>().EffectGradient.Evaluate(0));
+
+            Pointer.Click(GameObject.Find(Popup + "ConfirmButton"));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/UnlockedGameFeaturePopup") == null);
+            Engine.RunSeconds(1f);
+            Assert.Null(GameObject.Find("UI/Canvas/Popups/UnlockedGameFeaturePopup")); // shown once per unlock
+        }
+
+        static Dictionary<string, ITaskParameter> Params(object values) =>
+            values.GetType().GetProperties().ToDictionary(p => p.Name, p => (ITaskParameter)new TaskParameter<object>(p.GetValue(values)));
+
+        static TaskStatus Run(params Func<AbstractSubTask>[] steps)
+        {
+            var status = MonoBehaviourSingleton<TaskManager>.Instance.Run(steps);
+            Engine.RunFrames(3);
+            return status;
+        }
+
+        [Fact]
+        public void EachSubTaskFamilyDoesItsPartOnTheBase()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
+
+            var values = Params(new { });
+            Run(() => new GetUserNameSubTask(values), () => new GetCurrencyStateSubTask(values));
+            Assert.Equal(new object[] { "Guest", 200, 20 }, new[] { values["output"].Value, values["sc"].Value, values["hc"].Value });
+
+            Run(() => new SetHudButtonStateSubTask(Params(new { buttons = "MapButton,InventoryButton", visible = false })));
+            Assert.Null(GameObject.Find(MapTab + "Dock/MapButton"));
+            Run(() => new SetHudButtonStateSubTask(Params(new { buttons = "MapButton,InventoryButton", visible = true })));
+
+            var inventoryShown = Run(() => new WaitSubscreenSubTask(Params(new { subscreen = "Inventory" })));
+            Assert.False(inventoryShown.Completed);
+            Pointer.Click(GameObject.Find(MapTab + "Dock/InventoryButton"));
+            RunUntil(() => inventoryShown.Completed);
+
+            var hand = Params(new { asset = "HelpingHand", anim = "Tap", position = new Vector3(0, 200, 0), delay = 0.5f, waitEnd = true });
+            var handShown = Run(() => new ShowHelpingHandSubTask(hand));
+            var handObject = (GameObject)hand["prefab"].Value;
+            Assert.Equal(Vector3.zero, handObject.transform.localScale);
+            Engine.RunSeconds(0.5f);
+            Assert.Equal(new object[] { Vector3.one, "Tap", false }, new object[] { handObject.transform.localScale, handObject.GetComponent<Animator>().CurrentState, handShown.Completed });
+            handObject.GetComponent<Game.UI.HelpingHand>().Remove();
+            RunUntil(() => handShown.Completed);
+
+            Run(() => new PlayMusicSubTask(Params(new { audioName = "Tutorial", fadeTime = 0f })));
+            Assert.Contains(MonoBehaviourSingleton<SoundManager>.Instance.GetComponentsInChildren<SoundChannel>(), c => !c.IsUISound && c.AudioClip.name.EndsWith("Tutorial"));
+
+            var spot = BaseFacade.Instance.GetSpotController("spot-1a-1").gameObject;
+            Run(() => new AnimAnimableComponentSubTask(Params(new { componentId = "spot-1a-1", animation = "pulse" })));
+            Assert.NotNull(spot.GetComponent<Garvotor.Tweening.TweenScale>());
+            Run(() => new TapAnimableObjSubTask(Params(new { id = "patch-1b" })));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/PopupToolTipUnlock") != null); // as a tap on the patch
+            Run(() => new CloseAllPopupsSubTask(values));
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/PopupToolTipUnlock") == null);
+
+            var blocker = Params(new { });
+            Run(() => new CreateBlockerSubTask(blocker));
+            var canvas = GameObject.Find("Canvas").transform.GetComponentInParent<UnityEngine.UI.CanvasScaler>();
+            Assert.Equal(canvas.referenceResolution.y, ((GameObject)blocker["prefab"].Value).GetComponentInChildren<BoxCollider>().size.y);
+            Pointer.Click(GameObject.Find(MapTab + "Dock/MapButton")); // the blocker takes the tap
+            Engine.RunSeconds(1f);
+            Assert.Equal(GameState.BaseBuilding, GameLogic.Instance.State);
+
+            var notifications = MonoBehaviourSingleton<Garvotor.LocalNotifications.NotificationsManager>.Instance;
+            notifications.DeepLink = "freemode"; // as a notification's payload leaves it
+            Run(() => new OpenDeepLinkSubTask(values));
+            Assert.Equal(new object[] { GameState.FreeMode, null }, new object[] { GameLogic.Instance.State, notifications.DeepLink });
+        }
+    }
+}
