@@ -47,8 +47,22 @@ namespace Game.Tests
 
         static Transform Camera => GameObject.Find("Map/MapCamera").transform;
 
+        /// <summary>Two fingers on the screen's vertical centre line, from one distance apart to another.</summary>
+        static void Pinch(float from, float to)
+        {
+            for (int i = 0; i <= 10; i++)
+            {
+                float half = Mathf.Lerp(from, to, i / 10f) / 2f;
+                var phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
+                Device.Next(new[] { new Touch { fingerId = 0, position = new Vector2(540, 960 - half), phase = phase }, new Touch { fingerId = 1, position = new Vector2(540, 960 + half), phase = phase } });
+                Engine.Frame();
+            }
+            Device.Next(new Touch[0]);
+            Engine.RunFrames(2);
+        }
+
         [Fact]
-        public void TheMapShowsEachStageByItsStateItsCameraDragsWithinItsLimitsPlaysEachIslandsMusicAndComesBackWhereItWas()
+        public void TheMapShowsEachStageByItsStateItsCameraDragsAndZoomsWithinItsLimitsPlaysEachIslandsMusicAndComesBackWhereItWas()
         {
             Commands.CompleteStage(new StageCompletedData("island1-stage1", 2));
             RunUntil(() => MapFacade.Instance.GetStage("island1-stage1").State == StageState.Completed);
@@ -64,6 +78,10 @@ namespace Game.Tests
             Assert.Equal("StagesBuy", Look(1, 2));
             Assert.Equal("StagesLocked", Look(1, 3));
             Assert.NotNull(GameObject.Find("Sound/SoundChannel volcano"));
+            Pinch(200, 1600);
+            Assert.Equal(6f, Camera.GetComponent<UnityEngine.Camera>().orthographicSize, 3);
+            Pinch(1600, 200);
+            Assert.Equal(10f, Camera.GetComponent<UnityEngine.Camera>().orthographicSize, 3);
 
             for (int i = 0; i < 4; i++)
             {

@@ -96,7 +96,7 @@ namespace Game.Facades
 
         public bool IsPlayerInTutorial() { return !HasCompletedTutorial(); }
 
-        public bool IsFirstHypercubePlayed() { return Player.Stats != null && Player.Stats.PlayedRandomCount > 0; }
+        public bool IsFirstHypercubePlayed() { return Player.Stats != null && Player.Stats.PlayedRandomCount == 1; }
 
         public void IncrementPersonalModelsCount() { Player.Stats.IncrementPersonalModelsCount(); }
 
