@@ -6,6 +6,7 @@
  * the next one (of its island, or the next island's first) to be bought, as the server does.
  */
 using System;
+using System.Linq;
 using Game.Data.Player.World.Events;
 using Game.Settings;
 using Game.Trades;
@@ -96,8 +97,8 @@ namespace Game.PlayerData
 
         private void OpenNext()
         {
-            var nextIsland = Number < Island.Stages.Count ? Island : Island.World.GetIsland(Island.Number + 1);
-            var next = nextIsland == null ? null : nextIsland.Stages[nextIsland == Island ? Number : 0];
+            var nextIsland = Island.World.GetIsland(Island.Number + 1);
+            var next = Number < Island.Stages.Count ? Island.Stages[Number] : nextIsland == null ? null : nextIsland.Stages.FirstOrDefault();
             if (next != null && next.locked)
             {
                 next.locked = false;
