@@ -77,6 +77,7 @@ namespace Game.Tests
             Assert.Equal(Vector3.zero, grade.Find("Star_3").localScale);
             Assert.Equal("StagesBuy", Look(1, 2));
             Assert.Equal("StagesLocked", Look(1, 3));
+            Assert.Equal("StagesLocked", Look(2, 1));
             Assert.NotNull(GameObject.Find("Sound/SoundChannel volcano"));
             Pinch(200, 1600);
             Assert.Equal(6f, Camera.GetComponent<UnityEngine.Camera>().orthographicSize, 3);
