@@ -135,5 +135,28 @@ namespace Game.Tests
             RunUntil(() => Text(Preview + "Name") == "Cube x2"); // the preview moves on from the sold-out model
             Assert.Equal("Cube x2", Cells(0).Single().GetComponentInChildren<TMPro.TMP_Text>().text);
         }
+
+        [Fact]
+        public void ACompletedStageOnTheMapOpensItsModelPreviewWithItsIsland()
+        {
+            const string Preview = "UI/Canvas/Popups/StageModelPreviewPopup/";
+            bool applied = false;
+            GameInstances.commandsManager.ApplyPlayerPresets("tutorial_completed", credentials => applied = true); // the first stage completed
+            RunUntil(() => applied);
+            GameInstances.commandsManager.SetPreference("taskTrigger-" + PlayerFacade.TutorialEndTrigger, "1");
+            Engine.RunSeconds(1f);
+            Player.Instance.Restart();
+            Restart();
+            WaitForBase();
+
+            Tap(MapTab + "Dock/MapButton");
+            RunUntil(() => GameLogic.Instance.State == GameState.Main && GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)") != null);
+            Engine.RunSeconds(1f);
+            Pointer.Press(Pointer.ScreenPoint(GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)")));
+            RunUntil(() => GameObject.Find(Preview + "RebuildButton") != null);
+            RunUntil(() => Text(Preview + "Name") == "Cube");
+            Assert.Equal("volcano", Text(Preview + "Island"));
+            Assert.True(GameObject.FindObjectOfType<ModelPortraitManager>().previewContainer.childCount > 0);
+        }
     }
 }
