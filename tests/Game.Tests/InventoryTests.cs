@@ -54,6 +54,12 @@ namespace Game.Tests
             Restart();
             WaitForBase();
             InventoryFacade.Instance.AddItem(new HypercubeInventoryItem("bp_tower", "Tower", "bp_tower", 1, ModelRarity.RARE, 1), true); // as a won model joins it
+            Tap(MapTab + "Dock/MapButton"); // back from the map, the dock counts the unseen model
+            RunUntil(() => GameLogic.Instance.State == GameState.Main);
+            Tap(MapTab + "Dock/BaseButton");
+            WaitForBase();
+            RunUntil(() => GameObject.Find(MapTab + "Dock/InventoryButton/InventoryNotis") != null);
+            Assert.Equal("1", Text(MapTab + "Dock/InventoryButton/InventoryNotis/Count"));
 
             Tap(MapTab + "Dock/InventoryButton");
             RunUntil(() => Cells(0).Length == 2 && Cells(0).All(cell => cell.Thumb.sprite != null));
@@ -72,6 +78,9 @@ namespace Game.Tests
             Tap(Tabs + "Slide/InventoryTabPersonal(Clone)/LoadModelsButton");
             RunUntil(() => Cells(3).Length == 21);
             Assert.True(InventoryFacade.Instance.IsLastPage());
+
+            Tap("UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabInventory(Clone)/CloseButton");
+            RunUntil(() => GameObject.Find(MapTab + "Dock/InventoryButton/InventoryNotis") == null); // all seen
         }
 
         static string Text(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
