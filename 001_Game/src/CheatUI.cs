@@ -121,8 +121,8 @@ public class CheatUI : MonoBehaviourSingleton<CheatUI>
     {
         if (isEnabled)
         {
-            ShowUI();
             uiGameObjectsParent.gameObject.SetActive(true);
+            ShowUI();
 
         }
         else

@@ -57,9 +57,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShortOfGemsTheNoCurrencyPopupLeadsToTheShopWhichShowsTheAddFundsCheatsWhereAllowed()
+        public void ShortOfGemsTheNoCurrencyPopupLeadsToTheShopWhoseAddFundsCheatsWorkWhereAllowed()
         {
-            File.AppendAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "allowCheats=true\n");
+            File.AppendAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "allowCheats=true\ncheat.enabled=true\n");
             Start();
             WalletFacade.Instance.UpdateHardCurrency(-10); // the patch costs 15
             Pointer.Press(Pointer.ScreenPoint(GameObject.Find("BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/Patch_b")));
@@ -67,6 +67,8 @@ namespace Game.Tests
             Tap("UI/Canvas/Popups/NoMoreCurrencyPopup/OkButton");
             RunUntil(() => GameObject.Find(Shop + "Products/coins_small") != null);
             Assert.True(CheatUI.Instance.IsGroupActive("Shop"));
+            Tap("UI/Canvas/Front/Cheats/Panel/CheatGroup Shop/Gems x10");
+            RunUntil(() => WalletFacade.Instance.GetHardCurrency() == 20);
 
             Tap(Shop + "CloseButton");
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/ShopPopup") == null);
