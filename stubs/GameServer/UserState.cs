@@ -350,6 +350,7 @@ namespace GameServer
             AddXp(J.Int(preset["xp"]), fx);
             CompleteNextStages(J.Int(preset["completeStages"]));
             if (preset["funds"] != null) AddFundsCheat(new JsonObject { ["funds"] = preset["funds"].DeepClone() });
+            foreach (var preference in preset["preferences"]?.AsObject() ?? new JsonObject()) S["preferences"][preference.Key] = preference.Value?.DeepClone();
             AppliedPreset = id;
         }
 

@@ -88,6 +88,7 @@ static class Program
             case "type":
             {
                 int cut = arg.IndexOf(' ');
+                while (GameObject.Find(arg.Substring(0, cut)) == null && arg.IndexOf(' ', cut + 1) > 0) cut = arg.IndexOf(' ', cut + 1); // a path may hold spaces
                 var field = Find(arg.Substring(0, cut));
                 var input = field.GetComponent<UnityEngine.UI.InputField>();
                 if (input != null) { input.ActivateInputField(); input.TypeText(arg.Substring(cut + 1)); }
