@@ -142,11 +142,12 @@ namespace Game.Tests
         static void OpenPersonalPreview()
         {
             Click(MapTab + "Dock/InventoryButton");
-            Click("UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabInventory(Clone)/Tabs/Slide/InventoryTabPersonal(Clone)/Scroll/Content/InventoryItempersonal(Clone)");
+            Click(PersonalCell);
             RunUntil(() => GameObject.Find(Preview) != null);
             Engine.RunSeconds(0.5f);
         }
 
+        const string PersonalCell = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabInventory(Clone)/Tabs/Slide/InventoryTabPersonal(Clone)/Scroll/Content/InventoryItempersonal(Clone)";
         const string Preview = "UI/Canvas/Popups/InventoryPersonalModelPreviewPopup/";
 
         [Fact]
@@ -197,6 +198,29 @@ namespace Game.Tests
             Assert.False(Constructor.Undo()); // only the last ten are kept
             Assert.True(Shown(8, 0, 7) && Shown(5, 0, 5));
             Assert.False(Shown(8, 1, 7));
+        }
+    
+        [Fact]
+        public void APersonalModelOnASpotIsTakenOffItBeforeItIsRemoved()
+        {
+            var model = SaveModel("My tower");
+            var spot = GameObject.Find("BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/Patch_a/Spot_1/SpotView(Clone)");
+            Pointer.Press(Pointer.ScreenPoint(spot));
+            Engine.RunSeconds(1f);
+            Click(PersonalCell);
+            Pointer.Press(Pointer.ScreenPoint(spot));
+            RunUntil(() => BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            Assert.Equal(0, model.Quantity);
+
+            OpenPersonalPreview();
+            Click(Preview + "RemoveButton");
+            Click("UI/Canvas/Front/ConfirmationPopup/OkButton");
+            RunUntil(() => InventoryFacade.Instance.GetItemByBlueprintId(model.BlueprintId) == null && !BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            Engine.RunSeconds(1f);
+            Restart();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab) != null);
+            Assert.Empty(InventoryFacade.Instance.GetOrderedPersonalInventoryItemList());
+            Assert.False(BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
         }
     }
 }
