@@ -87,9 +87,12 @@ namespace Game.Tests
             Click(Editor + "Brushes/Paint");
             TapTop(5, 1, 5);
             Assert.Equal("#1E88E5", Voxel(5, 1, 5).Definition.Color);
-            Click(Editor + "Brushes/Remove");
-            TapTop(6, 0, 4);
+            Click(Editor + "RotateYAxisButton"); // a quarter turn about the floor's centre
+            Assert.True(Shown(4, 0, 4) && Shown(5, 1, 5));
             Assert.False(Shown(6, 0, 4));
+            Click(Editor + "Brushes/Remove");
+            TapTop(4, 0, 4);
+            Assert.False(Shown(4, 0, 4));
 
             Click(Editor + "SaveButton"); // validates, then the player turns the model to its front
             Click(Editor + "SaveButton");
@@ -177,7 +180,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEmptyModelOrOneInTwoPiecesIsNotSavedAndTheEditorSaysWhyWhileUndoStepsBackTenChanges()
+        public void AnEmptyModelOrOneInTwoPiecesIsNotSavedAndTheEditorSaysWhyWhileUndoStepsBackTenChangesAndTheBombClearsIt()
         {
             EnterFreeMode();
             Click(Editor + "SaveButton");
@@ -198,6 +201,11 @@ namespace Game.Tests
             Assert.False(Constructor.Undo()); // only the last ten are kept
             Assert.True(Shown(8, 0, 7) && Shown(5, 0, 5));
             Assert.False(Shown(8, 1, 7));
+
+            Click(Editor + "BombButton");
+            Click("UI/Canvas/Front/ConfirmationPopup/OkButton");
+            Engine.RunSeconds(3f);
+            Assert.False(Shown(8, 0, 7) || Shown(5, 0, 5));
         }
     
         [Fact]
