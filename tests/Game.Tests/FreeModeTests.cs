@@ -180,7 +180,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEmptyModelOrOneInTwoPiecesIsNotSavedAndTheEditorSaysWhyWhileUndoStepsBackTenChangesAndTheBombClearsIt()
+        public void AnEmptyOrSplitModelIsRefusedWithTheReasonWhileUndoKeepsTenChangesAndHoldOrBombErase()
         {
             EnterFreeMode();
             Click(Editor + "SaveButton");
@@ -201,6 +201,9 @@ namespace Game.Tests
             Assert.False(Constructor.Undo()); // only the last ten are kept
             Assert.True(Shown(8, 0, 7) && Shown(5, 0, 5));
             Assert.False(Shown(8, 1, 7));
+            var top = Voxel(8, 0, 7).GetComponentsInChildren<VoxelNodeController>().First(n => n.side == GameData.Voxel.Side.Top);
+            Pointer.Press(Pointer.ScreenPoint(top.view), 1f); // holding a voxel erases it whatever the brush
+            Assert.False(Shown(8, 0, 7));
 
             Click(Editor + "BombButton");
             Click("UI/Canvas/Front/ConfirmationPopup/OkButton");
