@@ -97,9 +97,10 @@ namespace Game.Tests
             Click(Editor + "SaveButton"); // validates, then the player turns the model to its front
             Click(Editor + "SaveButton");
             var name = GameObject.Find(SavePopup + "ModelName/Input").GetComponent<UnityEngine.UI.InputField>();
-            name.TypeText("ab");
+            name.TypeText("a\U0001F600b"); // an emoji is not taken
+            Assert.Equal("ab", name.text);
             Click(SavePopup + "SaveButton");
-            Assert.NotNull(GameObject.Find("UI/Canvas/Front/MessagePopup")); // a name needs three characters
+            Assert.NotNull(GameObject.Find("UI/Canvas/Front/MessagePopup")); // a name needs three accepted characters
             Click("UI/Canvas/Front/MessagePopup/OkButton");
             name.TypeText("c tower");
             Click(SavePopup + "SaveButton");
@@ -107,6 +108,7 @@ namespace Game.Tests
 
             var saved = InventoryFacade.Instance.GetOrderedPersonalInventoryItemList().Single();
             Assert.Equal("abc tower", saved.DisplayName);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.temporaryCachePath, saved.BlueprintId + ".png"))); // its thumbnail
             var model = MonoBehaviourSingleton<Game.Blueprints.BlueprintsManager>.Instance.GetPersonalBlueprintDefinition(saved.BlueprintId, saved.BlueprintVersion);
             RunUntil(() => model.IsDone);
             Assert.Equal(new[] { "#E53935", "#1E88E5" }, model.Data.VoxelsDef.Select(v => v.Color).OrderBy(c => c == "#1E88E5"));
