@@ -109,6 +109,7 @@ namespace Game.Tests
             var saved = InventoryFacade.Instance.GetOrderedPersonalInventoryItemList().Single();
             Assert.Equal("abc tower", saved.DisplayName);
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.temporaryCachePath, saved.BlueprintId + ".png"))); // its thumbnail
+            Assert.NotNull(GameObject.Find("Sound/SoundChannel Place_model")); // the base's free-mode reward
             var model = MonoBehaviourSingleton<Game.Blueprints.BlueprintsManager>.Instance.GetPersonalBlueprintDefinition(saved.BlueprintId, saved.BlueprintVersion);
             RunUntil(() => model.IsDone);
             Assert.Equal(new[] { "#E53935", "#1E88E5" }, model.Data.VoxelsDef.Select(v => v.Color).OrderBy(c => c == "#1E88E5"));
