@@ -87,16 +87,20 @@ namespace Game.Tests
             Click(Editor + "Brushes/Paint");
             TapTop(5, 1, 5);
             Assert.Equal("#1E88E5", Voxel(5, 1, 5).Definition.Color);
-            Click(Editor + "Brushes/Remove");
-            TapTop(6, 0, 4);
+            Click(Editor + "RotateYAxisButton"); // a quarter turn about the floor's centre
+            Assert.True(Shown(4, 0, 4) && Shown(5, 1, 5));
             Assert.False(Shown(6, 0, 4));
+            Click(Editor + "Brushes/Remove");
+            TapTop(4, 0, 4);
+            Assert.False(Shown(4, 0, 4));
 
             Click(Editor + "SaveButton"); // validates, then the player turns the model to its front
             Click(Editor + "SaveButton");
             var name = GameObject.Find(SavePopup + "ModelName/Input").GetComponent<UnityEngine.UI.InputField>();
-            name.TypeText("ab");
+            name.TypeText("a\U0001F600b"); // an emoji is not taken
+            Assert.Equal("ab", name.text);
             Click(SavePopup + "SaveButton");
-            Assert.NotNull(GameObject.Find("UI/Canvas/Front/MessagePopup")); // a name needs three characters
+            Assert.NotNull(GameObject.Find("UI/Canvas/Front/MessagePopup")); // a name needs three accepted characters
             Click("UI/Canvas/Front/MessagePopup/OkButton");
             name.TypeText("c tower");
             Click(SavePopup + "SaveButton");
@@ -104,6 +108,8 @@ namespace Game.Tests
 
             var saved = InventoryFacade.Instance.GetOrderedPersonalInventoryItemList().Single();
             Assert.Equal("abc tower", saved.DisplayName);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.temporaryCachePath, saved.BlueprintId + ".png"))); // its thumbnail
+            Assert.NotNull(GameObject.Find("Sound/SoundChannel Place_model")); // the base's free-mode reward
             var model = MonoBehaviourSingleton<Game.Blueprints.BlueprintsManager>.Instance.GetPersonalBlueprintDefinition(saved.BlueprintId, saved.BlueprintVersion);
             RunUntil(() => model.IsDone);
             Assert.Equal(new[] { "#E53935", "#1E88E5" }, model.Data.VoxelsDef.Select(v => v.Color).OrderBy(c => c == "#1E88E5"));
@@ -142,11 +148,12 @@ namespace Game.Tests
         static void OpenPersonalPreview()
         {
             Click(MapTab + "Dock/InventoryButton");
-            Click("UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabInventory(Clone)/Tabs/Slide/InventoryTabPersonal(Clone)/Scroll/Content/InventoryItempersonal(Clone)");
+            Click(PersonalCell);
             RunUntil(() => GameObject.Find(Preview) != null);
             Engine.RunSeconds(0.5f);
         }
 
+        const string PersonalCell = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabInventory(Clone)/Tabs/Slide/InventoryTabPersonal(Clone)/Scroll/Content/InventoryItempersonal(Clone)";
         const string Preview = "UI/Canvas/Popups/InventoryPersonalModelPreviewPopup/";
 
         [Fact]
@@ -176,7 +183,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEmptyModelOrOneInTwoPiecesIsNotSavedAndTheEditorSaysWhyWhileUndoStepsBackTenChanges()
+        public void AnEmptyOrSplitModelIsRefusedWithTheReasonWhileUndoKeepsTenChangesAndHoldOrBombErase()
         {
             EnterFreeMode();
             Click(Editor + "SaveButton");
@@ -197,6 +204,37 @@ namespace Game.Tests
             Assert.False(Constructor.Undo()); // only the last ten are kept
             Assert.True(Shown(8, 0, 7) && Shown(5, 0, 5));
             Assert.False(Shown(8, 1, 7));
+            var top = Voxel(8, 0, 7).GetComponentsInChildren<VoxelNodeController>().First(n => n.side == GameData.Voxel.Side.Top);
+            Pointer.Press(Pointer.ScreenPoint(top.view), 1f); // holding a voxel erases it whatever the brush
+            Assert.False(Shown(8, 0, 7));
+
+            Click(Editor + "BombButton");
+            Click("UI/Canvas/Front/ConfirmationPopup/OkButton");
+            Engine.RunSeconds(3f);
+            Assert.False(Shown(8, 0, 7) || Shown(5, 0, 5));
+        }
+    
+        [Fact]
+        public void APersonalModelOnASpotIsTakenOffItBeforeItIsRemoved()
+        {
+            var model = SaveModel("My tower");
+            var spot = GameObject.Find("BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/Patch_a/Spot_1/SpotView(Clone)");
+            Pointer.Press(Pointer.ScreenPoint(spot));
+            Engine.RunSeconds(1f);
+            Click(PersonalCell);
+            Pointer.Press(Pointer.ScreenPoint(spot));
+            RunUntil(() => BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            Assert.Equal(0, model.Quantity);
+
+            OpenPersonalPreview();
+            Click(Preview + "RemoveButton");
+            Click("UI/Canvas/Front/ConfirmationPopup/OkButton");
+            RunUntil(() => InventoryFacade.Instance.GetItemByBlueprintId(model.BlueprintId) == null && !BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            Engine.RunSeconds(1f);
+            Restart();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab) != null);
+            Assert.Empty(InventoryFacade.Instance.GetOrderedPersonalInventoryItemList());
+            Assert.False(BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
         }
     }
 }
