@@ -17,7 +17,7 @@ namespace Game.Tests
     {
         const string MapTab = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/";
 
-        static GameVoxelConstructor Constructor => GameplayFacade.Instance.GetConstructor();
+        internal static GameVoxelConstructor Constructor => GameplayFacade.Instance.GetConstructor();
 
         static void PlayFirstStage()
         {
@@ -31,7 +31,7 @@ namespace Game.Tests
         }
 
         /// <summary>Selects the colour in the menu and taps a node in sight that builds the voxel at the position.</summary>
-        static bool Place(Vector3 position, string color)
+        internal static bool Place(Vector3 position, string color)
         {
             var node = Object.FindObjectsOfType<VoxelNodeController>().FirstOrDefault(n => n.gameObject.activeInHierarchy
                 && n.NeighborDefinition.Position == position
@@ -43,7 +43,7 @@ namespace Game.Tests
         }
 
         /// <summary>Builds the blueprint's missing voxels with their colours, each once a node of it is in sight.</summary>
-        static void Build()
+        internal static void Build()
         {
             var left = Constructor.BluePrintDefinition.VoxelsDef.ToList();
             for (int turns = 0; left.Count > 0 && turns < 4; turns++)

@@ -68,9 +68,7 @@ namespace Game.Tests
             UI.ShowWaitBlocker();
             Assert.True(UI.waitBlocker.activeSelf);
             UI.ShowPopup("MessagePopup", new BaseMessagePopupParameters { messageId = "TID_later" }, (p, r) => closed.Add("after wait " + r), UIPopupShowMode.WaitBlocker);
-            Assert.Equal(1, UI.OpenenedPopupsCount);
-            UI.HideWaitBlocker();
-            Assert.False(UI.waitBlocker.activeSelf);
+            Assert.False(UI.waitBlocker.activeSelf); // the popup takes the blocker's place
             Assert.Equal(2, UI.OpenenedPopupsCount);
 
             UI.CloseAllPopups();

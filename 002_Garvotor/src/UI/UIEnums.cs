@@ -25,8 +25,8 @@ namespace Garvotor.UI
 
     /// <summary>
     /// ForceOverlay (the default), Click, TRANSITION, Manual and RemoveAndReturnToPool open over
-    /// whatever is open; QUEUE waits until no popup is open; WaitBlocker waits until the wait
-    /// blocker hides; BACKGROUND_IMMEDIATE opens at once behind the open popups;
+    /// whatever is open; QUEUE waits until no popup is open; WaitBlocker opens in place of the
+    /// wait blocker, which hides; BACKGROUND_IMMEDIATE opens at once behind the open popups;
     /// BLOCK_PARENT_AND_HIDE_PARENT hides the popup under it until it closes; IMMEDIATELY_EXCLUSIVE
     /// closes every other popup first.
     /// </summary>

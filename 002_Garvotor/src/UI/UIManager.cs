@@ -198,8 +198,11 @@ namespace Garvotor.UI
             }
 
             var pending = new PendingPopup { Popup = popup, Parameters = parameters, Mode = mode };
-            bool waits = (mode == UIPopupShowMode.QUEUE && (openPopups.Count > 0 || pendingPopups.Count > 0))
-                || (mode == UIPopupShowMode.WaitBlocker && waitBlocker != null && waitBlocker.activeSelf);
+            bool waits = mode == UIPopupShowMode.QUEUE && (openPopups.Count > 0 || pendingPopups.Count > 0);
+            if (mode == UIPopupShowMode.WaitBlocker && waitBlocker != null)
+            {
+                waitBlocker.SetActive(false); // the popup takes the place of the blocker that covered the wait for it
+            }
             if (waits)
             {
                 popup.gameObject.SetActive(false);

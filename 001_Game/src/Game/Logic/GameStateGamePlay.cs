@@ -227,7 +227,7 @@ namespace Game.Logic
         private IEnumerator WaitIntro(TaskStatus status)
         {
             yield return null;
-            while(! status.Completed)
+            while(! status.Completed || _gamePlayScreen == null) // a random intro starts before the model and its screen are made
             {
                 yield return null;
             }

@@ -1,0 +1,117 @@
+using System.Linq;
+using Game.Facades;
+using Game.Logic;
+using Game.Logic.Gameplay;
+using Game.Utils;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Random (hypercube) challenges from the base's hypercube button, against the server stand-in.</summary>
+    public class RandomChallengeTests : ServedGameTest
+    {
+        const string Hypercube = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/HypercubeContainer/LimitedHypercube(Clone)";
+        const string Win = "UI/Canvas/Popups/WinRandomPopup/";
+
+        static Logic.Gameplay.Constructor.GameVoxelConstructor Constructor => GameplayTests.Constructor;
+
+        /// <summary>Taps the hypercube of a player whose tutorial is done and runs until the challenge plays.</summary>
+        static void PlayHypercube()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameObject.Find(Hypercube) != null);
+            Engine.RunSeconds(1);
+            Pointer.Click(GameObject.Find(Hypercube));
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Engine.RunSeconds(1); // the colour menu comes in
+        }
+
+        /// <summary>Places the model's voxels with their colours while the level plays.</summary>
+        static void Build()
+        {
+            var left = Constructor.BluePrintDefinition.VoxelsDef.ToList();
+            for (int turns = 0; left.Count > 0 && turns < 4 && Constructor.IsPlaying; turns++)
+            {
+                while (left.RemoveAll(v => Constructor.IsPlaying && GameplayTests.Place(v.Position, v.Color)) > 0) { }
+                if (left.Count > 0) Pointer.Drag(new Vector2(100, 1300), new Vector2(700, 1300));
+            }
+        }
+
+        static void Click(string path) => Assert.NotNull(Pointer.Click(GameObject.Find(path)));
+
+        [Fact]
+        public void TheHypercubeSpendsATryRollsAModeAndAWonChallengeShowsItsRarityAndCoinsThenRateAndContinueReturnToTheBase()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameObject.Find(Hypercube) != null);
+            Engine.RunSeconds(1);
+            int tries = GameInstances.hypercubeService.Get().Tries, coins = WalletFacade.Instance.GetSoftCurrency();
+            Click(Hypercube);
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/GameModeRandomSelector") != null);
+            Assert.Equal(tries - 1, GameInstances.hypercubeService.Get().Tries);
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Assert.Null(GameObject.Find("UI/Canvas/Popups/GameModeRandomSelector"));
+            Engine.RunSeconds(1);
+
+            Build();
+            RunUntil(() => GameObject.Find(Win + "Rate/LikeButton") != null);
+            Assert.Equal(1, PlayerFacade.Instance.GetStats().WonRandomCount);
+            var prize = WalletFacade.Instance.GetSoftCurrency() - coins;
+            Assert.True(prize > 0);
+            Assert.Equal(prize.ToString(), GameObject.Find(Win + "Coins").GetComponent<TMPro.TMP_Text>().text);
+            Assert.Contains(GameObject.Find(Win + "Rarity").GetComponent<TMPro.TMP_Text>().text, new[] { "Common", "Rare", "Exceptional" });
+
+            Engine.RunSeconds(1);
+            Click(Win + "Rate/LikeButton");
+            Click(Win + "Actions/ContinueButton");
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(Hypercube) != null);
+            Assert.Null(GameObject.Find("EmptyLevel(Clone)"));
+        }
+    
+        const string Lose = "UI/Canvas/Popups/LosePopup/";
+
+        /// <summary>Runs the level's clock out and waits for the lose popup.</summary>
+        static void RunOutOfTime()
+        {
+            var data = Constructor.GameStateData;
+            Engine.RunSeconds(data.TimeLimit - data.TotalElapsedTime + 0.5f);
+            RunUntil(() => GameObject.Find(Lose + "LeaveButton") != null);
+            Engine.RunSeconds(0.5f);
+        }
+
+        [Fact]
+        public void TheLosePopupAddsTimeWithGemsUntilShortThenByAVideoThatIsPlayedLaterAndLeaves()
+        {
+            PlayHypercube();
+            RunOutOfTime();
+            var limit = Constructor.GameStateData.TimeLimit;
+            Click(Lose + "AddTimeGemsButton");
+            RunUntil(() => Constructor.IsPlaying);
+            Assert.Equal(5, WalletFacade.Instance.GetHardCurrency());
+            Assert.True(Constructor.GameStateData.TimeLimit > limit);
+
+            RunOutOfTime();
+            Click(Lose + "AddTimeGemsButton");
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/MessagePopup/OkButton") != null);
+            Engine.RunSeconds(0.5f);
+            Click("UI/Canvas/Front/MessagePopup/OkButton");
+            Assert.Equal(5, WalletFacade.Instance.GetHardCurrency());
+
+            Engine.RunSeconds(0.5f);
+            Click(Lose + "AddTimeVideoButton");
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
+            Engine.RunSeconds(0.5f);
+            Click("UI/Canvas/Front/ConfirmationPopup/OkButton");
+            RunUntil(() => Constructor.IsPlaying);
+            Assert.True(PlayerFacade.Instance.GetStats().HasPendingAds());
+
+            RunOutOfTime(); // the pending video plays as the level is lost
+            RunUntil(() => !PlayerFacade.Instance.GetStats().HasPendingAds());
+            Click(Lose + "LeaveButton");
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(Hypercube) != null);
+            Assert.Equal(1, PlayerFacade.Instance.GetStats().LostRandomCount);
+        }
+    }
+}
