@@ -32,7 +32,7 @@ namespace Game.Tests
         static void Build()
         {
             var left = Constructor.BluePrintDefinition.VoxelsDef.ToList();
-            for (int turns = 0; left.Count > 0 && turns < 4 && Constructor.IsPlaying; turns++)
+            for (int turns = 0; left.Count > 0 && turns < 8 && Constructor.IsPlaying; turns++)
             {
                 while (left.RemoveAll(v => Constructor.IsPlaying && GameplayTests.Place(v.Position, v.Color)) > 0) { }
                 if (left.Count > 0) Pointer.Drag(new Vector2(100, 1300), new Vector2(700, 1300));
@@ -112,6 +112,43 @@ namespace Game.Tests
             Click(Lose + "LeaveButton");
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(Hypercube) != null);
             Assert.Equal(1, PlayerFacade.Instance.GetStats().LostRandomCount);
+        }
+    
+        [Fact]
+        public void AChallengesRulesHideItsDisabledButtonsResetOnTimeStartARushAfterTenQuickVoxelsAndWinWithoutTheInnerVoxel()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameObject.Find(Hypercube) != null);
+            PlayerFacade.Instance.SetNextRandomChallenge(new GameData.RandomChallengeDefinition(SimpleJSON.JSON.Parse(
+                "{'displayName': 'Block', 'blueprintId': 'bp_block', 'blueprintVersion': 1, 'rules': [{'id': 'TIME_TRIAL_RESET', 'properties': {'seconds': 30}}, {'id': 'DISABLE_BOMB', 'properties': {}}]}".Replace('\'', '"'))));
+            Engine.RunSeconds(1);
+            Click(Hypercube);
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Engine.RunSeconds(1);
+            const string Screen = "UI/Canvas/Screens/GameplayScreen/";
+            Assert.Null(GameObject.Find(Screen + "BombButton"));
+            Assert.NotNull(GameObject.Find(Screen + "BackButton"));
+
+            var data = Constructor.GameStateData;
+            var block = Constructor.BluePrintDefinition.VoxelsDef;
+            Assert.True(GameplayTests.Place(block.First(v => v.Position.y == 0).Position, block.First(v => v.Position.y == 0).Color));
+            Engine.RunSeconds(30);
+            RunUntil(() => Constructor.IsPlaying && data.TotalElapsedTime < 5);
+            Assert.Equal(0, data.CurrentCorrectVoxels);
+
+            var rush = (Logic.Gameplay.Constructor.RushGameVoxelConstructor)Constructor;
+            var left = block.Where(v => v.Position.y < 2).ToList();
+            while (!rush.IsInRushMode && left.RemoveAll(v => !rush.IsInRushMode && GameplayTests.Place(v.Position, v.Color)) > 0) { }
+            Assert.True(rush.IsInRushMode);
+            int placed = data.CurrentCorrectVoxels;
+            Pointer.Press(new Vector2(540, 1000)); // any tap places a voxel
+            Assert.True(data.CurrentCorrectVoxels > placed);
+            Engine.RunSeconds(3.5f);
+            Assert.False(rush.IsInRushMode);
+
+            Build();
+            RunUntil(() => data.State == GameplayState.Won || data.State == GameplayState.Finishing);
+            Assert.Equal(26, data.ModelTotalObligatoryVoxels); // the win counts the outer voxels; the inner one is optional
         }
     }
 }

@@ -624,7 +624,7 @@ namespace Game.Logic.Gameplay.Constructor
         {
             foreach (VoxelNodeController node in voxelNodes)
             {
-                node.GetComponentInChildren<VoxelNodeController>().TintColor(color);
+                node.TintColor(color); // the node itself: a hidden (inactive) node finds no component in its children
             }
         }
 
@@ -632,7 +632,7 @@ namespace Game.Logic.Gameplay.Constructor
         {
             foreach (VoxelNodeController node in voxelNodes)
             {
-                node.GetComponentInChildren<VoxelNodeController>().ResetTintColor();
+                node.ResetTintColor();
             }
         }
 
