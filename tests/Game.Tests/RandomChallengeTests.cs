@@ -41,6 +41,26 @@ namespace Game.Tests
 
         static void Click(string path) => Assert.NotNull(Pointer.Click(GameObject.Find(path)));
 
+        /// <summary>Queues a challenge of the 3x3x3 block with the given rules, as the server's challenge would be, and plays it from the hypercube.</summary>
+        static void PlayBlock(string rules)
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameObject.Find(Hypercube) != null);
+            PlayerFacade.Instance.SetNextRandomChallenge(new GameData.RandomChallengeDefinition(SimpleJSON.JSON.Parse(
+                ("{'displayName': 'Block', 'blueprintId': 'bp_block', 'blueprintVersion': 1, 'rules': [" + rules + "]}").Replace('\'', '"'))));
+            Engine.RunSeconds(1);
+            Click(Hypercube);
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Engine.RunSeconds(1);
+        }
+
+        public override void Dispose()
+        {
+            CheatTool.Instance.GameMode = Logic.Gameplay.GameModes.GameModes.NONE;
+            Debug.isDebugBuild = false;
+            base.Dispose();
+        }
+
         [Fact]
         public void TheHypercubeSpendsATryRollsAModeAndAWonChallengeShowsItsRarityAndCoinsThenRateAndContinueReturnToTheBase()
         {
@@ -117,14 +137,7 @@ namespace Game.Tests
         [Fact]
         public void AChallengesRulesHideItsDisabledButtonsResetOnTimeStartARushAfterTenQuickVoxelsAndWinWithoutTheInnerVoxel()
         {
-            StartGameTutorialDone();
-            RunUntil(() => GameObject.Find(Hypercube) != null);
-            PlayerFacade.Instance.SetNextRandomChallenge(new GameData.RandomChallengeDefinition(SimpleJSON.JSON.Parse(
-                "{'displayName': 'Block', 'blueprintId': 'bp_block', 'blueprintVersion': 1, 'rules': [{'id': 'TIME_TRIAL_RESET', 'properties': {'seconds': 30}}, {'id': 'DISABLE_BOMB', 'properties': {}}]}".Replace('\'', '"'))));
-            Engine.RunSeconds(1);
-            Click(Hypercube);
-            RunUntil(() => Constructor != null && Constructor.IsPlaying);
-            Engine.RunSeconds(1);
+            PlayBlock("{'id': 'TIME_TRIAL_RESET', 'properties': {'seconds': 30}}, {'id': 'DISABLE_BOMB', 'properties': {}}");
             const string Screen = "UI/Canvas/Screens/GameplayScreen/";
             Assert.Null(GameObject.Find(Screen + "BombButton"));
             Assert.NotNull(GameObject.Find(Screen + "BackButton"));
@@ -149,6 +162,43 @@ namespace Game.Tests
             Build();
             RunUntil(() => data.State == GameplayState.Won || data.State == GameplayState.Finishing);
             Assert.Equal(26, data.ModelTotalObligatoryVoxels); // the win counts the outer voxels; the inner one is optional
+        }
+    
+        [Theory]
+        [InlineData(Logic.Gameplay.GameModes.GameModes.Lump)]
+        [InlineData(Logic.Gameplay.GameModes.GameModes.Storm)]
+        [InlineData(Logic.Gameplay.GameModes.GameModes.Tornado)]
+        [InlineData(Logic.Gameplay.GameModes.GameModes.Leak)]
+        public void EachGameModeChangesTheLevelAsItsControllerSays(Logic.Gameplay.GameModes.GameModes mode)
+        {
+            Debug.isDebugBuild = true;
+            CheatTool.Instance.GameMode = mode; // the debug choice of the mode the roulette lands on
+            PlayBlock("");
+            Assert.Equal(mode, Constructor.GameModeController.GameModeName);
+            var data = Constructor.GameStateData;
+            var floor = Constructor.BluePrintDefinition.VoxelsDef.Where(v => v.Position.y == 0).ToList();
+            Assert.Equal(4, floor.Where(v => GameplayTests.Place(v.Position, v.Color)).Take(4).Count()); // four in sight
+            var node = Object.FindObjectsOfType<Logic.Gameplay.Constructor.VoxelNodeController>().First(n => n.gameObject.activeInHierarchy);
+            var camera = GameplayFacade.Instance.GetCamera().transform.rotation;
+            Engine.RunSeconds(3.5f);
+            switch (mode)
+            {
+                case Logic.Gameplay.GameModes.GameModes.Lump: // nodes hide, then show again
+                    RunUntil(() => node.view.GetComponent<Garvotor.Tweening.TweenScale>()?.to == Vector3.zero);
+                    RunUntil(() => node.view.GetComponent<Garvotor.Tweening.TweenScale>().to != Vector3.zero);
+                    break;
+                case Logic.Gameplay.GameModes.GameModes.Storm: // glitch voxels stand wrong where the model goes on
+                    Engine.RunSeconds(5);
+                    Assert.Contains(Object.FindObjectsOfType<Logic.Gameplay.Constructor.VoxelController>(), v => v.IsVisible && !v.IsCorrect);
+                    break;
+                case Logic.Gameplay.GameModes.GameModes.Tornado: // the camera turns by itself
+                    Assert.NotEqual(camera, GameplayFacade.Instance.GetCamera().transform.rotation);
+                    break;
+                case Logic.Gameplay.GameModes.GameModes.Leak: // the last outer voxels leak away
+                    Engine.RunSeconds(30);
+                    Assert.True(data.CurrentCorrectVoxels < 4);
+                    break;
+            }
         }
     }
 }
