@@ -62,7 +62,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheHypercubeSpendsATryRollsAModeAndAWonChallengeShowsItsRarityAndCoinsThenRateAndContinueReturnToTheBase()
+        public void TheHypercubeSpendsATryRollsAModeAndAWonChallengeShowsItsRarityAndCoinsThenRateAndSellReturnToTheBase()
         {
             StartGameTutorialDone();
             RunUntil(() => GameObject.Find(Hypercube) != null);
@@ -85,8 +85,14 @@ namespace Game.Tests
 
             Engine.RunSeconds(1);
             Click(Win + "Rate/LikeButton");
-            Click(Win + "Actions/ContinueButton");
+            int models = InventoryFacade.Instance.GetInventoryItemsQuantity();
+            Click(Win + "Actions/SellButton");
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
+            Engine.RunSeconds(0.5f);
+            Click("UI/Canvas/Front/ConfirmationPopup/OkButton");
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(Hypercube) != null);
+            Assert.Equal(models - 1, InventoryFacade.Instance.GetInventoryItemsQuantity());
+            Assert.True(WalletFacade.Instance.GetSoftCurrency() > coins + prize);
             Assert.Null(GameObject.Find("EmptyLevel(Clone)"));
         }
     
@@ -199,6 +205,23 @@ namespace Game.Tests
                     Assert.True(data.CurrentCorrectVoxels < 4);
                     break;
             }
+        }
+    
+        [Fact]
+        public void WithNoTriesLeftTheHypercubeOffersAVideoThatStartsTheChallenge()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameObject.Find(Hypercube) != null);
+            while (GameInstances.hypercubeService.Get().Tries > 0) GameInstances.hypercubeService.StartChallenge();
+            Restart(); // the button reads the tries as the main screen opens
+            RunUntil(() => GameObject.Find(Hypercube) != null);
+            Engine.RunSeconds(1);
+            Click(Hypercube);
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/NoMoreHypercubesPopup/WatchAdButton") != null);
+            Engine.RunSeconds(0.5f);
+            Click("UI/Canvas/Popups/NoMoreHypercubesPopup/WatchAdButton");
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Assert.Equal(0, GameInstances.hypercubeService.Get().Tries);
         }
     }
 }
