@@ -71,6 +71,8 @@ namespace Game.Tests
             Click(Hypercube);
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/GameModeRandomSelector") != null);
             Assert.Equal(tries - 1, GameInstances.hypercubeService.Get().Tries);
+            Engine.RunSeconds(0.5f);
+            Assert.Equal("Normal", GameObject.Find("UI/Canvas/Popups/GameModeRandomSelector/GameMode/Name").GetComponent<TMPro.TMP_Text>().text); // a first hypercube's mode
             RunUntil(() => Constructor != null && Constructor.IsPlaying);
             Assert.Null(GameObject.Find("UI/Canvas/Popups/GameModeRandomSelector"));
             Engine.RunSeconds(1);
