@@ -94,6 +94,35 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/WinStagePopup/Ranking/Ranking(Clone)") != null); // the first win of a model ranks it
             RunUntil(() => GameLogic.Instance.State == GameState.Main && GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)") != null);
             Assert.Null(GameObject.Find("EmptyLevel(Clone)"));
+            Assert.Null(GameObject.Find("UI/Canvas/Front/WaitBlocker"));
+        }
+    
+        [Fact]
+        public void TheTutorialLevelBuildsScreenyAndReturnsToTheBaseThenTheStarterSequencePlaysWithItsRules()
+        {
+            StartGame();
+            RunUntil(() => GameObject.Find(MapTab + "Dock/MapButton") != null);
+            MonoBehaviourSingleton<Garvotor.Tasks.TaskManager>.Instance.Run(new System.Func<Garvotor.Tasks.AbstractSubTask>[] { () => new Game.Tasks.ShowGameplaySubTask(null) });
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Engine.RunSeconds(1);
+            Assert.Equal(GameplayTutorial.SCREENY_BLUEPRINT_ID, Constructor.BluePrintDefinition.Id);
+            Build();
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/WinStagePopup/ContinueButton") != null);
+            Engine.RunSeconds(1);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/WinStagePopup/ContinueButton"));
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
+
+            var ids = new Garvotor.Tasks.TaskParameter<object>(new[] { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" });
+            MonoBehaviourSingleton<Garvotor.Tasks.TaskManager>.Instance.Run(new System.Func<Garvotor.Tasks.AbstractSubTask>[] { () => new Game.Tasks.OpenInitialModelsSubTask(
+                new System.Collections.Generic.Dictionary<string, Garvotor.Tasks.Parameter.ITaskParameter> { { "blueprintsIds", ids } }) });
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Engine.RunSeconds(1);
+            // The first starter level blocks the bomb, leaving, the camera reset and removing voxels.
+            Assert.All(new[] { "BombButton", "BackButton", "CamResetButton" }, b => Assert.Null(GameObject.Find("UI/Canvas/Screens/GameplayScreen/" + b)));
+            var first = Constructor.BluePrintDefinition.VoxelsDef.First(v => v.Position.y == 0);
+            Assert.True(Place(first.Position, first.Color));
+            Pointer.Press(Pointer.ScreenPoint(Constructor.ControllersMatrix[(int)first.Position.x][0][(int)first.Position.z].gameObject), 1f);
+            Assert.Equal(1, Constructor.GameStateData.CurrentCorrectVoxels);
         }
     }
 }
