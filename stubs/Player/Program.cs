@@ -78,6 +78,12 @@ static class Program
                 Pointer.Drag(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]));
                 break;
             }
+            case "drag2":
+            {
+                var n = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, Inv)).ToArray();
+                Pointer.Drag2(new Vector2(n[0], n[1]), new Vector2(n[2], n[3]), new Vector2(n[4], n[5]), new Vector2(n[6], n[7]));
+                break;
+            }
             case "key":
             {
                 var key = Enum.GetNames(typeof(KeyCode)).First(k => string.Equals(k, arg, StringComparison.OrdinalIgnoreCase));

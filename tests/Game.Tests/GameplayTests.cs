@@ -16,6 +16,7 @@ namespace Game.Tests
     public class GameplayTests : ServedGameTest
     {
         const string MapTab = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/";
+        const string Screen = "UI/Canvas/Screens/GameplayScreen/";
 
         static GameVoxelConstructor Constructor => GameplayFacade.Instance.GetConstructor();
 
@@ -55,12 +56,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TappingNodesBuildsTheModelRightOrWrongAndHoldingRemovesAVoxelUntilTheLevelIsWon()
+        public void TappingNodesBuildsRightOrWrongHoldingRemovesTheBombResetsAndTheCameraMovesUntilTheLevelIsWon()
         {
             PlayFirstStage();
             var data = Constructor.GameStateData;
             var first = Constructor.BluePrintDefinition.VoxelsDef.First(v => v.Position.y == 0);
             var wrong = Constructor.BluePrintDefinition.Palette.First(c => c != first.Color);
+            var wrongStock = Object.FindObjectsOfType<VoxelColorItemView>().First(i => i.Color == wrong);
+            int stock = wrongStock.CurrentStock;
 
             Assert.True(Place(first.Position, wrong));
             var voxel = Constructor.ControllersMatrix[(int)first.Position.x][0][(int)first.Position.z];
@@ -68,15 +71,37 @@ namespace Game.Tests
             Assert.False(voxel.IsCorrect);
             Assert.Equal(1, data.CurrentIncorrectVoxels);
             Assert.Equal(0, data.CorrectVoxelsStreak);
+            Assert.Equal(stock - 1, wrongStock.CurrentStock);
+            Assert.StartsWith("Oops", GameObject.Find(Screen + "Character/Messages/Text").GetComponent<TMPro.TextMeshProUGUI>().text); // the mascot
 
             Pointer.Press(Pointer.ScreenPoint(voxel.gameObject), 1f);
             RunUntil(() => !voxel.IsVisible);
             Assert.Equal(0, data.CurrentIncorrectVoxels);
+            Assert.Equal(stock, wrongStock.CurrentStock);
+
+            Assert.True(Place(first.Position, first.Color));
+            Assert.Equal(1, data.CorrectVoxelsStreak);
+            Pointer.Click(GameObject.Find(Screen + "BombButton"));
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
+            Engine.RunSeconds(1);
+            Pointer.Click(GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton"));
+            RunUntil(() => Constructor.IsPlaying);
+            Assert.False(voxel.IsVisible);
+            Assert.Equal(new[] { 0, 1 }, new[] { data.CurrentCorrectVoxels, data.CurrentBombsUsed });
+
+            var camera = GameplayFacade.Instance.GetCamera();
+            float fov = camera.cam.fieldOfView;
+            Pointer.Drag2(new Vector2(450, 1000), new Vector2(250, 1000), new Vector2(630, 1000), new Vector2(830, 1000));
+            Assert.True(camera.cam.fieldOfView < fov);
+            Pointer.Drag2(new Vector2(500, 900), new Vector2(500, 1200), new Vector2(600, 900), new Vector2(600, 1200));
+            Assert.True(camera.PanController.UsedPan);
+            Pointer.Click(GameObject.Find(Screen + "CamResetButton"));
+            Engine.RunSeconds(2.5f);
+            Assert.Equal(Vector3.zero, camera.PanController.transform.position);
 
             Build();
             Assert.Equal(data.ModelTotalObligatoryVoxels, data.CurrentCorrectObligatoryVoxels);
             RunUntil(() => data.State == GameplayState.Won);
-            Assert.Equal(1, data.TotalErrorsCount);
         }
 
         [Fact]

@@ -500,6 +500,23 @@ namespace UnityEngine.StandIn
             Engine.RunFrames(2);
         }
 
+        /// <summary>Drags two fingers at once over ten frames, each between its own two points (a pinch or a two-finger pan).</summary>
+        public static void Drag2(Vector2 from1, Vector2 to1, Vector2 from2, Vector2 to2)
+        {
+            const int steps = 10;
+            Touch Second(Touch t) { t.fingerId = 1; return t; }
+            Device.Next(new[] { Finger(from1, Vector2.zero, TouchPhase.Began), Second(Finger(from2, Vector2.zero, TouchPhase.Began)) });
+            Engine.Frame();
+            Vector2 step1 = (to1 - from1) / steps, step2 = (to2 - from2) / steps;
+            for (int i = 1; i <= steps; i++)
+            {
+                Device.Next(new[] { Finger(from1 + step1 * i, step1, TouchPhase.Moved), Second(Finger(from2 + step2 * i, step2, TouchPhase.Moved)) });
+                Engine.Frame();
+            }
+            Device.Next(new[] { Finger(to1, Vector2.zero, TouchPhase.Ended), Second(Finger(to2, Vector2.zero, TouchPhase.Ended)) });
+            Engine.RunFrames(2);
+        }
+
         /// <summary>Clicks a UI object as a finger would; gives the object whose click handler took it.</summary>
         public static GameObject Click(GameObject target)
         {
