@@ -149,5 +149,27 @@ namespace Game.Tests
             Pointer.Press(Pointer.ScreenPoint(Constructor.ControllersMatrix[(int)first.Position.x][0][(int)first.Position.z].gameObject), 1f);
             Assert.Equal(1, Constructor.GameStateData.CurrentCorrectVoxels);
         }
+    
+        [Fact]
+        public void AModelWiderThanElevenIsBuiltPlatformByPlatformAndTheMiniMapSwitchesThem()
+        {
+            StartGame();
+            RunUntil(() => GameObject.Find(MapTab + "Dock/MapButton") != null);
+            GameLogic.Instance.GetGameStateBaseBuilding().OnPlayCustomLevel("bp_bridge");
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Engine.RunSeconds(1);
+            var usher = Constructor.UsherStrategy;
+            Assert.Equal(new[] { 2, 1 }, new[] { usher.NumWidthPlatforms, usher.NumDepthPlatforms });
+            Assert.Equal("00", usher.CurrentPlatformId());
+
+            Pointer.Click(GameObject.Find(Screen + "MiniMap/plat2"));
+            Assert.Equal("10", usher.CurrentPlatformId());
+            Pointer.Click(GameObject.Find(Screen + "MiniMap/plat0"));
+            Assert.Equal("00", usher.CurrentPlatformId());
+
+            var color = Constructor.BluePrintDefinition.Palette[0];
+            while (Object.FindObjectsOfType<VoxelNodeController>().Any(n => n.gameObject.activeInHierarchy && Place(n.NeighborDefinition.Position, color))) { }
+            RunUntil(() => usher.CurrentPlatformId() == "10"); // a finished platform gives way to the next
+        }
     }
 }

@@ -50,7 +50,13 @@ namespace Game.Facades
         public PlatformController GetPlatformController()
         {
             var constructor = GetConstructor();
-            return constructor == null || constructor.UsherStrategy == null ? null : constructor.UsherStrategy.GetPlatformController();
+            if (constructor == null || constructor.UsherStrategy == null)
+            {
+                return null;
+            }
+            // The big models' usher has no single platform: the one in sight stands for them.
+            return constructor.UsherStrategy.GetPlatformController()
+                ?? constructor.UsherStrategy.GetEmptyLevelParent().GetComponentInChildren<PlatformController>();
         }
 
         public int GetCurrentStreak()
