@@ -46,7 +46,7 @@ namespace Game.Tests
         /// <summary>Builds the blueprint's missing voxels with their colours, each once a node of it is in sight.</summary>
         static void Build()
         {
-            var left = Constructor.BluePrintDefinition.VoxelsDef.ToList();
+            var left = Constructor.BluePrintDefinition.VoxelsDef.Where(v => !Constructor.ControllersMatrix[(int)v.Position.x][(int)v.Position.y][(int)v.Position.z].IsVisible).ToList();
             for (int turns = 0; left.Count > 0 && turns < 4; turns++)
             {
                 while (left.RemoveAll(v => Place(v.Position, v.Color)) > 0) { }
@@ -123,7 +123,7 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void TheTutorialLevelBuildsScreenyAndReturnsToTheBaseThenTheStarterSequencePlaysWithItsRules()
+        public void TheTutorialLevelBuildsScreenyBackToTheBaseThenTheStarterSequenceChainsItsLevelsWithTheirRules()
         {
             StartGame();
             RunUntil(() => GameObject.Find(MapTab + "Dock/MapButton") != null);
@@ -138,6 +138,8 @@ namespace Game.Tests
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
 
             var ids = new Garvotor.Tasks.TaskParameter<object>(new[] { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" });
+            foreach (var id in ids.Value as string[]) // the starter models the player owns
+                InventoryFacade.Instance.AddItem(new Game.PlayerData.HypercubeInventoryItem(id, id, id, 1, Game.Data.Player.Inventory.ModelRarity.EXCEPTIONAL, 1), false);
             MonoBehaviourSingleton<Garvotor.Tasks.TaskManager>.Instance.Run(new System.Func<Garvotor.Tasks.AbstractSubTask>[] { () => new Game.Tasks.OpenInitialModelsSubTask(
                 new System.Collections.Generic.Dictionary<string, Garvotor.Tasks.Parameter.ITaskParameter> { { "blueprintsIds", ids } }) });
             RunUntil(() => Constructor != null && Constructor.IsPlaying);
@@ -147,6 +149,20 @@ namespace Game.Tests
             var first = Constructor.BluePrintDefinition.VoxelsDef.First(v => v.Position.y == 0);
             Assert.True(Place(first.Position, first.Color));
             Pointer.Press(Pointer.ScreenPoint(Constructor.ControllersMatrix[(int)first.Position.x][0][(int)first.Position.z].gameObject), 1f);
+            Assert.Equal(1, Constructor.GameStateData.CurrentCorrectVoxels);
+
+            Build();
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/WinTutorialChallengePopup/PlaceModelButton") != null);
+            Engine.RunSeconds(1);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/WinTutorialChallengePopup/PlaceModelButton"));
+            RunUntil(() => Constructor != null && Constructor.BluePrintDefinition.Id == "ducky" && Constructor.IsPlaying);
+            Engine.RunSeconds(1);
+            // Autocolour: one uncoloured colour, as many as the model's voxels, and every voxel of it is right.
+            var colors = Object.FindObjectsOfType<VoxelColorItemView>();
+            Assert.Equal(new[] { GameplayFacade.Instance.GetUncoloredDefault() }, colors.Select(c => c.Color));
+            Assert.Equal(Constructor.BluePrintDefinition.VoxelsDef.Length, colors[0].CurrentStock);
+            var voxel = Constructor.BluePrintDefinition.VoxelsDef.First(v => v.Position.y == 0);
+            Assert.True(Place(voxel.Position, colors[0].Color));
             Assert.Equal(1, Constructor.GameStateData.CurrentCorrectVoxels);
         }
     

@@ -60,8 +60,6 @@ namespace Game.Logic
 
         public void SwitchToStateWithLoader(GameState newState, IGameStateParameter parameters = null)
         {
-            // The loader takes over from a wait blocker left by the state that ends (a finished level's).
-            MonoBehaviourSingleton<UIManager>.Instance.HideWaitBlocker();
             MonoBehaviourSingleton<UIManager>.Instance.ShowScreen("LoaderScreen");
             base.SwitchToState(newState);
             (MonoBehaviourSingleton<GameLogic>.Instance.StateLogic as IGameStateParametrizable).SetGameStateParameters(parameters);

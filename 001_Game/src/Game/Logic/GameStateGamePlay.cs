@@ -278,6 +278,8 @@ namespace Game.Logic
         {     
             Constructor.Dispose();
             Menu.Dispose();
+            // The wait for the server that ended the level ends with it.
+            UIManager.Instance.HideWaitBlocker();
 
             SceneManager.UnloadSceneAsync("Gameplay");
         }
