@@ -43,7 +43,7 @@ namespace Game.Tests
         static void TapFloor(int x, int z)
         {
             var floor = GameObject.Find("EmptyLevel(Clone)/PlataforAnim/VoxelsRotationContainer/FloorVoxelsContainer").transform.GetChild(x * Constructor.SizeZ + z);
-            Pointer.Press(Pointer.ScreenPoint(floor.Find("sphereContainer/VoxelNode(Clone)/view").gameObject));
+            Pointer.Press(Pointer.ScreenPoint(floor.Find("Spheres/VoxelNode(Clone)/View").gameObject));
             Engine.RunSeconds(0.5f); // a new voxel shows its face nodes once it has popped in
         }
 

@@ -16,6 +16,7 @@ namespace Game.Tests
     public class GameplayTests : ServedGameTest
     {
         const string MapTab = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/";
+        const string Screen = "UI/Canvas/Screens/GameplayScreen/";
 
         internal static GameVoxelConstructor Constructor => GameplayFacade.Instance.GetConstructor();
 
@@ -45,7 +46,7 @@ namespace Game.Tests
         /// <summary>Builds the blueprint's missing voxels with their colours, each once a node of it is in sight.</summary>
         internal static void Build()
         {
-            var left = Constructor.BluePrintDefinition.VoxelsDef.ToList();
+            var left = Constructor.BluePrintDefinition.VoxelsDef.Where(v => !Constructor.ControllersMatrix[(int)v.Position.x][(int)v.Position.y][(int)v.Position.z].IsVisible).ToList();
             for (int turns = 0; left.Count > 0 && turns < 4; turns++)
             {
                 while (left.RemoveAll(v => Place(v.Position, v.Color)) > 0) { }
@@ -55,12 +56,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TappingNodesBuildsTheModelRightOrWrongAndHoldingRemovesAVoxelUntilTheLevelIsWon()
+        public void TappingNodesBuildsRightOrWrongHoldingRemovesTheBombResetsAndTheCameraMovesUntilTheLevelIsWon()
         {
             PlayFirstStage();
             var data = Constructor.GameStateData;
             var first = Constructor.BluePrintDefinition.VoxelsDef.First(v => v.Position.y == 0);
             var wrong = Constructor.BluePrintDefinition.Palette.First(c => c != first.Color);
+            var wrongStock = Object.FindObjectsOfType<VoxelColorItemView>().First(i => i.Color == wrong);
+            int stock = wrongStock.CurrentStock;
 
             Assert.True(Place(first.Position, wrong));
             var voxel = Constructor.ControllersMatrix[(int)first.Position.x][0][(int)first.Position.z];
@@ -68,15 +71,37 @@ namespace Game.Tests
             Assert.False(voxel.IsCorrect);
             Assert.Equal(1, data.CurrentIncorrectVoxels);
             Assert.Equal(0, data.CorrectVoxelsStreak);
+            Assert.Equal(stock - 1, wrongStock.CurrentStock);
+            Assert.StartsWith("Oops", GameObject.Find(Screen + "Character/Messages/Text").GetComponent<TMPro.TextMeshProUGUI>().text); // the mascot
 
             Pointer.Press(Pointer.ScreenPoint(voxel.gameObject), 1f);
             RunUntil(() => !voxel.IsVisible);
             Assert.Equal(0, data.CurrentIncorrectVoxels);
+            Assert.Equal(stock, wrongStock.CurrentStock);
+
+            Assert.True(Place(first.Position, first.Color));
+            Assert.Equal(1, data.CorrectVoxelsStreak);
+            Pointer.Click(GameObject.Find(Screen + "BombButton"));
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
+            Engine.RunSeconds(1);
+            Pointer.Click(GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton"));
+            RunUntil(() => Constructor.IsPlaying);
+            Assert.False(voxel.IsVisible);
+            Assert.Equal(new[] { 0, 1 }, new[] { data.CurrentCorrectVoxels, data.CurrentBombsUsed });
+
+            var camera = GameplayFacade.Instance.GetCamera();
+            float fov = camera.cam.fieldOfView;
+            Pointer.Drag2(new Vector2(450, 1000), new Vector2(250, 1000), new Vector2(630, 1000), new Vector2(830, 1000));
+            Assert.True(camera.cam.fieldOfView < fov);
+            Pointer.Drag2(new Vector2(500, 900), new Vector2(500, 1200), new Vector2(600, 900), new Vector2(600, 1200));
+            Assert.True(camera.PanController.UsedPan);
+            Pointer.Click(GameObject.Find(Screen + "CamResetButton"));
+            Engine.RunSeconds(2.5f);
+            Assert.Equal(Vector3.zero, camera.PanController.transform.position);
 
             Build();
             Assert.Equal(data.ModelTotalObligatoryVoxels, data.CurrentCorrectObligatoryVoxels);
             RunUntil(() => data.State == GameplayState.Won);
-            Assert.Equal(1, data.TotalErrorsCount);
         }
 
         [Fact]
@@ -94,6 +119,74 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/WinStagePopup/Ranking/Ranking(Clone)") != null); // the first win of a model ranks it
             RunUntil(() => GameLogic.Instance.State == GameState.Main && GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)") != null);
             Assert.Null(GameObject.Find("EmptyLevel(Clone)"));
+            Assert.Null(GameObject.Find("UI/Canvas/Front/WaitBlocker"));
+        }
+    
+        [Fact]
+        public void TheTutorialLevelBuildsScreenyBackToTheBaseThenTheStarterSequenceChainsItsLevelsWithTheirRules()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameObject.Find(MapTab + "Dock/MapButton") != null);
+            MonoBehaviourSingleton<Garvotor.Tasks.TaskManager>.Instance.Run(new System.Func<Garvotor.Tasks.AbstractSubTask>[] { () => new Game.Tasks.ShowGameplaySubTask(null) });
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Engine.RunSeconds(1);
+            Assert.Equal(GameplayTutorial.SCREENY_BLUEPRINT_ID, Constructor.BluePrintDefinition.Id);
+            Build();
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/WinStagePopup/ContinueButton") != null);
+            Engine.RunSeconds(1);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/WinStagePopup/ContinueButton"));
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
+
+            var ids = new Garvotor.Tasks.TaskParameter<object>(new[] { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" });
+            foreach (var id in ids.Value as string[]) // the starter models the player owns
+                InventoryFacade.Instance.AddItem(new Game.PlayerData.HypercubeInventoryItem(id, id, id, 1, Game.Data.Player.Inventory.ModelRarity.EXCEPTIONAL, 1), false);
+            MonoBehaviourSingleton<Garvotor.Tasks.TaskManager>.Instance.Run(new System.Func<Garvotor.Tasks.AbstractSubTask>[] { () => new Game.Tasks.OpenInitialModelsSubTask(
+                new System.Collections.Generic.Dictionary<string, Garvotor.Tasks.Parameter.ITaskParameter> { { "blueprintsIds", ids } }) });
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Engine.RunSeconds(1);
+            // The first starter level blocks the bomb, leaving, the camera reset and removing voxels.
+            Assert.All(new[] { "BombButton", "BackButton", "CamResetButton" }, b => Assert.Null(GameObject.Find("UI/Canvas/Screens/GameplayScreen/" + b)));
+            var first = Constructor.BluePrintDefinition.VoxelsDef.First(v => v.Position.y == 0);
+            Assert.True(Place(first.Position, first.Color));
+            Pointer.Press(Pointer.ScreenPoint(Constructor.ControllersMatrix[(int)first.Position.x][0][(int)first.Position.z].gameObject), 1f);
+            Assert.Equal(1, Constructor.GameStateData.CurrentCorrectVoxels);
+
+            Build();
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/WinTutorialChallengePopup/PlaceModelButton") != null);
+            Engine.RunSeconds(1);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/WinTutorialChallengePopup/PlaceModelButton"));
+            RunUntil(() => Constructor != null && Constructor.BluePrintDefinition.Id == "ducky" && Constructor.IsPlaying);
+            Engine.RunSeconds(1);
+            // Autocolour: one uncoloured colour, as many as the model's voxels, and every voxel of it is right.
+            var colors = Object.FindObjectsOfType<VoxelColorItemView>();
+            Assert.Equal(new[] { GameplayFacade.Instance.GetUncoloredDefault() }, colors.Select(c => c.Color));
+            Assert.Equal(Constructor.BluePrintDefinition.VoxelsDef.Length, colors[0].CurrentStock);
+            var voxel = Constructor.BluePrintDefinition.VoxelsDef.First(v => v.Position.y == 0);
+            Assert.True(Place(voxel.Position, colors[0].Color));
+            Assert.Equal(1, Constructor.GameStateData.CurrentCorrectVoxels);
+        }
+    
+        [Fact]
+        public void AModelWiderThanElevenIsBuiltPlatformByPlatformAndTheMiniMapSwitchesThem()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameObject.Find(MapTab + "Dock/MapButton") != null);
+            GameLogic.Instance.GetGameStateBaseBuilding().OnPlayCustomLevel("bp_bridge");
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            Engine.RunSeconds(1);
+            var usher = Constructor.UsherStrategy;
+            Assert.Equal(new[] { 2, 1 }, new[] { usher.NumWidthPlatforms, usher.NumDepthPlatforms });
+            Assert.Equal("00", usher.CurrentPlatformId());
+
+            Pointer.Click(GameObject.Find(Screen + "MiniMap/plat2"));
+            Assert.Equal("10", usher.CurrentPlatformId());
+            Pointer.Click(GameObject.Find(Screen + "MiniMap/plat0"));
+            Assert.Equal("00", usher.CurrentPlatformId());
+
+            var color = Constructor.BluePrintDefinition.Palette[0];
+            while (Object.FindObjectsOfType<VoxelNodeController>().Any(n => n.gameObject.activeInHierarchy && Place(n.NeighborDefinition.Position, color)))
+                Engine.RunSeconds(0.6f); // slower than a chained streak, which would start the rush mode of a custom level
+            RunUntil(() => usher.CurrentPlatformId() == "10"); // a finished platform gives way to the next
         }
     }
 }
