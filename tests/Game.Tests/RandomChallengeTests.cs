@@ -68,8 +68,12 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find(Hypercube) != null);
             Engine.RunSeconds(1);
             int tries = GameInstances.hypercubeService.Get().Tries, coins = WalletFacade.Instance.GetSoftCurrency();
+            Assert.Equal(tries.ToString(), GameObject.Find(Hypercube + "/triesText").GetComponent<TMPro.TMP_Text>().text);
             Click(Hypercube);
+            RunUntil(() => GameObject.Find("UI/Canvas/Screens/GlitchScreen2") != null); // over the base until the level comes
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/GameModeRandomSelector") != null);
+            Assert.Null(GameObject.Find("UI/Canvas/Screens/GlitchScreen2"));
+            Assert.Null(GameObject.Find("UI/Canvas/Screens/MainScreen"));
             Assert.Equal(tries - 1, GameInstances.hypercubeService.Get().Tries);
             Engine.RunSeconds(0.5f);
             Assert.Equal("Normal", GameObject.Find("UI/Canvas/Popups/GameModeRandomSelector/GameMode/Name").GetComponent<TMPro.TMP_Text>().text); // a first hypercube's mode
@@ -96,6 +100,8 @@ namespace Game.Tests
             Assert.Equal(models - 1, InventoryFacade.Instance.GetInventoryItemsQuantity());
             Assert.True(WalletFacade.Instance.GetSoftCurrency() > coins + prize);
             Assert.Null(GameObject.Find("EmptyLevel(Clone)"));
+            Engine.RunSeconds(1);
+            Click(Hypercube); // the base takes taps again
         }
     
         const string Lose = "UI/Canvas/Popups/LosePopup/";
@@ -218,6 +224,7 @@ namespace Game.Tests
             Restart(); // the button reads the tries as the main screen opens
             RunUntil(() => GameObject.Find(Hypercube) != null);
             Engine.RunSeconds(1);
+            Assert.Matches(@"^\d\d:\d\d$", GameObject.Find(Hypercube + "/remainingLoadingTimeText").GetComponent<TMPro.TMP_Text>().text); // till the next try
             Click(Hypercube);
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/NoMoreHypercubesPopup/WatchAdButton") != null);
             Engine.RunSeconds(0.5f);

@@ -45,8 +45,8 @@ namespace Garvotor.UI
     }
 
     /// <summary>
-    /// HIDE_PREVIOUS (the default) replaces the visible screen; HIDE_ALL and IMMEDIATELY_EXCLUSIVE
-    /// close every open screen (IMMEDIATELY_EXCLUSIVE also every popup); Overlay and MODAL show
+    /// HIDE_PREVIOUS (the default) replaces the visible screen; HIDE_ALL closes every open screen;
+    /// IMMEDIATELY_EXCLUSIVE closes every popup and covers the open screens, which close with it; Overlay and MODAL show
     /// over the visible screen, which stays the visible one.
     /// </summary>
     public enum UIScreenShowMode

@@ -4,7 +4,9 @@
  * screen is the newest one open that is not an overlay. A popup is made for each showing, with a
  * blocker behind it, opens by its show mode (see UIPopupShowMode) and is removed when it closes;
  * then the next queued popup opens. The Android back key goes to the newest open popup, else to the
- * visible screen. The wait blocker covers everything while the game waits.
+ * visible screen. The wait blocker covers everything while the game waits, until a popup shown in its
+ * place or a screen shown (not over others) ends the wait. A screen shown IMMEDIATELY_EXCLUSIVE covers the
+ * open screens, which close when it closes.
  */
 using System;
 using System.Collections.Generic;
@@ -39,6 +41,7 @@ namespace Garvotor.UI
         private readonly Dictionary<string, UIScreen> screens = new Dictionary<string, UIScreen>();
         private readonly List<UIScreen> openScreens = new List<UIScreen>();
         private readonly HashSet<UIScreen> overlays = new HashSet<UIScreen>();
+        private readonly Dictionary<UIScreen, List<UIScreen>> covered = new Dictionary<UIScreen, List<UIScreen>>();
         private readonly List<UIPopup> openPopups = new List<UIPopup>();
         private readonly List<PendingPopup> pendingPopups = new List<PendingPopup>();
         private readonly Dictionary<UIPopup, GameObject> blockers = new Dictionary<UIPopup, GameObject>();
@@ -91,12 +94,16 @@ namespace Garvotor.UI
             {
                 openScreens.Last().Close();
             }
-            else if (mode == UIScreenShowMode.HIDE_ALL || mode == UIScreenShowMode.IMMEDIATELY_EXCLUSIVE)
+            else if (mode == UIScreenShowMode.HIDE_ALL)
             {
                 foreach (var other in openScreens.Where(s => s != screen).ToArray())
                 {
                     other.Close();
                 }
+            }
+            else if (mode == UIScreenShowMode.IMMEDIATELY_EXCLUSIVE)
+            {
+                covered[screen] = openScreens.Where(s => s != screen).ToList(); // they stay up (and their coroutines run) under it
             }
 
             if (mode == UIScreenShowMode.Overlay || mode == UIScreenShowMode.MODAL)
@@ -106,6 +113,10 @@ namespace Garvotor.UI
             else
             {
                 overlays.Remove(screen);
+                if (waitBlocker != null && waitBlocker.activeSelf)
+                {
+                    SetWaitBlockerVisibility(false); // the screen the game waited for has come (a new state's screen after a server answer)
+                }
             }
 
             openScreens.Remove(screen);
@@ -301,6 +312,16 @@ namespace Garvotor.UI
                 openScreens.Remove(screen);
                 overlays.Remove(screen);
                 Destroy(screen.gameObject);
+                List<UIScreen> under;
+                if (covered.TryGetValue(screen, out under))
+                {
+                    covered.Remove(screen);
+                    foreach (var other in under.Where(s => s != null && openScreens.Contains(s)))
+                    {
+                        other.Close();
+                    }
+                }
+
                 return;
             }
 
