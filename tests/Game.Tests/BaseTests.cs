@@ -66,7 +66,7 @@ namespace Game.Tests
         {
             int models = InventoryFacade.Instance.GetInventoryItemsQuantity();
             PlaceFirstModelOn(GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)"));
-            Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            Assert.True(BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsProducing);
             Assert.Equal(models - 1, InventoryFacade.Instance.GetInventoryItemsQuantity());
         }
 
@@ -81,19 +81,19 @@ namespace Game.Tests
             Engine.RunSeconds(15f); // the first collect of this spot takes its tutorial time, 30 s
             Assert.InRange(status.Spinner.fillAmount, 0.4f, 0.6f);
             Engine.RunSeconds(15f);
-            Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsReady);
+            Assert.True(BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsReady);
             Assert.Equal("Completed", status.ProductionStatusAnimator.CurrentState);
 
             Pointer.Press(Pointer.ScreenPoint(spot));
             RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == coins + 10);
-            Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            Assert.True(BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsProducing);
         }
 
         [Fact]
         public void TheTimeSkipperPlaysARewardedVideoThatMovesTheProducingSpotsAheadAndRegistersItsFirstUse()
         {
             PlaceFirstModelOn(GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)"));
-            Assert.False(BaseFacade.Instance.GetSpot("spot-1a-1").IsReady);
+            Assert.False(BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsReady);
             Assert.False(PlayerFacade.Instance.GetStats().HasEverTimeSkipped);
 
             Pointer.Click(GameObject.Find(MapTab + "TimeSkipper"));
@@ -102,7 +102,7 @@ namespace Game.Tests
 
             Pointer.Click(GameObject.Find("UI/Canvas/Popups/TimeSkipperPopup/WatchAdButton"));
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/TimeSkipperPopup") == null);
-            Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsReady);
+            Assert.True(BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsReady);
             RunUntil(() => PlayerFacade.Instance.GetStats().HasEverTimeSkipped);
         }
 
@@ -121,8 +121,8 @@ namespace Game.Tests
             Engine.RunSeconds(270f); // the second spot's model takes 5 min
             Pointer.Click(collectAll);
             RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == coins + 20);
-            Assert.False(BaseFacade.Instance.GetSpot("spot-1a-1").IsReady);
-            Assert.False(BaseFacade.Instance.GetSpot("spot-1a-2").IsReady);
+            Assert.False(BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsReady);
+            Assert.False(BaseFacade.Instance.GetSpot("lot1-mainPatch-spot2").IsReady);
             Assert.Equal("CollectAllOff", animator.CurrentState);
         }
 
@@ -164,7 +164,7 @@ namespace Game.Tests
             Engine.RunSeconds(0.5f);
             Pointer.Click(GameObject.Find(InventoryCell));
             RunUntil(() => PlayerFacade.Instance.GetStats().HasEverReplacedModel);
-            Assert.True(BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            Assert.True(BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsProducing);
             Assert.Equal(models - 1, InventoryFacade.Instance.GetInventoryItemsQuantity());
             Engine.RunSeconds(1f);
 
@@ -177,13 +177,13 @@ namespace Game.Tests
             Engine.RunSeconds(0.5f);
             Pointer.Click(GameObject.Find("UI/Canvas/Popups/InventoryModelPreviewPopup/PlaceButton"));
             Engine.RunSeconds(1f);
-            string placed = BaseFacade.Instance.GetSpot("spot-1a-1").BlueprintId;
+            string placed = BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").BlueprintId;
 
             Pointer.Press(Pointer.ScreenPoint(spot));
             RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
             Engine.RunSeconds(0.5f);
             Pointer.Click(GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton"));
-            RunUntil(() => BaseFacade.Instance.GetSpot("spot-1a-1").BlueprintId != placed);
+            RunUntil(() => BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").BlueprintId != placed);
             Assert.Equal(models - 1, InventoryFacade.Instance.GetInventoryItemsQuantity());
             Engine.RunSeconds(1f);
 
@@ -191,7 +191,7 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/PopupToolTipOptions/RemoveButton") != null);
             Engine.RunSeconds(0.5f);
             Pointer.Click(GameObject.Find("UI/Canvas/Popups/PopupToolTipOptions/RemoveButton"));
-            RunUntil(() => BaseFacade.Instance.GetSpot("spot-1a-1").IsIdle);
+            RunUntil(() => BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsIdle);
             Assert.Equal(models, InventoryFacade.Instance.GetInventoryItemsQuantity());
             Assert.Null(spot.transform.Find("modelParent/model").GetComponent<SpriteRenderer>().sprite);
             Assert.True(PlayerFacade.Instance.GetStats().HasEverRemovedModel);

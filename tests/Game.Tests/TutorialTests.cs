@@ -99,6 +99,31 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("UI/Canvas/Popups/UnlockedGameFeaturePopup")); // shown once per unlock
         }
 
+        [Fact]
+        public void BackOnTheMapFromAWonStageThatUnlocksTheNextIslandTheUnlockedFeaturePopupAnnouncesIt()
+        {
+            const string Presets = "UI/Canvas/Popups/PlayerPresetsPopup/";
+            System.IO.File.AppendAllText(System.IO.Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "allowCheats=true\n");
+            StartGame();
+            RunUntil(() => GameObject.Find(Presets) != null);
+            Engine.RunSeconds(0.5f);
+            GameObject.Find(Presets).GetComponent<PlayerPresetsPopup>().PresetId.value = 1; // island one completed, level 3
+            Pointer.Click(GameObject.Find(Presets + "PresetsButton"));
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && MapFacade.Instance.GetStage("island1-stage4")?.State == Game.PlayerData.StageState.Completed);
+            GameInstances.commandsManager.SetPreference("taskTrigger-" + PlayerFacade.TutorialEndTrigger, "1");
+            Engine.RunSeconds(1f);
+            Restart();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
+
+            var stage = MapFacade.Instance.GetStage("island1-stage4");
+            GameLogic.Instance.SwitchToState(GameState.Main, new Game.GameData.StageChallengeDefinition(stage).GetGameWonParameters(PlayerFacade.Instance.GetUserXp()));
+            const string Popup = "UI/Canvas/Popups/UnlockedGameFeaturePopup/Island/";
+            RunUntil(() => GameObject.Find(Popup + "Message") != null);
+            Assert.True(GameLogic.Instance.GetGameStateMain().PostChallengeActionsFinished);
+            Engine.RunSeconds(0.5f);
+            Assert.Equal("Underwater Island is open: new stages wait for you on the map.", GameObject.Find(Popup + "Message").GetComponent<TMPro.TMP_Text>().text);
+        }
+
         static Dictionary<string, ITaskParameter> Params(object values) =>
             values.GetType().GetProperties().ToDictionary(p => p.Name, p => (ITaskParameter)new TaskParameter<object>(p.GetValue(values)));
 
@@ -107,6 +132,20 @@ namespace Game.Tests
             var status = MonoBehaviourSingleton<TaskManager>.Instance.Run(steps);
             Engine.RunFrames(3);
             return status;
+        }
+
+        [Fact]
+        public void TheStarterModelsStepPlaysTheServedStarterModelsAndNamesTheMainPatchsSpots()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && BaseFacade.Instance.GetSpotController("lot1-mainPatch-spot4") != null);
+
+            var values = Params(new { blueprintsIds = new[] { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" } });
+            Run(() => new Game.Tasks.Base.GetInitialItemsToPlaceSubTask(values));
+            Assert.All((string[])values["spots"].Value, id => Assert.NotNull(BaseFacade.Instance.GetSpotController(id)));
+            Run(() => new OpenInitialModelsSubTask(values));
+            RunUntil(() => GameLogic.Instance.State == GameState.GamePlay && GameLogic.Instance.GetGameStateGamePlay().Constructor?.BluePrintDefinition != null);
+            Assert.Equal("screeny", GameLogic.Instance.GetGameStateGamePlay().Constructor.BluePrintDefinition.Id);
         }
 
         [Fact]
@@ -140,8 +179,8 @@ namespace Game.Tests
             Run(() => new PlayMusicSubTask(Params(new { audioName = "Tutorial", fadeTime = 0f })));
             Assert.Contains(MonoBehaviourSingleton<SoundManager>.Instance.GetComponentsInChildren<SoundChannel>(), c => !c.IsUISound && c.AudioClip.name.EndsWith("Tutorial"));
 
-            var spot = BaseFacade.Instance.GetSpotController("spot-1a-1").gameObject;
-            Run(() => new AnimAnimableComponentSubTask(Params(new { componentId = "spot-1a-1", animation = "pulse" })));
+            var spot = BaseFacade.Instance.GetSpotController("lot1-mainPatch-spot1").gameObject;
+            Run(() => new AnimAnimableComponentSubTask(Params(new { componentId = "lot1-mainPatch-spot1", animation = "pulse" })));
             Assert.NotNull(spot.GetComponent<Garvotor.Tweening.TweenScale>());
             Run(() => new TapAnimableObjSubTask(Params(new { id = "patch-1b" })));
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/PopupToolTipUnlock") != null); // as a tap on the patch

@@ -117,6 +117,7 @@ namespace Game.Logic
             {
                 MapController.AnimateActivatedStages();
             }
+            Facades.TriggersFacade.Instance.CheckTriggers(); // an island the won stage unlocked (session flag) is announced
         }
 
         public bool HasChallengeResult()
