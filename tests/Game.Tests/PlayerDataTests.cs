@@ -39,7 +39,7 @@ namespace Game.Tests
             Assert.Equal(PlayerPrefs.GetString("PLAYER_USERTOKEN"), PlayerFacade.Instance.GetAccessToken());
             Assert.True(Player.Instance.IsInitialized);
             Assert.Equal(200, WalletFacade.Instance.GetSoftCurrency());
-            Assert.Equal(3, InventoryFacade.Instance.GetInventoryItemsQuantity());
+            Assert.Equal(8, InventoryFacade.Instance.GetInventoryItemsQuantity()); // two models and the five starter models
             Assert.Equal(StageState.Activated, MapFacade.Instance.GetStage("island1-stage1").State);
             Assert.True(BaseFacade.Instance.GetSpot("spot-1b-2").IsLocked);
         }

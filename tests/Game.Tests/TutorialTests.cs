@@ -135,15 +135,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheStarterModelsStepPlaysTheServedStarterModelsAndNamesTheMainPatchsSpots()
+        public void TheStarterModelsStepPlaysTheStarterModelsAndPlacesThemOnTheMainPatchsSpots()
         {
             StartGameTutorialDone();
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && BaseFacade.Instance.GetSpotController("lot1-mainPatch-spot4") != null);
 
-            var values = Params(new { blueprintsIds = new[] { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" } });
-            Run(() => new Game.Tasks.Base.GetInitialItemsToPlaceSubTask(values));
-            Assert.All((string[])values["spots"].Value, id => Assert.NotNull(BaseFacade.Instance.GetSpotController(id)));
-            Run(() => new OpenInitialModelsSubTask(values));
+            var values = Params(new { });
+            Run(() => new Game.Tasks.Base.GetInitialItemsToPlaceSubTask(values), () => new Game.Tasks.Base.PlaceInitialItemsSubTask(values));
+            RunUntil(() => BaseFacade.Instance.GetSpot("lot1-mainPatch-spot4").BlueprintId != null);
+            Assert.Equal(new[] { "screeny", "ducky", "corgi", "model_faulty" }, Enumerable.Range(1, 4).Select(n => BaseFacade.Instance.GetSpot("lot1-mainPatch-spot" + n).BlueprintId));
+            Assert.Equal(new[] { 0, 1 }, new[] { InventoryFacade.Instance.GetItemByBlueprintId("screeny").Quantity, InventoryFacade.Instance.GetItemByBlueprintId("unicorn_1").Quantity });
+
+            Run(() => new OpenInitialModelsSubTask(Params(new { blueprintsIds = new[] { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" } })));
             RunUntil(() => GameLogic.Instance.State == GameState.GamePlay && GameLogic.Instance.GetGameStateGamePlay().Constructor?.BluePrintDefinition != null);
             Assert.Equal("screeny", GameLogic.Instance.GetGameStateGamePlay().Constructor.BluePrintDefinition.Id);
         }

@@ -52,9 +52,9 @@ namespace Game.UI
 			LoopScroll.InitializePrefabsPool(this, prefabNames);
 			_tabRarityItems = new List<InventoryItem>();
 			_tabRarityItemsView = new List<InventoryItemViewBase>();
+			AddExceptionalTabAnimationToExceptionalRarity (); // before the cells: an exceptional cell adds its shine to it
 			OrderAndCreateItemsViews();
 			SetTextState();
-			AddExceptionalTabAnimationToExceptionalRarity ();
 		}
 
 		protected void OrderAndCreateItemsViews(){
