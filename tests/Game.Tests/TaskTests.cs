@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Game.Inputs;
 using Game.Tasks;
 using Game.Utils;
@@ -46,6 +47,19 @@ namespace Game.Tests
             Assert.Equal(1, button.Taps);
 
             Assert.True(TaskConfiguredManager.Instance.Execute("NothingConfigured", new EmptyData()).Completed);
+        }
+
+        [Fact]
+        public void TheSoundTasksTheGameRunsPlayTheClipTheyAreGivenOrTheirOwn()
+        {
+            StartGame();
+            var clip = Resources.Load<AudioClip>("AudioClips/Fx/place_voxel_3");
+            bool Playing(string name) => MonoBehaviourSingleton<Garvotor.Sound.SoundManager>.Instance.GetComponentsInChildren<Garvotor.Sound.SoundChannel>().Any(c => c.IsUISound && c.AudioClip.name.EndsWith(name));
+
+            TaskConfiguredManager.Instance.Execute("PlaceVoxelWrong", new Tuple<GameObject, Transform, GameObject, AudioClip>(null, null, null, clip)); // as a placed voxel gives it
+            Assert.True(Playing("place_voxel_3"));
+            TaskConfiguredManager.Instance.Execute("ButtonPressed", new EmptyData()); // as a popup's button gives it
+            Assert.True(Playing("Button_pressed"));
         }
 
         [Fact]
