@@ -4,6 +4,7 @@ using System.Linq;
 using Game.Facades;
 using Game.Logic;
 using Game.Tasks;
+using Game.Tasks.Auto;
 using Game.Tasks.CheckState;
 using Game.Tasks.Popups;
 using Game.Utils;
@@ -149,6 +150,57 @@ namespace Game.Tests
             Run(() => new OpenInitialModelsSubTask(Params(new { blueprintsIds = new[] { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" } })));
             RunUntil(() => GameLogic.Instance.State == GameState.GamePlay && GameLogic.Instance.GetGameStateGamePlay().Constructor?.BluePrintDefinition != null);
             Assert.Equal("screeny", GameLogic.Instance.GetGameStateGamePlay().Constructor.BluePrintDefinition.Id);
+        }
+
+        [Fact]
+        public void TheCameraUiGameplayAndGatedDebugSubTasksDoTheirPart()
+        {
+            System.IO.File.AppendAllText(System.IO.Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "allowCheats=true\n");
+            StartGameTutorialDone();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
+            int coins = WalletFacade.Instance.GetSoftCurrency();
+            Debug.isDebugBuild = true;
+            Run(() => new CheckCurrencySubTask(Params(new { sc = coins + 1 })), () => new AutoBuyCurrencySubTask(Params(new { sc = 50 })));
+            Engine.RunSeconds(0.5f);
+            Assert.Null(GameObject.Find("UI/Canvas/Front/MessagePopup")); // state checks stay off (SkipCheckStates)
+            Assert.Equal(coins, WalletFacade.Instance.GetSoftCurrency()); // auto steps only once the auto tutorial is on
+            Run(() => new SetAutoTasksEnableSubTask(Params(new { enable = true })), () => new AutoBuyCurrencySubTask(Params(new { sc = 50 })));
+            RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == coins + 50);
+            Run(() => new SetAutoTasksEnableSubTask(Params(new { enable = false })));
+            Debug.isDebugBuild = false;
+            var baseCamera = Camera.main.transform;
+
+            var slide = Params(new { enable = false });
+            Run(() => new ScrollBaseSubTask(Params(new { lotNumber = "lot1", patchNumber = "patch-1b", duration = 0.5f })), () => new SetSlideViewEnabledSubTask(slide),
+                () => new SetSkyboxSubTask(Params(new { path = "Materials/Skybox/Tutorial" })), () => new SetStateNotificationsCounterSubTask(Params(new { pause = true })));
+            Engine.RunSeconds(1f);
+            Assert.Equal(GameObject.Find("BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/Patch_b").transform.position.y, baseCamera.position.y, 2);
+            Assert.Equal(new object[] { true, false }, new object[] { slide["prevState"].Value, ((Game.UI.MainScreen)Garvotor.UI.UIManager.Instance.GetActiveScreen("MainScreen")).GetSlideViewEnabled() });
+            Assert.EndsWith("Tutorial", RenderSettings.skybox.name);
+
+            var glitch = Run(() => new ShowGlitchSubTask(Params(new { duration = 0.5f })));
+            RunUntil(() => Garvotor.UI.UIManager.Instance.GetVisibleScreen() is Game.UI.GlitchScreen2 && Camera.main.GetComponent<Game.Utils.CameraGlitchController>().GlitchEnabled);
+            RunUntil(() => glitch.Completed);
+
+            GameLogic.Instance.GetGameStateBaseBuilding().OnGoToMap(); // as the dock's map button, which the glitch took with the map tab
+            RunUntil(() => GameLogic.Instance.State == GameState.Main && GameObject.Find("Map/map_2(Clone)/Stage_3/Stage(Clone)") != null);
+            Engine.RunSeconds(1f);
+            var start = GameObject.Find("Map/MapCamera").transform.position;
+            Run(() => new ScrollMapSubTask(Params(new { islandNumber = 1, stageNumber = 3, duration = 0.5f })), () => new ZoomMapSubTask(Params(new { zoomRatio = 0.8f, duration = 0.5f })));
+            Engine.RunSeconds(1f);
+            Assert.Equal(GameObject.Find("Map/map_2(Clone)/Stage_3/Stage(Clone)").transform.position.y, GameObject.Find("Map/MapCamera").transform.position.y, 2);
+            Assert.Equal(0.8f, GameObject.Find("Map/MapCamera").GetComponent<Game.Logic.Map.MapCameraController>().Zoom, 2);
+
+            GameLogic.Instance.GetGameStateMain().MapController.SetMapPosition(start.x, start.y); // the map keeps where it was left for the next start
+            Pointer.Press(Pointer.ScreenPoint(GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)")));
+            var constructor = GameplayFacade.Instance.GetConstructor();
+            RunUntil(() => (constructor = GameplayFacade.Instance.GetConstructor()) != null && constructor.IsPlaying);
+            Run(() => new SetGameplayStateSubTask(Params(new { state = "paused" })), () => new SetCameraEnabledSubTask(Params(new { enabled = false })),
+                () => new SetBackgroundFaderColorsSubTask(Params(new { camera = Camera.main, color1 = Color.red, color2 = Color.blue })));
+            Assert.False(constructor.IsPlaying);
+            Assert.Equal(Color.blue, Camera.main.GetComponentInChildren<Game.Utils.BackgroundFader>().color2);
+            Run(() => new SetGameplayStateSubTask(Params(new { state = "playing" })), () => new SetCameraEnabledSubTask(Params(new { enabled = true })));
+            RunUntil(() => constructor.IsPlaying);
         }
 
         [Fact]
