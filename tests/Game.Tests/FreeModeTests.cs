@@ -223,18 +223,18 @@ namespace Game.Tests
             Engine.RunSeconds(1f);
             Click(PersonalCell);
             Pointer.Press(Pointer.ScreenPoint(spot));
-            RunUntil(() => BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            RunUntil(() => BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsProducing);
             Assert.Equal(0, model.Quantity);
 
             OpenPersonalPreview();
             Click(Preview + "RemoveButton");
             Click("UI/Canvas/Front/ConfirmationPopup/OkButton");
-            RunUntil(() => InventoryFacade.Instance.GetItemByBlueprintId(model.BlueprintId) == null && !BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            RunUntil(() => InventoryFacade.Instance.GetItemByBlueprintId(model.BlueprintId) == null && !BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsProducing);
             Engine.RunSeconds(1f);
             Restart();
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab) != null);
             Assert.Empty(InventoryFacade.Instance.GetOrderedPersonalInventoryItemList());
-            Assert.False(BaseFacade.Instance.GetSpot("spot-1a-1").IsProducing);
+            Assert.False(BaseFacade.Instance.GetSpot("lot1-mainPatch-spot1").IsProducing);
         }
     }
 }

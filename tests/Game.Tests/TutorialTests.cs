@@ -4,6 +4,7 @@ using System.Linq;
 using Game.Facades;
 using Game.Logic;
 using Game.Tasks;
+using Game.Tasks.Auto;
 using Game.Tasks.CheckState;
 using Game.Tasks.Popups;
 using Game.Utils;
@@ -99,6 +100,31 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("UI/Canvas/Popups/UnlockedGameFeaturePopup")); // shown once per unlock
         }
 
+        [Fact]
+        public void BackOnTheMapFromAWonStageThatUnlocksTheNextIslandTheUnlockedFeaturePopupAnnouncesIt()
+        {
+            const string Presets = "UI/Canvas/Popups/PlayerPresetsPopup/";
+            System.IO.File.AppendAllText(System.IO.Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "allowCheats=true\n");
+            StartGame();
+            RunUntil(() => GameObject.Find(Presets) != null);
+            Engine.RunSeconds(0.5f);
+            GameObject.Find(Presets).GetComponent<PlayerPresetsPopup>().PresetId.value = 1; // island one completed, level 3
+            Pointer.Click(GameObject.Find(Presets + "PresetsButton"));
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && MapFacade.Instance.GetStage("island1-stage4")?.State == Game.PlayerData.StageState.Completed);
+            GameInstances.commandsManager.SetPreference("taskTrigger-" + PlayerFacade.TutorialEndTrigger, "1");
+            Engine.RunSeconds(1f);
+            Restart();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
+
+            var stage = MapFacade.Instance.GetStage("island1-stage4");
+            GameLogic.Instance.SwitchToState(GameState.Main, new Game.GameData.StageChallengeDefinition(stage).GetGameWonParameters(PlayerFacade.Instance.GetUserXp()));
+            const string Popup = "UI/Canvas/Popups/UnlockedGameFeaturePopup/Island/";
+            RunUntil(() => GameObject.Find(Popup + "Message") != null);
+            Assert.True(GameLogic.Instance.GetGameStateMain().PostChallengeActionsFinished);
+            Engine.RunSeconds(0.5f);
+            Assert.Equal("Underwater Island is open: new stages wait for you on the map.", GameObject.Find(Popup + "Message").GetComponent<TMPro.TMP_Text>().text);
+        }
+
         static Dictionary<string, ITaskParameter> Params(object values) =>
             values.GetType().GetProperties().ToDictionary(p => p.Name, p => (ITaskParameter)new TaskParameter<object>(p.GetValue(values)));
 
@@ -107,6 +133,74 @@ namespace Game.Tests
             var status = MonoBehaviourSingleton<TaskManager>.Instance.Run(steps);
             Engine.RunFrames(3);
             return status;
+        }
+
+        [Fact]
+        public void TheStarterModelsStepPlaysTheStarterModelsAndPlacesThemOnTheMainPatchsSpots()
+        {
+            StartGameTutorialDone();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && BaseFacade.Instance.GetSpotController("lot1-mainPatch-spot4") != null);
+
+            var values = Params(new { });
+            Run(() => new Game.Tasks.Base.GetInitialItemsToPlaceSubTask(values), () => new Game.Tasks.Base.PlaceInitialItemsSubTask(values));
+            RunUntil(() => BaseFacade.Instance.GetSpot("lot1-mainPatch-spot4").BlueprintId != null);
+            Assert.Equal(new[] { "screeny", "ducky", "corgi", "model_faulty" }, Enumerable.Range(1, 4).Select(n => BaseFacade.Instance.GetSpot("lot1-mainPatch-spot" + n).BlueprintId));
+            Assert.Equal(new[] { 0, 1 }, new[] { InventoryFacade.Instance.GetItemByBlueprintId("screeny").Quantity, InventoryFacade.Instance.GetItemByBlueprintId("unicorn_1").Quantity });
+
+            Run(() => new OpenInitialModelsSubTask(Params(new { blueprintsIds = new[] { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" } })));
+            RunUntil(() => GameLogic.Instance.State == GameState.GamePlay && GameLogic.Instance.GetGameStateGamePlay().Constructor?.BluePrintDefinition != null);
+            Assert.Equal("screeny", GameLogic.Instance.GetGameStateGamePlay().Constructor.BluePrintDefinition.Id);
+        }
+
+        [Fact]
+        public void TheCameraUiGameplayAndGatedDebugSubTasksDoTheirPart()
+        {
+            System.IO.File.AppendAllText(System.IO.Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "allowCheats=true\n");
+            StartGameTutorialDone();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
+            int coins = WalletFacade.Instance.GetSoftCurrency();
+            Debug.isDebugBuild = true;
+            Run(() => new CheckCurrencySubTask(Params(new { sc = coins + 1 })), () => new AutoBuyCurrencySubTask(Params(new { sc = 50 })));
+            Engine.RunSeconds(0.5f);
+            Assert.Null(GameObject.Find("UI/Canvas/Front/MessagePopup")); // state checks stay off (SkipCheckStates)
+            Assert.Equal(coins, WalletFacade.Instance.GetSoftCurrency()); // auto steps only once the auto tutorial is on
+            Run(() => new SetAutoTasksEnableSubTask(Params(new { enable = true })), () => new AutoBuyCurrencySubTask(Params(new { sc = 50 })));
+            RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == coins + 50);
+            Run(() => new SetAutoTasksEnableSubTask(Params(new { enable = false })));
+            Debug.isDebugBuild = false;
+            var baseCamera = Camera.main.transform;
+
+            var slide = Params(new { enable = false });
+            Run(() => new ScrollBaseSubTask(Params(new { lotNumber = "lot1", patchNumber = "patch-1b", duration = 0.5f })), () => new SetSlideViewEnabledSubTask(slide),
+                () => new SetSkyboxSubTask(Params(new { path = "Materials/Skybox/Tutorial" })), () => new SetStateNotificationsCounterSubTask(Params(new { pause = true })));
+            Engine.RunSeconds(1f);
+            Assert.Equal(GameObject.Find("BaseBuildingMap/Lot_1(Clone)/Lot_1View(Clone)/Patch_b").transform.position.y, baseCamera.position.y, 2);
+            Assert.Equal(new object[] { true, false }, new object[] { slide["prevState"].Value, ((Game.UI.MainScreen)Garvotor.UI.UIManager.Instance.GetActiveScreen("MainScreen")).GetSlideViewEnabled() });
+            Assert.EndsWith("Tutorial", RenderSettings.skybox.name);
+
+            var glitch = Run(() => new ShowGlitchSubTask(Params(new { duration = 0.5f })));
+            RunUntil(() => Garvotor.UI.UIManager.Instance.GetVisibleScreen() is Game.UI.GlitchScreen2 && Camera.main.GetComponent<Game.Utils.CameraGlitchController>().GlitchEnabled);
+            RunUntil(() => glitch.Completed);
+
+            GameLogic.Instance.GetGameStateBaseBuilding().OnGoToMap(); // as the dock's map button, which the glitch took with the map tab
+            RunUntil(() => GameLogic.Instance.State == GameState.Main && GameObject.Find("Map/map_2(Clone)/Stage_3/Stage(Clone)") != null);
+            Engine.RunSeconds(1f);
+            var start = GameObject.Find("Map/MapCamera").transform.position;
+            Run(() => new ScrollMapSubTask(Params(new { islandNumber = 1, stageNumber = 3, duration = 0.5f })), () => new ZoomMapSubTask(Params(new { zoomRatio = 0.8f, duration = 0.5f })));
+            Engine.RunSeconds(1f);
+            Assert.Equal(GameObject.Find("Map/map_2(Clone)/Stage_3/Stage(Clone)").transform.position.y, GameObject.Find("Map/MapCamera").transform.position.y, 2);
+            Assert.Equal(0.8f, GameObject.Find("Map/MapCamera").GetComponent<Game.Logic.Map.MapCameraController>().Zoom, 2);
+
+            GameLogic.Instance.GetGameStateMain().MapController.SetMapPosition(start.x, start.y); // the map keeps where it was left for the next start
+            Pointer.Press(Pointer.ScreenPoint(GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)")));
+            var constructor = GameplayFacade.Instance.GetConstructor();
+            RunUntil(() => (constructor = GameplayFacade.Instance.GetConstructor()) != null && constructor.IsPlaying);
+            Run(() => new SetGameplayStateSubTask(Params(new { state = "paused" })), () => new SetCameraEnabledSubTask(Params(new { enabled = false })),
+                () => new SetBackgroundFaderColorsSubTask(Params(new { camera = Camera.main, color1 = Color.red, color2 = Color.blue })));
+            Assert.False(constructor.IsPlaying);
+            Assert.Equal(Color.blue, Camera.main.GetComponentInChildren<Game.Utils.BackgroundFader>().color2);
+            Run(() => new SetGameplayStateSubTask(Params(new { state = "playing" })), () => new SetCameraEnabledSubTask(Params(new { enabled = true })));
+            RunUntil(() => constructor.IsPlaying);
         }
 
         [Fact]
@@ -140,8 +234,8 @@ namespace Game.Tests
             Run(() => new PlayMusicSubTask(Params(new { audioName = "Tutorial", fadeTime = 0f })));
             Assert.Contains(MonoBehaviourSingleton<SoundManager>.Instance.GetComponentsInChildren<SoundChannel>(), c => !c.IsUISound && c.AudioClip.name.EndsWith("Tutorial"));
 
-            var spot = BaseFacade.Instance.GetSpotController("spot-1a-1").gameObject;
-            Run(() => new AnimAnimableComponentSubTask(Params(new { componentId = "spot-1a-1", animation = "pulse" })));
+            var spot = BaseFacade.Instance.GetSpotController("lot1-mainPatch-spot1").gameObject;
+            Run(() => new AnimAnimableComponentSubTask(Params(new { componentId = "lot1-mainPatch-spot1", animation = "pulse" })));
             Assert.NotNull(spot.GetComponent<Garvotor.Tweening.TweenScale>());
             Run(() => new TapAnimableObjSubTask(Params(new { id = "patch-1b" })));
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/PopupToolTipUnlock") != null); // as a tap on the patch
