@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Game.Api;
 using Game.Api.Accounts;
 using Game.Facades;
@@ -34,17 +35,42 @@ namespace Game.Tests
         {
             StartToBase();
             Assert.Contains(log, l => l.StartsWith("[Notifications] push token received"));
-            Assert.Contains(log, l => l.Contains("TID_NOTI_3DAYSPOKE_TITLE"));
-            Assert.DoesNotContain(log, l => l.Contains("TID_NOTI_1DAYSPOKE_TITLE"));
+            Assert.Contains(log, l => l.Contains("We miss you!"));
+            Assert.DoesNotContain(log, l => l.Contains("Your models are waiting"));
 
             log.Clear();
             Engine.SendApplicationPause(true);
-            Assert.Contains(log, l => l.Contains("scheduled") && l.Contains("TID_NOTI_1DAYSPOKE_TITLE"));
+            Assert.Contains(log, l => l.Contains("scheduled") && l.Contains("Your models are waiting"));
 
             log.Clear();
             Engine.SendApplicationPause(false);
             Assert.Contains(log, l => l.StartsWith("[Notifications] cancelled"));
-            Assert.DoesNotContain(log, l => l.Contains("TID_NOTI_1DAYSPOKE_TITLE"));
+            Assert.DoesNotContain(log, l => l.Contains("Your models are waiting"));
+        }
+
+        [Fact]
+        public void ANotificationThatOpensTheGameIsTrackedOnceAndItsDeepLinkOpensFreeModeAndTheNotificationsHaveTexts()
+        {
+            StartGameTutorialDone();
+            Assert.Contains("[Analytics] CustomEvent Navigation - Open Game {referral=openApp, notification_type=none, notification_id=none}", log);
+            Assert.Contains(log, l => l.StartsWith("[Notifications] scheduled") && l.EndsWith("We miss you!: Your base has been quiet for three days. Come back and build!"));
+
+            var payload = Path.Combine(Application.persistentDataPath, "launch-notification.json");
+            File.WriteAllText(payload, "{\"id\": \"place\", \"type\": \"local\", \"deepLink\": \"freemode\"}");
+            log.Clear();
+            Restart();
+            RunUntil(() => GameLogic.Instance.State == GameState.FreeMode);
+            Assert.Contains("[Analytics] CustomEvent Navigation - Open Game {referral=notification, notification_type=local, notification_id=place}", log);
+            Assert.False(File.Exists(payload));
+            Assert.Null(Garvotor.Utils.MonoBehaviourSingleton<Garvotor.LocalNotifications.NotificationsManager>.Instance.DeepLink);
+
+            var keys = new[] { "1", "3", "7", "30" }.SelectMany(days => new[] { "TID_noti_" + days + "dayspoke_title", "TID_noti_" + days + "dayspoke_message" })
+                .Concat(new[] { "TID_noti_place_message", "TID_noti_prodcubos_message", "TID_noti_prodgemas_message", "TID_noti_hipercube_message" });
+            foreach (var language in new[] { Garvotor.Localization.LocalizationManager.Language.en, Garvotor.Localization.LocalizationManager.Language.es })
+            {
+                Game.Localization.GameLocalizationManager.Instance.CurrentLanguage = language;
+                Assert.All(keys, key => Assert.NotEqual(key.ToUpper(), Game.Localization.GameLocalizationManager.Instance.getText(key)));
+            }
         }
 
         [Fact]

@@ -26,9 +26,21 @@ namespace Garvotor.LocalNotifications
         private readonly List<ILocalNotificationProvider> providers = new List<ILocalNotificationProvider>();
         private bool started;
         private bool paused;
+        private string deepLink;
 
-        /// <summary>Where the last opened notification asked to take the player; cleared by whoever follows it.</summary>
-        public string DeepLink { get; set; }
+        /// <summary>
+        /// Where the last opened notification asked to take the player; cleared by whoever follows it.
+        /// While it is set, the session flag "deepLink" is on, for the task trigger that follows it.
+        /// </summary>
+        public string DeepLink
+        {
+            get { return deepLink; }
+            set
+            {
+                deepLink = value;
+                SessionFlags.SetFlag(DEEP_LINK_KEY, !string.IsNullOrEmpty(value));
+            }
+        }
 
         /// <summary>
         /// The earliest fire date among the notifications scheduled last; kept across runs, so on

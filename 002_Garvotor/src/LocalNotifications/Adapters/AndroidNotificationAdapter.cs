@@ -1,11 +1,13 @@
 /*
  * Stand-in for the Android notification system (local notifications and the launch intent). The
- * scheduled notifications are kept in a list and logged; nothing is shown, and no notification
- * opens the game, so the launch payload is always null. The push token comes from subclasses
- * through OnTokenReceived.
+ * scheduled notifications are kept in a list and logged; nothing is shown. The launch intent is a
+ * file in the device's storage, launch-notification.json, holding the payload of the notification
+ * the player opened ({"id": "place", "type": "local"}, maybe with "deepLink"); it is handed on
+ * once and removed. The push token comes from subclasses through OnTokenReceived.
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Garvotor.LocalNotifications.Events;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -14,6 +16,8 @@ namespace Garvotor.LocalNotifications.Adapters
 {
     public class AndroidNotificationAdapter : INotificationAdapter
     {
+        private const string LaunchPayloadFile = "launch-notification.json";
+
         private readonly List<LocalNotification> scheduled = new List<LocalNotification>();
 
         public event EventHandler<ReceiveTokenEventArgs> TokenReceived;
@@ -43,7 +47,15 @@ namespace Garvotor.LocalNotifications.Adapters
 
         public JObject TakeLaunchPayload()
         {
-            return null;
+            var path = Path.Combine(Application.persistentDataPath, LaunchPayloadFile);
+            if (!File.Exists(path))
+            {
+                return null;
+            }
+
+            var text = File.ReadAllText(path);
+            File.Delete(path);
+            return JObject.Parse(text);
         }
 
         protected void OnTokenReceived(string token)
