@@ -41,6 +41,9 @@ namespace GameServer
 
         public int Port { get; }
 
+        /// <summary>Whether an app store's purchase claim was paid: the stand-in can ask no store, so none was.</summary>
+        public Func<JsonObject, bool> AppStorePaid { get; set; } = claim => false;
+
         /// <summary>
         /// Starts listening on http://127.0.0.1:{port}/ and returns; requests are served in the background.
         /// With a state file, the users are read from it and written to it after each request, so they outlive the server.
@@ -163,7 +166,7 @@ namespace GameServer
             Map("GET", "users/{u}/stages/{id}/stats", r => r.U.StageStats(r["id"]));
             // inventory
             Map("PUT", "users/{u}/inventory/{model}/sell", r => r.U.Sell(r["model"]));
-            Map("POST", "users/{u}/purchases", r => r.U.ClaimPurchase(r.Body));
+            Map("POST", "users/{u}/purchases", r => r.U.ClaimPurchase(r.Body, AppStorePaid(r.Body)));
         }
 
         private static IEnumerable<string> Ids(Request r) => r.Query.GetValues("id") ?? Array.Empty<string>();

@@ -443,14 +443,15 @@ namespace GameServer
 
         // ---- shop ----
 
-        /// <summary>A bought product: the gem store's price is paid here in gems; an app store's receipt cannot be checked, so it is refused.</summary>
-        public JsonObject ClaimPurchase(JsonObject body)
+        /// <summary>A bought product: the gem store's price is paid here in gems; an app store's purchase is delivered only when paid.</summary>
+        public JsonObject ClaimPurchase(JsonObject body, bool appStorePaid)
         {
             var product = J.Objs(data.Products["products"]).FirstOrDefault(p => J.Str(p["id"]) == J.Str(body["productId"]));
             if (product == null) NotFound("product", J.Str(body["productId"]));
-            if (J.Str(product["market"]) != "IN_GAME_STORE") throw ApiError.Reject("NotAllowed", "receipt not verified");
+            bool gemStore = J.Str(product["market"]) == "IN_GAME_STORE";
+            if (!gemStore && !appStorePaid) throw ApiError.Reject("NotAllowed", "receipt not verified");
             var fx = new JsonArray();
-            Pay(new JsonObject { ["hc"] = J.Int(product["cost"]["value"]) }, fx);
+            if (gemStore) Pay(new JsonObject { ["hc"] = J.Int(product["cost"]["value"]) }, fx);
             Give(product["reward"], fx);
             Inc("purchasesCount");
             return Fx(fx);

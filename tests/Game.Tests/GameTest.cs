@@ -58,7 +58,7 @@ namespace Game.Tests
     /// <summary>A test with the server stand-in running in-process on a free port, which the local properties name.</summary>
     public abstract class ServedGameTest : GameTest
     {
-        readonly GameServer.Server server;
+        protected readonly GameServer.Server server;
 
         protected ServedGameTest()
         {

@@ -2,14 +2,17 @@
  * The shop (MainScreen.GoToShopScreen): a button per product the loading readied
  * (GetProductsLoadingTask), with the price its store shows. A tap buys the product through the
  * shop's store strategy (ShopStrategyFactory) and hands the transaction to the server, which pays
- * and delivers it; a failed purchase says so, one the buyer cancelled does not. Where cheats are
- * allowed, the cheat panel shows ShopPopupHelper's add-funds buttons while the shop is open.
+ * and delivers it; once claimed, an app store's purchase sends its revenue to analytics. A failed
+ * purchase says so, one the buyer cancelled does not. Where cheats are allowed, the cheat panel
+ * shows ShopPopupHelper's add-funds buttons while the shop is open.
  */
 using System.Collections;
 using System.Collections.Generic;
 using Game.Loading.Tasks;
 using Game.Localization;
+using Game.Metrics;
 using Game.Settings;
+using Game.Shop.Markets;
 using Game.Shop.Products;
 using Game.Utils;
 using Garvotor.UI;
@@ -72,6 +75,11 @@ namespace Game.UI
                 {
                     transaction.Claimed = true;
                     strategy.Confirm(transaction);
+                    if (transaction.Market != Market.ValdelinStore)
+                    {
+                        AnalyticsManager.Instance.SendRevenue(product.PurchaseId, 1, product.LocalizedCost.Value, transaction.Receipt.Data,
+                            product.LocalizedCost.Currency, transaction.Receipt.Signature);
+                    }
                 }
             }
 
