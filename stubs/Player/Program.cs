@@ -2,7 +2,8 @@
 // stand-in and plays the commands read from standard input, one a line (README lists them):
 //   frames N | wait SECONDS | click PATH | tap PATH | hold PATH SECONDS | drag X1 Y1 X2 Y2 | type PATH TEXT | key NAME | shake | screen | quit
 // Options: --data DIR (the device's storage: PlayerPrefs and files; default .player-data), --scene NAME (first scene,
-// default Boot), --no-server (do not start the server stand-in, stubs/GameServer, on the port of the local property server.url).
+// default Boot), --no-server (do not start the server stand-in, stubs/GameServer, on the port of the local property server.url),
+// --development (a development build: Debug.isDebugBuild is on from the first scene).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,6 +29,7 @@ static class Program
         Console.OutputEncoding = Encoding.UTF8;
         Application.persistentDataPath = Path.GetFullPath(data);
         Directory.CreateDirectory(Application.persistentDataPath);
+        Debug.isDebugBuild = args.Contains("--development");
         // The server's users are kept beside the device's storage, so the next start finds the player's account.
         using var server = args.Contains("--no-server") ? null
             : GameServer.Server.Start(new Uri(Game.Settings.GameSettings.ServerUrl).Port, Path.Combine(Application.persistentDataPath, "server-state.json"));
@@ -135,6 +137,7 @@ static class Program
     {
         foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
             Print(root.gameObject, 0);
+        foreach (var label in Engine.GuiLabels) Console.WriteLine("OnGUI \"" + label.Replace("\n", "\\n") + "\"");
     }
 
     static void Print(GameObject go, int depth)

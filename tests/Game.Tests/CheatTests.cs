@@ -64,6 +64,7 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("UI/Canvas/Front/UserInfoCheatPopup"));
             Assert.False(GameObject.Find("UI/Canvas/HUDVersion").GetComponent<HUDVersion>().enabled);
             Assert.False(GameObject.Find("UI/Canvas/HudFPS").GetComponent<HudFPS>().enabled);
+            Assert.Empty(Engine.GuiLabels);
         }
 
         [Fact]
@@ -180,6 +181,26 @@ namespace Game.Tests
             CheckStateManager.Instance.CheckActivateStage(CheckStateManager.CurrentState, "island1-stage2");
             Engine.RunSeconds(0.5f);
             Assert.NotNull(GameObject.Find("UI/Canvas/Front/MessagePopup"));
+        }
+
+        [Fact]
+        public void InADevelopmentBuildTheHudShowsFpsAndVersionAndThePanelsGameModeIsTheNextHypercubesMode()
+        {
+            Debug.isDebugBuild = true; // as the player's --development start sets it
+            StartAtBase(cheats: false);
+            Assert.Contains("60.00 FPS", Engine.GuiLabels);
+            Assert.Contains(Engine.GuiLabels, l => l.StartsWith("v 1.0.0 \n"));
+
+            Shake();
+            Click(Panel + "NONE");
+            Engine.RunFrames(2);
+            Click(Panel + "Lump");
+            Engine.RunFrames(2);
+            Click(Panel + "CloseUI");
+            Click("UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/HypercubeContainer/LimitedHypercube(Clone)");
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/GameModeRandomSelector/GameMode/Name") != null);
+            Engine.RunSeconds(0.5f);
+            Assert.Equal("Glitch Storm", GameObject.Find("UI/Canvas/Popups/GameModeRandomSelector/GameMode/Name").GetComponent<TMPro.TMP_Text>().text);
         }
     }
 }

@@ -1,7 +1,7 @@
 // The engine stand-in's frame loop (stubs/UnityEngine), standing in for Unity's player loop: it keeps the
 // live objects, calls the MonoBehaviour messages in Unity's order, runs coroutines and Invoke timers,
 // advances the simulated clock by a fixed 1/60 s a frame, steps rigidbodies after FixedUpdate, loads scene
-// views and destroys at frame end.
+// views, keeps the texts that OnGUI's labels drew, and destroys at frame end.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,6 +37,9 @@ namespace UnityEngine.StandIn
 
         /// <summary>Set by Application.Quit; the player stops its loop when it is set.</summary>
         public static bool QuitRequested { get; internal set; }
+
+        /// <summary>The texts that GUI labels drew in the last frame's OnGUI.</summary>
+        public static List<string> GuiLabels { get; } = new List<string>();
 
         /// <summary>The game's Resources folder (001_Game/Resources), found above the program or the working folder.</summary>
         public static string ResourcesRoot
@@ -368,7 +371,7 @@ namespace UnityEngine.StandIn
                 if (!b.destroyed && filter(b)) Invoke(b, message, arg);
         }
 
-        /// <summary>Runs one frame: scene loads, Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame.</summary>
+        /// <summary>Runs one frame: scene loads, Start, FixedUpdate, Update, coroutines, LateUpdate, OnGUI, end of frame.</summary>
         public static void Frame()
         {
             Time.Advance();
@@ -387,6 +390,8 @@ namespace UnityEngine.StandIn
             RunTimers();
             RunCoroutines(Phase.Update);
             Broadcast("LateUpdate", b => b.isActiveAndEnabled && b.started);
+            GuiLabels.Clear();
+            Broadcast("OnGUI", b => b.isActiveAndEnabled && b.started);
             RunCoroutines(Phase.EndOfFrame);
             RunDestroyQueue();
         }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI and gizmos (engine stand-in, stubs/UnityEngine): OnGUI and
-// OnDrawGizmos code runs against these calls, but nothing is drawn. GUI buttons and toggles report no press
-// (there is no mouse over them); text fields give back the text they are given; styles keep their settings.
+// OnDrawGizmos code runs against these calls, but nothing is drawn: a styled label's text is kept for the
+// frame (Engine.GuiLabels). GUI buttons and toggles report no press (there is no mouse over them); text
+// fields give back the text they are given; styles keep their settings.
 using System;
 using System.Collections.Generic;
 
@@ -174,7 +175,7 @@ namespace UnityEngine
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
         public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        public static void Label(Rect position, string text, GUIStyle style) => StandIn.Engine.GuiLabels.Add(text);
         public static void Label(Rect position, GUIContent content) { }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { }
         public static void Label(Rect position, Texture image) { }
