@@ -87,6 +87,8 @@ namespace Game.Tests
         [Fact]
         public void ClearAllDataRestartsAsANewPlayer()
         {
+            // On a device without a Google account: with one, the Play Games sign-in brings its account back.
+            File.AppendAllText(Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), "playGames.supported=false\n");
             StartAtBase();
             var first = PlayerFacade.Instance.GetUserId();
             Shake();

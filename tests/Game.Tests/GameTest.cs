@@ -38,6 +38,7 @@ namespace Game.Tests
         {
             Application.Quit();
             Engine.Reset();
+            typeof(Game.Settings.LocalProperties).GetField("properties", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null); // read again, as by a new process
             StartGame();
         }
 

@@ -1,4 +1,6 @@
+using Game.Facades;
 using Game.Logic;
+using Game.Social;
 using Game.UI;
 using Garvotor.UI;
 using Garvotor.Utils;
@@ -44,6 +46,38 @@ namespace Game.Tests
             RunUntil(() => hud.UserNameTxt.text != "");
             Assert.Equal(new[] { "Guest", "1", "0/100", "200", "20" },
                 new[] { hud.UserNameTxt.text, hud.LvlTxt.text, hud.LvlProgressTxt.text, hud.ScTxt.text, hud.HcTxt.text });
+        }
+
+        [Fact]
+        public void TheStartSignsInWithPlayGamesToLinkAGuestOrSignUpAndSignsUpAGuestWhenRefused()
+        {
+            var properties = System.IO.Path.Combine(Application.persistentDataPath, "LocalProperties.txt");
+            var served = System.IO.File.ReadAllText(properties);
+            System.IO.File.AppendAllText(properties, "playGames.supported=false\n"); // a device without a Google account
+            StartGame();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding);
+            var guest = PlayerFacade.Instance.GetUserId();
+            Assert.NotNull(guest);
+            Assert.Null(PlayerFacade.Instance.GetSocialNetwork());
+            Game.Utils.GameInstances.commandsManager.SetPreference("taskTrigger-" + PlayerFacade.TutorialEndTrigger, "1");
+            Engine.RunSeconds(1f);
+
+            System.IO.File.WriteAllText(properties, served);
+            Restart();
+            RunUntilBase();
+            Assert.Equal(guest, PlayerFacade.Instance.GetUserId());
+            Assert.Equal(SocialNetwork.PlayGames, PlayerFacade.Instance.GetSocialNetwork());
+
+            Application.Quit();
+            Engine.Reset();
+            Application.persistentDataPath = System.IO.Path.Combine(Application.persistentDataPath, "another-device");
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "LocalProperties.txt"), served);
+            Game.PlayerData.Player.Instance.Restart();
+            StartGame();
+            RunUntilBase();
+            Assert.Equal(guest, PlayerFacade.Instance.GetUserId()); // signed up through the Play Games player the guest linked
+            Assert.Equal(SocialNetwork.PlayGames, PlayerFacade.Instance.GetSocialNetwork());
         }
 
         [Fact]

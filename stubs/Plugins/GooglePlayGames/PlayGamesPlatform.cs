@@ -1,5 +1,7 @@
 // Stand-in for the Google Play Games plugin (stubs/Plugins/GooglePlayGames): once activated it is
 // Social.Active; sign-in succeeds at once with a stand-in player (id made from the device id) and id token.
+// Where the local property playGames.supported is false (a device without a Google account) it is not
+// supported, so the game's sign-in is refused. A fresh start of the engine signs nobody in yet.
 using System;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
@@ -38,10 +40,10 @@ namespace GooglePlayGames.OurUtils
 {
     public static class PlatformUtils
     {
-        /// <summary>Play Games runs on an Android device only.</summary>
+        /// <summary>Play Games runs on an Android device only, and not where the local property playGames.supported is false.</summary>
         public static bool Supported
         {
-            get { return Application.platform == RuntimePlatform.Android && !Application.isEditor; }
+            get { return Application.platform == RuntimePlatform.Android && !Application.isEditor && Game.Settings.LocalProperties.GetBool("playGames.supported") != false; }
         }
     }
 }
@@ -66,6 +68,12 @@ namespace GooglePlayGames
 
         readonly PlayGamesLocalUser user = new PlayGamesLocalUser { id = string.Empty, userName = string.Empty };
         string idToken;
+
+        static PlayGamesPlatform()
+        {
+            // A fresh start of the engine is a fresh process: nobody is signed in yet.
+            UnityEngine.StandIn.Engine.Resetting += () => Instance.user.authenticated = false;
+        }
 
         public static bool DebugLogEnabled { get; set; }
 

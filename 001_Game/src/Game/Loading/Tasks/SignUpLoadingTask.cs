@@ -1,10 +1,13 @@
 /*
- * Loading step: a device that has no account yet signs up as a guest; the credentials the server
- * gives are kept on the device by the sign-up command.
+ * Loading step: the player signs in to the social network (Play Games); a device that has no account
+ * yet signs up with those credentials, and one signed up as a guest links them to its account. Where
+ * the sign-in fails, a device with no account signs up as a guest. The credentials the server gives
+ * are kept on the device by the sign-up and link commands.
  */
 using System.Collections;
 using Game.Api.Accounts;
 using Game.Facades;
+using Game.Social;
 using Game.Utils;
 using UnityEngine;
 
@@ -18,6 +21,20 @@ namespace Game.Loading.Tasks
 
         protected override IEnumerator Execute()
         {
+            var signIn = SocialFacade.Instance.Login();
+            yield return signIn;
+            if (!signIn.Success)
+            {
+                Debug.LogFormat("Social sign-in failed: {0} - {1}", signIn.ErrorCode, signIn.ErrorMessage);
+            }
+            else if (PlayerFacade.Instance.GetSocialNetwork() == null)
+            {
+                var social = PlayerFacade.Instance.IsSignedUp()
+                    ? new LinkSocialCommand(signIn.Data).Execute()
+                    : new SignUpSocialCommand(signIn.Data).Execute();
+                yield return social;
+            }
+
             if (PlayerFacade.Instance.IsSignedUp())
             {
                 Debug.LogFormat("Signed up as {0}", PlayerFacade.Instance.GetUserId());
