@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Game.Facades;
 using Game.Logic;
+using Game.Logic.Gameplay.Constructor;
 using Game.Tasks;
 using Game.Tasks.Auto;
 using Game.Tasks.CheckState;
@@ -39,42 +40,128 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("UI/Canvas/Popups/DialoguePopup"));
         }
 
+        const string Hypercube = MapTab + "HypercubeContainer/LimitedHypercube(Clone)";
+
+        static Logic.Gameplay.Constructor.GameVoxelConstructor Constructor => GameplayTests.Constructor;
+
+        readonly List<string> dialogues = new List<string>(), exceptions = new List<string>();
+
+        /// <summary>Keeps the dialogues shown (their ids, as analytics tags them) and the exceptions logged.</summary>
+        void Watch(string message, string stack, LogType type)
+        {
+            if (type == LogType.Exception) exceptions.Add(message);
+            else if (message.StartsWith("[Analytics] CustomEvent Gameplay - Show Dialog")) dialogues.Add(message.Split('=', ',')[1]);
+        }
+
+        public TutorialTests() => Application.logMessageReceived += Watch;
+
+        public override void Dispose()
+        {
+            Application.logMessageReceived -= Watch;
+            base.Dispose();
+        }
+
+        /// <summary>Runs frames, tapping any dialogue on, until the condition holds.</summary>
+        static void RunReadingUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 1200 && !done(); i++)
+            {
+                if (GameObject.Find(Dialogue + "NextButton") != null) ReadDialogue();
+                Engine.Frame();
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>
+        /// Plays these levels as they come, by taps: holds a wrong voxel the model starts with, places the others in the
+        /// colour the menu gives (an autocolour level's one colour), turning the camera for hidden nodes, and goes on from the win popup.
+        /// </summary>
+        static void PlayLevels(params string[] blueprintIds)
+        {
+            foreach (var id in blueprintIds)
+            {
+                RunReadingUntil(() => Constructor != null && Constructor.IsPlaying && (id == null || Constructor.BluePrintDefinition.Id == id));
+                Engine.RunSeconds(1);
+                var model = Constructor.BluePrintDefinition;
+                foreach (var p in model.PreloadedFakeIncorrectVoxels ?? new Vector3[0])
+                    Pointer.Press(Pointer.ScreenPoint(((Component)Constructor.ControllersMatrix[(int)p.x][(int)p.y][(int)p.z]).gameObject), 1f);
+                var left = model.VoxelsDef.Where(v => !Constructor.ControllersMatrix[(int)v.Position.x][(int)v.Position.y][(int)v.Position.z].IsVisible).ToList();
+                for (int turns = 0; left.Count > 0 && turns < 8; turns++)
+                {
+                    while (left.RemoveAll(v => Constructor.IsPlaying && GameplayTests.Place(v.Position, Constructor.AutoColor ? GameplayFacade.Instance.GetUncoloredDefault() : v.Color)) > 0) { }
+                    if (left.Count > 0) Pointer.Drag(new Vector2(100, 1300), new Vector2(700, 1300));
+                }
+                Assert.Empty(left);
+                string[] wins = { "WinStagePopup/ContinueButton", "WinTutorialChallengePopup/PlaceModelButton", "WinRandomPopup/Rate/LikeButton" };
+                RunUntil(() => wins.Any(w => GameObject.Find("UI/Canvas/Popups/" + w) != null));
+                Engine.RunSeconds(1);
+                var win = wins.Select(w => GameObject.Find("UI/Canvas/Popups/" + w)).First(w => w != null);
+                Pointer.Click(win);
+                if (win.name == "LikeButton")
+                {
+                    Engine.RunSeconds(1);
+                    Pointer.Click(GameObject.Find("UI/Canvas/Popups/WinRandomPopup/Actions/ContinueButton"));
+                }
+                RunUntil(() => Constructor == null || Constructor.BluePrintDefinition != model);
+            }
+        }
+
+        static readonly string[] StarterModels = { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" };
+
         [Fact]
-        public void ANewPlayersTutorialRunsItsTriggersInOrderOnceGoesOnAfterARestartAndEndsForGood()
+        public void ANewPlayerPlaysTheWholeTutorialByTapsToItsEndAndItEndsForGood()
         {
             StartGame();
             RunUntil(() => DialogueText()?.StartsWith("Hi! I'm Screeny.") == true);
             Assert.NotNull(GameObject.Find(Dialogue + "Character/screeny(Clone)"));
             Assert.Equal(GameState.BaseBuilding, GameLogic.Instance.State);
-            Assert.Equal(new[] { 1, 0 }, new[] { Counter("intro"), Counter("tutorialLevel") });
             Assert.Null(GameObject.Find(MapTab + "CollectAll")); // still in the tutorial
 
-            ReadDialogue();
-            RunUntil(() => GameLogic.Instance.State == GameState.GamePlay); // the tutorial level
-            Assert.Equal(new[] { 1, 1, 0 }, new[] { Counter("intro"), Counter("tutorialLevel"), Counter("starterModels") });
-            Engine.RunSeconds(1f);
+            PlayLevels(new[] { GameplayTutorial.SCREENY_BLUEPRINT_ID }.Concat(StarterModels).ToArray());
+            RunReadingUntil(() => Counter("starterModels") == 1);
+            Assert.Equal(new[] { "screeny", "ducky", "corgi", "model_faulty" }, Enumerable.Range(1, 4).Select(n => BaseFacade.Instance.GetSpot("lot1-mainPatch-spot" + n).BlueprintId));
 
-            Restart();
-            RunUntil(() => PlayerFacade.Instance.GetPreferences() != null && Counter("starterModels") == 1);
-            Assert.Equal(new[] { 1, 1 }, new[] { Counter("intro"), Counter("tutorialLevel") });
-            Assert.Null(GameObject.Find("UI/Canvas/Popups/DialoguePopup"));
+            RunReadingUntil(() => dialogues.Contains("TID_TUTORIAL_HYPERCUBE") && GameObject.Find("UI/Canvas/Popups/DialoguePopup") == null);
+            Pointer.Click(GameObject.Find(MapTab + "Dock/MapButton"));
+            RunUntil(() => GameLogic.Instance.State == GameState.Main && GameObject.Find(Hypercube) != null);
+            Engine.RunSeconds(1);
+            Pointer.Click(GameObject.Find(Hypercube));
+            PlayLevels((string)null);
+            RunUntil(() => DialogueText()?.StartsWith("You're ready.") == true);
+            Assert.Equal(GameState.Main, GameLogic.Instance.State);
+            RunReadingUntil(() => Counter("tutorialEnd") == 1);
+            Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { "intro", "tutorialLevel", "starterModels", "firstHypercube" }.Select(Counter));
+            Assert.Equal(new[] { "TID_TUTORIAL_INTRO", "TID_TUTORIAL_LEVEL_WON", "TID_TUTORIAL_BASE", "TID_TUTORIAL_HYPERCUBE", "TID_TUTORIAL_END" }, dialogues);
+            Assert.Empty(exceptions);
 
-            GameInstances.commandsManager.SetPreference("taskTrigger-" + PlayerFacade.TutorialEndTrigger, "1");
-            Engine.RunSeconds(1f);
             Restart();
             RunUntil(() => GameObject.Find(MapTab + "CollectAll") != null);
-            Assert.Equal(new[] { 1, 0 }, new[] { Counter("starterModels"), Counter("firstHypercube") });
+            Engine.RunSeconds(2);
+            Assert.Null(GameObject.Find("UI/Canvas/Popups/DialoguePopup"));
         }
 
         [Fact]
-        public void AfterTheGameRestartsItselfMidTutorialTheNextTriggerRuns()
+        public void ARestartMidTutorialGoesOnFromThePlayersProgressWithoutExceptions()
         {
             StartGame();
             RunUntil(() => DialogueText()?.StartsWith("Hi! I'm Screeny.") == true);
+            GameLogic.Instance.RestartApp(); // the game restarting itself clears its tasks with the dialogue
+            RunUntil(() => DialogueText()?.StartsWith("Hi! I'm Screeny.") == true);
 
-            GameLogic.Instance.RestartApp(); // its tasks are cleared with the dialogue
-            RunUntil(() => GameLogic.Instance.State == GameState.GamePlay); // the tutorial level's trigger
-            Assert.Equal(new[] { 1, 1 }, new[] { Counter("intro"), Counter("tutorialLevel") });
+            ReadDialogue();
+            RunUntil(() => Constructor != null && Constructor.IsPlaying); // the tutorial level
+            Engine.RunSeconds(1);
+            Restart();
+            RunUntil(() => Constructor != null && Constructor.IsPlaying && Constructor.BluePrintDefinition.Id == GameplayTutorial.SCREENY_BLUEPRINT_ID);
+            Assert.Equal(new[] { 1, 0 }, new[] { Counter("intro"), Counter("tutorialLevel") });
+
+            PlayLevels(GameplayTutorial.SCREENY_BLUEPRINT_ID, "screeny", "ducky"); // the starter sequence has begun
+            RunUntil(() => Constructor != null && Constructor.IsPlaying && Constructor.BluePrintDefinition.Id == "corgi");
+            Restart();
+            PlayLevels(StarterModels); // from its first level again
+            RunReadingUntil(() => Counter("starterModels") == 1);
+            Assert.Equal(new[] { "screeny", "ducky", "corgi", "model_faulty" }, Enumerable.Range(1, 4).Select(n => BaseFacade.Instance.GetSpot("lot1-mainPatch-spot" + n).BlueprintId));
+            Assert.Empty(exceptions);
         }
 
         [Fact]

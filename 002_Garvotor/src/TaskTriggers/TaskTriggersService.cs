@@ -1,9 +1,10 @@
 /*
  * Starts configured tasks on game events. Each trigger of the task data names a condition (a Lock:
  * task trigger counters, session flags, ...) and a task; CheckTriggers runs the first trigger whose
- * condition holds, counts it up ("taskTrigger-<id>", kept by the game and mirrored to PlayerPrefs
- * for TaskTriggerIdUnlockChecker) and checks again once its task is over. Nothing runs before Init,
- * while paused, or while a triggered task is still running.
+ * condition holds and, once its task is over, counts it up ("taskTrigger-<id>", kept by the game and
+ * mirrored to PlayerPrefs for TaskTriggerIdUnlockChecker) and checks again; a task cut short by a
+ * restart is not counted, so it runs again. Nothing runs before Init, while paused, or while a
+ * triggered task is still running.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -89,22 +90,20 @@ namespace Garvotor.TaskTriggers
                 return;
             }
 
-            var key = CounterPrefix + trigger.Id;
-            var count = PlayerPrefs.GetInt(key, 0) + 1;
-            PlayerPrefs.SetInt(key, count);
-            SetInt(key, count);
-
             runningTask = TaskConfiguredManager.Instance.Execute(trigger.Task, null);
-            MonoBehaviourSingleton<TaskManager>.Instance.StartCoroutine(CheckAfter(runningTask));
+            MonoBehaviourSingleton<TaskManager>.Instance.StartCoroutine(CountAndCheckAfter(runningTask, CounterPrefix + trigger.Id));
         }
 
-        private IEnumerator CheckAfter(TaskStatus task)
+        private IEnumerator CountAndCheckAfter(TaskStatus task, string key)
         {
             while (!task.Completed)
             {
                 yield return null;
             }
 
+            var count = PlayerPrefs.GetInt(key, 0) + 1;
+            PlayerPrefs.SetInt(key, count);
+            SetInt(key, count);
             CheckTriggers();
         }
     }

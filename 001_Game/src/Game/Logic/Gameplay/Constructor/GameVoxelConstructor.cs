@@ -209,7 +209,7 @@ namespace Game.Logic.Gameplay.Constructor
             );
             GameStateData.Reset();
             RulesManager = new GameRules.RulesManager();
-            RulesManager.AddRules(GetChallengeRules());
+            RulesManager.AddRules(GetChallengeRules(), true);
 
             var timeRule = GetChallengeTimeLimitRule();
             _challengeBaseTime = timeRule != null ? timeRule.TimeLimit : 0;
