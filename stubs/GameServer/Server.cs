@@ -1,9 +1,13 @@
 // Stand-in for the game's backend server (stubs/GameServer): the HTTP side — loopback listener, routes, bearer
-// auth, the client's clock (X-Client-Time) and JSON errors. The game rules are in UserState.cs.
+// auth, the client's clock (X-Client-Time), JSON errors and the stage thumbnails (blank PNGs, as other art is).
+// The game rules are in UserState.cs.
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.IO.Compression;
+using System.IO.Hashing;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -92,6 +96,7 @@ namespace GameServer
             public JsonObject Body;
             public NameValueCollection Query;
             public long Now;
+            public string Origin; // the address the client reached this server by, for the URLs it is given
             public User U;
             public string this[string key] => P[key];
         }
@@ -115,7 +120,7 @@ namespace GameServer
             Map("POST", "v2_signup/social", r => SignUpSocial(r));
             Map("PUT", "users/{u}/social/v2_link", r => LinkSocial(r));
             // player
-            Map("GET", "users/{u}/state", r => r.U.State(r.Now));
+            Map("GET", "users/{u}/state", r => r.U.State(r.Now, r.Origin));
             Map("POST", "users/{u}/pendent-ads", r => r.U.ChangePendingAds(+1));
             Map("PUT", "users/{u}/pendent-ads", r => r.U.ChangePendingAds(-1));
             Map("PUT", "users/{u}/state/model-removed", r => r.U.SetFlag("hasEverRemovedModel"));
@@ -225,20 +230,66 @@ namespace GameServer
             File.WriteAllText(stateFile, saved.ToJsonString());
         }
 
+        /// <summary>A blank 256x256 PNG (transparent RGBA): every stage thumbnail.</summary>
+        private static readonly byte[] BlankThumbnail = Png(256, 256);
+
+        private static byte[] Png(int width, int height)
+        {
+            var header = new byte[13];
+            BinaryPrimitives.WriteInt32BigEndian(header, width);
+            BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+            header[8] = 8; // bits per sample
+            header[9] = 6; // RGBA
+            using var pixels = new MemoryStream();
+            using (var zlib = new ZLibStream(pixels, CompressionLevel.Optimal, true)) zlib.Write(new byte[height * (1 + width * 4)]); // each row: filter 0, then zeros
+            using var png = new MemoryStream();
+            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
+            foreach (var (type, content) in new[] { ("IHDR", header), ("IDAT", pixels.ToArray()), ("IEND", Array.Empty<byte>()) })
+            {
+                var block = Encoding.ASCII.GetBytes(type).Concat(content).ToArray();
+                var number = new byte[4];
+                BinaryPrimitives.WriteInt32BigEndian(number, content.Length);
+                png.Write(number);
+                png.Write(block);
+                BinaryPrimitives.WriteUInt32BigEndian(number, Crc32.HashToUInt32(block));
+                png.Write(number);
+            }
+            return png.ToArray();
+        }
+
+        /// <summary>GET thumbnails/{blueprintId}.png: the thumbnail of a catalogue blueprint, 404 for others.</summary>
+        private void ServeThumbnail(HttpListenerContext context, string file)
+        {
+            bool known = file.EndsWith(".png") && data.Blueprints.ContainsKey(file.Substring(0, file.Length - 4));
+            context.Response.StatusCode = known ? 200 : 404;
+            if (known)
+            {
+                context.Response.ContentType = "image/png";
+                context.Response.ContentLength64 = BlankThumbnail.Length;
+                context.Response.OutputStream.Write(BlankThumbnail, 0, BlankThumbnail.Length);
+            }
+            context.Response.Close();
+        }
+
         private void Handle(HttpListenerContext context)
         {
             var request = context.Request;
+            var path = request.Url.AbsolutePath.Split('/', StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
+            if (request.HttpMethod == "GET" && path.Length == 2 && path[0] == "thumbnails")
+            {
+                ServeThumbnail(context, path[1]);
+                return;
+            }
             int status = 200;
             JsonNode result;
             try
             {
-                var parts = request.Url.AbsolutePath.Split('/', StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
                 var body = ReadBody(request);
                 var headerTime = request.Headers["X-Client-Time"];
                 long now = long.TryParse(headerTime, out var t) ? t : DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 lock (gate)
                 {
-                    result = Dispatch(request.HttpMethod, parts, body, request.QueryString, now, request.Headers["Authorization"]) ?? new JsonObject();
+                    result = Dispatch(request.HttpMethod, path, body, request.QueryString, now, request.Url.GetLeftPart(UriPartial.Authority) + "/", request.Headers["Authorization"]) ?? new JsonObject();
                     if (stateFile != null) Save();
                 }
             }
@@ -282,12 +333,12 @@ namespace GameServer
             }
         }
 
-        private JsonNode Dispatch(string method, string[] parts, JsonObject body, NameValueCollection query, long now, string authorization)
+        private JsonNode Dispatch(string method, string[] parts, JsonObject body, NameValueCollection query, long now, string origin, string authorization)
         {
             bool pathKnown = false;
             foreach (var route in routes)
             {
-                var r = new Request { Body = body, Query = query, Now = now };
+                var r = new Request { Body = body, Query = query, Now = now, Origin = origin };
                 if (!Match(route.Parts, parts, r.P)) continue;
                 pathKnown = true;
                 if (route.Method != method) continue;

@@ -183,7 +183,8 @@ namespace GameServer
 
         // ---- whole state ----
 
-        public JsonObject State(long now)
+        /// <summary>The player's state; the stages' thumbnailUrls, relative in the data, are made absolute under origin.</summary>
+        public JsonObject State(long now, string origin)
         {
             RefreshLocks();
             var (level, maxXp) = data.LevelFor(Xp);
@@ -192,6 +193,7 @@ namespace GameServer
             {
                 o[key] = S[key]?.DeepClone() ?? new JsonObject();
             }
+            foreach (var stage in J.Objs(o["map"]["islands"]).SelectMany(StagesOf)) stage["thumbnailUrl"] = new Uri(new Uri(origin), J.Str(stage["thumbnailUrl"])).AbsoluteUri;
             o["xp"] = Xp;
             o["level"] = level;
             o["levelMaxXp"] = maxXp;
