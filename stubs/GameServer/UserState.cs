@@ -266,12 +266,17 @@ namespace GameServer
             return conditions.Count > 0 && conditions.All(c => J.Str(c["name"]) != "level" || Level >= J.Int(c["level"]));
         }
 
-        /// <summary>Lots whose required level is reached go from Locked to Idle.</summary>
+        /// <summary>Lots whose required level is reached go from Locked to Idle, and so do spots whose lock is met (the
+        /// client takes only an Idle spot as free, and learns of a change at its next state fetch).</summary>
         private void RefreshLocks()
         {
             foreach (var lot in Lots)
             {
                 if (J.Str(lot["state"]) == "Locked" && Level >= J.Int(lot["requiredLevel"])) lot["state"] = "Idle";
+            }
+            foreach (var (_, _, spot) in Spots)
+            {
+                if (J.Str(spot["state"]["id"]) == "Locked" && LockMet(spot["state"]["lock"])) SetSpotIdle(spot);
             }
         }
 

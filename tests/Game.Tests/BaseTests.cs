@@ -127,6 +127,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASpotWhoseLevelLockIsMetTakesAModelOnceItsPatchIsBoughtWhileOneAboveTheLevelStaysLocked()
+        {
+            GameInstances.commandsManager.CompleteManyStages(7); // 370 xp: level 3
+            Engine.RunSeconds(1f);
+            Restart();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(Lot1 + "Patch_a/Spot_1/SpotView(Clone)") != null);
+            Assert.Equal(3, PlayerFacade.Instance.GetUserLevel());
+            Assert.True(BaseFacade.Instance.GetSpot("spot-2b-2").IsLocked); // its lock needs level 4
+
+            Pointer.Press(Pointer.ScreenPoint(GameObject.Find(Lot1 + "Patch_b")));
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(GameObject.Find("UI/Canvas/Popups/PopupToolTipUnlock/BuyButton"));
+            RunUntil(() => GameObject.Find(Lot1 + "Patch_b/Spot_2/SpotView(Clone)") != null);
+            Engine.RunSeconds(1f);
+            PlaceFirstModelOn(GameObject.Find(Lot1 + "Patch_b/Spot_2/SpotView(Clone)")); // spot-1b-2, locked below level 2
+            Assert.True(BaseFacade.Instance.GetSpot("spot-1b-2").IsProducing);
+        }
+
+        [Fact]
         public void AnUnboughtPatchShortOfGemsOffersTheShopAndALockedLotsPatchSendsToTheMapToLevelUp()
         {
             WalletFacade.Instance.UpdateHardCurrency(-10); // 10 gems left, the patch costs 15
