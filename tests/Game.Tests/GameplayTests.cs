@@ -105,6 +105,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AColoursStockTextFollowsAVoxelTakenAVoxelGivenBackByHoldingAndTheBomb()
+        {
+            PlayFirstStage();
+            var first = Constructor.BluePrintDefinition.VoxelsDef.First(v => v.Position.y == 0);
+            var item = Object.FindObjectsOfType<VoxelColorItemView>().First(i => i.Color != first.Color);
+            var text = item.GetComponent<VoxelColorItemAnimator>().CubesLeftText;
+            int stock = item.CurrentStock; // five or fewer: the text shows it
+
+            Assert.True(Place(first.Position, item.Color));
+            Engine.RunFrames(2);
+            Assert.Equal((stock - 1).ToString(), text.text);
+
+            var voxel = Constructor.ControllersMatrix[(int)first.Position.x][0][(int)first.Position.z];
+            Pointer.Press(Pointer.ScreenPoint(voxel.gameObject), 1f);
+            RunUntil(() => !voxel.IsVisible);
+            Engine.RunFrames(2);
+            Assert.Equal(stock.ToString(), text.text);
+
+            Assert.True(Place(first.Position, item.Color));
+            Pointer.Click(GameObject.Find(Screen + "BombButton"));
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
+            Engine.RunSeconds(1);
+            Pointer.Click(GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton"));
+            RunUntil(() => Constructor.IsPlaying);
+            Assert.Equal(stock.ToString(), text.text);
+        }
+
+        [Fact]
         public void WinningAStoryStageCompletesItOnTheServerShowsTheWinPopupAndReturnsToTheMap()
         {
             PlayFirstStage();
