@@ -144,5 +144,41 @@ namespace Game.Tests
             RunUntil(() => Text(Preview + "Name") == "Cube x2"); // the preview moves on from the sold-out model
             Assert.Equal("Cube x2", Cells(0).Single().GetComponentInChildren<TMPro.TMP_Text>().text);
         }
+
+        static bool Live(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Button>().interactable;
+
+        [Fact]
+        public void APreviewOfAModelThePlayerHasNoneOfShowsPlaceAndSellDisabledAndAPlacedPersonalModelsShowsPlaceDisabled()
+        {
+            const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
+            Tap(MapTab + "Dock/InventoryButton");
+            RunUntil(() => Cells(0).Length == 2);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(Cells(0)[0].gameObject);
+            Tap(Preview + "SellButton");
+            Tap("UI/Canvas/Front/ConfirmationPopup/OkButton");
+            RunUntil(() => Text(Preview + "Name") == "Duck x0"); // the server lists no hideEmptyModels: the sold-out model stays
+            Assert.False(Live(Preview + "PlaceButton"));
+            Assert.False(Live(Preview + "SellButton"));
+            Tap(Preview + "NextButton");
+            RunUntil(() => Text(Preview + "Name") == "Cube x2");
+            Assert.True(Live(Preview + "PlaceButton") && Live(Preview + "SellButton"));
+
+            var cube = BlueprintsManager.Instance.GetBlueprintDefinition("bp_cube", 1);
+            RunUntil(() => cube.IsDone);
+            string saved = null;
+            GameInstances.commandsManager.SaveNewUserModel(cube.Data, id => saved = id);
+            RunUntil(() => saved != null);
+            Player.Instance.Restart();
+            Restart();
+            WaitForBase();
+            GameInstances.commandsManager.StartSpot("lot1-mainPatch-spot1", saved, ModelType.PERSONAL);
+            Tap(MapTab + "Dock/InventoryButton");
+            Tap(Tabs + "PersonalModeBtn");
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(Cells(3).Single().gameObject);
+            RunUntil(() => GameObject.Find("UI/Canvas/Popups/InventoryPersonalModelPreviewPopup/PlaceButton") != null);
+            Assert.False(Live("UI/Canvas/Popups/InventoryPersonalModelPreviewPopup/PlaceButton"));
+        }
     }
 }

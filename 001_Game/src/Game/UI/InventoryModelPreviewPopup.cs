@@ -64,7 +64,7 @@ namespace Game.UI
         private void SetButtonsEnabled(bool isInteractable)
         {
             BtnPlace.interactable = isInteractable;
-            BtnPlace.interactable = isInteractable;
+            BtnSell.interactable = isInteractable;
         }
 
         protected override void FillTexts()
