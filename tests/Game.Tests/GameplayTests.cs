@@ -43,13 +43,13 @@ namespace Game.Tests
             return true;
         }
 
-        /// <summary>Builds the blueprint's missing voxels with their colours, each once a node of it is in sight.</summary>
+        /// <summary>Builds the blueprint's missing voxels with their colours (an autocolour level's one colour), each once a node of it is in sight.</summary>
         internal static void Build()
         {
             var left = Constructor.BluePrintDefinition.VoxelsDef.Where(v => !Constructor.ControllersMatrix[(int)v.Position.x][(int)v.Position.y][(int)v.Position.z].IsVisible).ToList();
             for (int turns = 0; left.Count > 0 && turns < 4; turns++)
             {
-                while (left.RemoveAll(v => Place(v.Position, v.Color)) > 0) { }
+                while (left.RemoveAll(v => Place(v.Position, Constructor.AutoColor ? GameplayFacade.Instance.GetUncoloredDefault() : v.Color)) > 0) { }
                 if (left.Count > 0) Pointer.Drag(new Vector2(100, 1300), new Vector2(700, 1300)); // orbits the camera
             }
             Assert.Empty(left);

@@ -83,12 +83,9 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find(MapTab + "Dock/InventoryButton/InventoryNotis") == null); // all seen
         }
 
-        static string Text(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
-
-        [Fact]
-        public void ACellOpensItsPreviewWithThePortraitWhoseArrowsWalkTheTabAndAPersonalModelOpensItsOwnPreview()
+        /// <summary>Saves the cube as a personal model of the player's, and starts again to find it loaded; returns its id.</summary>
+        static string SaveCubeAsPersonalModelAndRestart()
         {
-            const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
             var cube = BlueprintsManager.Instance.GetBlueprintDefinition("bp_cube", 1);
             RunUntil(() => cube.IsDone);
             string saved = null;
@@ -97,6 +94,16 @@ namespace Game.Tests
             Player.Instance.Restart();
             Restart();
             WaitForBase();
+            return saved;
+        }
+
+        static string Text(string path) => GameObject.Find(path).GetComponent<TMPro.TMP_Text>().text;
+
+        [Fact]
+        public void ACellOpensItsPreviewWithThePortraitWhoseArrowsWalkTheTabAndAPersonalModelOpensItsOwnPreview()
+        {
+            const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
+            var saved = SaveCubeAsPersonalModelAndRestart();
 
             Tap(MapTab + "Dock/InventoryButton");
             RunUntil(() => Cells(0).Length == 2);
@@ -164,14 +171,7 @@ namespace Game.Tests
             RunUntil(() => Text(Preview + "Name") == "Cube x2");
             Assert.True(Live(Preview + "PlaceButton") && Live(Preview + "SellButton"));
 
-            var cube = BlueprintsManager.Instance.GetBlueprintDefinition("bp_cube", 1);
-            RunUntil(() => cube.IsDone);
-            string saved = null;
-            GameInstances.commandsManager.SaveNewUserModel(cube.Data, id => saved = id);
-            RunUntil(() => saved != null);
-            Player.Instance.Restart();
-            Restart();
-            WaitForBase();
+            var saved = SaveCubeAsPersonalModelAndRestart();
             GameInstances.commandsManager.StartSpot("lot1-mainPatch-spot1", saved, ModelType.PERSONAL);
             Tap(MapTab + "Dock/InventoryButton");
             Tap(Tabs + "PersonalModeBtn");

@@ -72,10 +72,7 @@ namespace Game.Tests
             Assert.True(done());
         }
 
-        /// <summary>
-        /// Plays these levels as they come, by taps: holds a wrong voxel the model starts with, places the others in the
-        /// colour the menu gives (an autocolour level's one colour), turning the camera for hidden nodes, and goes on from the win popup.
-        /// </summary>
+        /// <summary>Plays these levels as they come, by taps: holds a wrong voxel the model starts with, builds the rest and goes on from the win popup.</summary>
         static void PlayLevels(params string[] blueprintIds)
         {
             foreach (var id in blueprintIds)
@@ -85,13 +82,7 @@ namespace Game.Tests
                 var model = Constructor.BluePrintDefinition;
                 foreach (var p in model.PreloadedFakeIncorrectVoxels ?? new Vector3[0])
                     Pointer.Press(Pointer.ScreenPoint(((Component)Constructor.ControllersMatrix[(int)p.x][(int)p.y][(int)p.z]).gameObject), 1f);
-                var left = model.VoxelsDef.Where(v => !Constructor.ControllersMatrix[(int)v.Position.x][(int)v.Position.y][(int)v.Position.z].IsVisible).ToList();
-                for (int turns = 0; left.Count > 0 && turns < 8; turns++)
-                {
-                    while (left.RemoveAll(v => Constructor.IsPlaying && GameplayTests.Place(v.Position, Constructor.AutoColor ? GameplayFacade.Instance.GetUncoloredDefault() : v.Color)) > 0) { }
-                    if (left.Count > 0) Pointer.Drag(new Vector2(100, 1300), new Vector2(700, 1300));
-                }
-                Assert.Empty(left);
+                GameplayTests.Build();
                 string[] wins = { "WinStagePopup/ContinueButton", "WinTutorialChallengePopup/PlaceModelButton", "WinRandomPopup/Rate/LikeButton" };
                 RunUntil(() => wins.Any(w => GameObject.Find("UI/Canvas/Popups/" + w) != null));
                 Engine.RunSeconds(1);
