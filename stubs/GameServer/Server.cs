@@ -2,12 +2,9 @@
 // auth, the client's clock (X-Client-Time), JSON errors and the stage thumbnails (blank PNGs, as other art is).
 // The game rules are in UserState.cs.
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
-using System.IO.Compression;
-using System.IO.Hashing;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -233,32 +230,8 @@ namespace GameServer
             File.WriteAllText(stateFile, saved.ToJsonString());
         }
 
-        /// <summary>A blank 256x256 PNG (transparent RGBA): every stage thumbnail.</summary>
-        private static readonly byte[] BlankThumbnail = Png(256, 256);
-
-        private static byte[] Png(int width, int height)
-        {
-            var header = new byte[13];
-            BinaryPrimitives.WriteInt32BigEndian(header, width);
-            BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
-            header[8] = 8; // bits per sample
-            header[9] = 6; // RGBA
-            using var pixels = new MemoryStream();
-            using (var zlib = new ZLibStream(pixels, CompressionLevel.Optimal, true)) zlib.Write(new byte[height * (1 + width * 4)]); // each row: filter 0, then zeros
-            using var png = new MemoryStream();
-            png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
-            foreach (var (type, content) in new[] { ("IHDR", header), ("IDAT", pixels.ToArray()), ("IEND", Array.Empty<byte>()) })
-            {
-                var block = Encoding.ASCII.GetBytes(type).Concat(content).ToArray();
-                var number = new byte[4];
-                BinaryPrimitives.WriteInt32BigEndian(number, content.Length);
-                png.Write(number);
-                png.Write(block);
-                BinaryPrimitives.WriteUInt32BigEndian(number, Crc32.HashToUInt32(block));
-                png.Write(number);
-            }
-            return png.ToArray();
-        }
+        /// <summary>A blank 256x256 PNG (transparent RGBA), as the engine stand-in encodes a blank texture: every stage thumbnail.</summary>
+        private static readonly byte[] BlankThumbnail = new UnityEngine.Texture2D(256, 256).EncodeToPNG();
 
         /// <summary>GET thumbnails/{blueprintId}.png: the thumbnail of a catalogue blueprint, 404 for others.</summary>
         private void ServeThumbnail(HttpListenerContext context, string file)
