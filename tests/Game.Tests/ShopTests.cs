@@ -23,9 +23,14 @@ namespace Game.Tests
 
         readonly List<string> log = new List<string>();
 
-        public ShopTests()
+        void Keep(string condition, string stack, LogType type) => log.Add(condition);
+
+        public ShopTests() => Application.logMessageReceived += Keep;
+
+        public override void Dispose()
         {
-            Application.logMessageReceived += (condition, stack, type) => log.Add(condition);
+            Application.logMessageReceived -= Keep;
+            base.Dispose();
         }
 
         /// <summary>The app store paid, for this test alone: each purchase comes back with a Google Play receipt.</summary>
