@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using Game.Facades;
+using Game.GameData;
 using Game.Logic;
 using Game.Logic.Gameplay;
 using Game.Logic.Gameplay.Constructor;
@@ -44,12 +46,16 @@ namespace Game.Tests
         }
 
         /// <summary>Builds the blueprint's missing voxels with their colours (an autocolour level's one colour), each once a node of it is in sight.</summary>
-        internal static void Build()
+        internal static void Build() => PlaceAll(Constructor.BluePrintDefinition.VoxelsDef.Where(v => !Constructor.ControllersMatrix[(int)v.Position.x][(int)v.Position.y][(int)v.Position.z].IsVisible),
+            v => Constructor.AutoColor ? GameplayFacade.Instance.GetUncoloredDefault() : v.Color);
+
+        /// <summary>Places each voxel in its given colour once a node of it is in sight.</summary>
+        static void PlaceAll(IEnumerable<VoxelDefinition> voxels, System.Func<VoxelDefinition, string> color)
         {
-            var left = Constructor.BluePrintDefinition.VoxelsDef.Where(v => !Constructor.ControllersMatrix[(int)v.Position.x][(int)v.Position.y][(int)v.Position.z].IsVisible).ToList();
+            var left = voxels.ToList();
             for (int turns = 0; left.Count > 0 && turns < 4; turns++)
             {
-                while (left.RemoveAll(v => Place(v.Position, Constructor.AutoColor ? GameplayFacade.Instance.GetUncoloredDefault() : v.Color)) > 0) { }
+                while (left.RemoveAll(v => Place(v.Position, color(v))) > 0) { }
                 if (left.Count > 0) Pointer.Drag(new Vector2(100, 1300), new Vector2(700, 1300)); // orbits the camera
             }
             Assert.Empty(left);
@@ -130,6 +136,18 @@ namespace Game.Tests
             Pointer.Click(GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton"));
             RunUntil(() => Constructor.IsPlaying);
             Assert.Equal(stock.ToString(), text.text);
+
+            // The colour's last voxel takes it out of the menu; one given back brings it back, with its button and count.
+            PlaceAll(Constructor.BluePrintDefinition.VoxelsDef.Where(v => v.Position.y == 0).Take(stock), v => item.Color);
+            Engine.RunFrames(2);
+            Assert.False(item.gameObject.activeInHierarchy);
+            Pointer.Click(GameObject.Find(Screen + "CamResetButton"));
+            Engine.RunSeconds(2.5f);
+            Pointer.Press(Pointer.ScreenPoint(voxel.gameObject), 1f);
+            RunUntil(() => !voxel.IsVisible);
+            Engine.RunFrames(2);
+            Assert.True(item.ColorSelectedButton.gameObject.activeInHierarchy);
+            Assert.Equal("1", text.text);
         }
 
         [Fact]

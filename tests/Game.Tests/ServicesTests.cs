@@ -64,6 +64,13 @@ namespace Game.Tests
             Assert.False(File.Exists(payload));
             Assert.Null(Garvotor.Utils.MonoBehaviourSingleton<Garvotor.LocalNotifications.NotificationsManager>.Instance.DeepLink);
 
+            File.WriteAllText(payload, ""); // a malformed payload is logged and the start goes on as a plain one
+            log.Clear();
+            Restart();
+            RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding);
+            Assert.Contains("[Analytics] CustomEvent Navigation - Open Game {referral=openApp, notification_type=none, notification_id=none}", log);
+            Assert.False(File.Exists(payload));
+
             var keys = new[] { "1", "3", "7", "30" }.SelectMany(days => new[] { "TID_noti_" + days + "dayspoke_title", "TID_noti_" + days + "dayspoke_message" })
                 .Concat(new[] { "TID_noti_place_message", "TID_noti_prodcubos_message", "TID_noti_prodgemas_message", "TID_noti_hipercube_message" });
             foreach (var language in new[] { Garvotor.Localization.LocalizationManager.Language.en, Garvotor.Localization.LocalizationManager.Language.es })

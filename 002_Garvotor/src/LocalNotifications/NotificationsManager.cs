@@ -197,7 +197,8 @@ namespace Garvotor.LocalNotifications
 
         private void OnApplicationOpened()
         {
-            var payload = notificationService.TakeLaunchPayload();
+            JObject payload = null;
+            Run(() => payload = notificationService.TakeLaunchPayload());
             Run(() => TrackLaunchEvents(payload));
             Run(() => HandleDeepLink(payload));
             Run(ResetLongTermNotifications);

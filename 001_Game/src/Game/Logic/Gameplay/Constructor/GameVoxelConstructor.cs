@@ -1213,7 +1213,7 @@ namespace Game.Logic.Gameplay.Constructor
 
         public void RemoveFakeIncorrectVoxels()
         {
-            _fakeIncorrectVoxels.ForEach(OnRemoveFakeVoxel);
+            _fakeIncorrectVoxels.ToList().ForEach(OnRemoveFakeVoxel);
         }
 
         public void RemoveTutorials()
