@@ -123,11 +123,7 @@ namespace Game.Tests
         public void OnePressOfCompleteModelWinsTheStarterLevelWithFaultyVoxels()
         {
             StartAtBase();
-            InventoryFacade.Instance.AddItem(new HypercubeInventoryItem("model_faulty", "model_faulty", "model_faulty", 1, Game.Data.Player.Inventory.ModelRarity.EXCEPTIONAL, 1), false);
-            var ids = new Garvotor.Tasks.TaskParameter<object>(new[] { "model_faulty" });
-            Garvotor.Utils.MonoBehaviourSingleton<Garvotor.Tasks.TaskManager>.Instance.Run(new System.Func<Garvotor.Tasks.AbstractSubTask>[] { () => new Game.Tasks.OpenInitialModelsSubTask(
-                new System.Collections.Generic.Dictionary<string, Garvotor.Tasks.Parameter.ITaskParameter> { { "blueprintsIds", ids } }) });
-            RunUntil(() => GameplayTests.Constructor != null && GameplayTests.Constructor.IsPlaying);
+            GameplayTests.PlayStarterModels("model_faulty");
             Shake();
             Click("UI/Canvas/Front/Cheats/Panel/CheatGroup Gameplay/CompleteModel");
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/WinTutorialChallengePopup/PlaceModelButton") != null);

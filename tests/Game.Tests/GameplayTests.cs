@@ -45,6 +45,16 @@ namespace Game.Tests
             return true;
         }
 
+        /// <summary>Gives the player the starter models and plays them in sequence, as the tutorial's task does, until the first level is on.</summary>
+        internal static void PlayStarterModels(params string[] ids)
+        {
+            foreach (var id in ids)
+                InventoryFacade.Instance.AddItem(new Game.PlayerData.HypercubeInventoryItem(id, id, id, 1, Game.Data.Player.Inventory.ModelRarity.EXCEPTIONAL, 1), false);
+            MonoBehaviourSingleton<Garvotor.Tasks.TaskManager>.Instance.Run(new System.Func<Garvotor.Tasks.AbstractSubTask>[] { () => new Game.Tasks.OpenInitialModelsSubTask(
+                new Dictionary<string, Garvotor.Tasks.Parameter.ITaskParameter> { { "blueprintsIds", new Garvotor.Tasks.TaskParameter<object>(ids) } }) });
+            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+        }
+
         /// <summary>Builds the blueprint's missing voxels with their colours (an autocolour level's one colour), each once a node of it is in sight.</summary>
         internal static void Build() => PlaceAll(Constructor.BluePrintDefinition.VoxelsDef.Where(v => !Constructor.ControllersMatrix[(int)v.Position.x][(int)v.Position.y][(int)v.Position.z].IsVisible),
             v => Constructor.AutoColor ? GameplayFacade.Instance.GetUncoloredDefault() : v.Color);
@@ -183,12 +193,7 @@ namespace Game.Tests
             Pointer.Click(GameObject.Find("UI/Canvas/Popups/WinStagePopup/ContinueButton"));
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
 
-            var ids = new Garvotor.Tasks.TaskParameter<object>(new[] { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" });
-            foreach (var id in ids.Value as string[]) // the starter models the player owns
-                InventoryFacade.Instance.AddItem(new Game.PlayerData.HypercubeInventoryItem(id, id, id, 1, Game.Data.Player.Inventory.ModelRarity.EXCEPTIONAL, 1), false);
-            MonoBehaviourSingleton<Garvotor.Tasks.TaskManager>.Instance.Run(new System.Func<Garvotor.Tasks.AbstractSubTask>[] { () => new Game.Tasks.OpenInitialModelsSubTask(
-                new System.Collections.Generic.Dictionary<string, Garvotor.Tasks.Parameter.ITaskParameter> { { "blueprintsIds", ids } }) });
-            RunUntil(() => Constructor != null && Constructor.IsPlaying);
+            PlayStarterModels("screeny", "ducky", "corgi", "model_faulty", "unicorn_1");
             Engine.RunSeconds(1);
             // The first starter level blocks the bomb, leaving, the camera reset and removing voxels.
             Assert.All(new[] { "BombButton", "BackButton", "CamResetButton" }, b => Assert.Null(GameObject.Find("UI/Canvas/Screens/GameplayScreen/" + b)));
