@@ -45,11 +45,9 @@ namespace Game.Tests
             return true;
         }
 
-        /// <summary>Gives the player the starter models and plays them in sequence, as the tutorial's task does, until the first level is on.</summary>
+        /// <summary>Plays these starter models (a new player owns them) in sequence, as the tutorial's task does, until the first level is on.</summary>
         internal static void PlayStarterModels(params string[] ids)
         {
-            foreach (var id in ids)
-                InventoryFacade.Instance.AddItem(new Game.PlayerData.HypercubeInventoryItem(id, id, id, 1, Game.Data.Player.Inventory.ModelRarity.EXCEPTIONAL, 1), false);
             MonoBehaviourSingleton<Garvotor.Tasks.TaskManager>.Instance.Run(new System.Func<Garvotor.Tasks.AbstractSubTask>[] { () => new Game.Tasks.OpenInitialModelsSubTask(
                 new Dictionary<string, Garvotor.Tasks.Parameter.ITaskParameter> { { "blueprintsIds", new Garvotor.Tasks.TaskParameter<object>(ids) } }) });
             RunUntil(() => Constructor != null && Constructor.IsPlaying);
@@ -193,7 +191,7 @@ namespace Game.Tests
             Pointer.Click(GameObject.Find("UI/Canvas/Popups/WinStagePopup/ContinueButton"));
             RunUntil(() => GameLogic.Instance.State == GameState.BaseBuilding && GameObject.Find(MapTab + "Dock/MapButton") != null);
 
-            PlayStarterModels("screeny", "ducky", "corgi", "model_faulty", "unicorn_1");
+            PlayStarterModels(TutorialTests.StarterModels);
             Engine.RunSeconds(1);
             // The first starter level blocks the bomb, leaving, the camera reset and removing voxels.
             Assert.All(new[] { "BombButton", "BackButton", "CamResetButton" }, b => Assert.Null(GameObject.Find("UI/Canvas/Screens/GameplayScreen/" + b)));

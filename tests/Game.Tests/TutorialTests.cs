@@ -97,7 +97,7 @@ namespace Game.Tests
             }
         }
 
-        static readonly string[] StarterModels = { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" };
+        internal static readonly string[] StarterModels = { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" };
 
         [Fact]
         public void ANewPlayerPlaysTheWholeTutorialByTapsToItsEndAndItEndsForGood()
@@ -225,9 +225,8 @@ namespace Game.Tests
             Assert.Equal(new[] { "screeny", "ducky", "corgi", "model_faulty" }, Enumerable.Range(1, 4).Select(n => BaseFacade.Instance.GetSpot("lot1-mainPatch-spot" + n).BlueprintId));
             Assert.Equal(new[] { 0, 1 }, new[] { InventoryFacade.Instance.GetItemByBlueprintId("screeny").Quantity, InventoryFacade.Instance.GetItemByBlueprintId("unicorn_1").Quantity });
 
-            Run(() => new OpenInitialModelsSubTask(Params(new { blueprintsIds = new[] { "screeny", "ducky", "corgi", "model_faulty", "unicorn_1" } })));
-            RunUntil(() => GameLogic.Instance.State == GameState.GamePlay && GameLogic.Instance.GetGameStateGamePlay().Constructor?.BluePrintDefinition != null);
-            Assert.Equal("screeny", GameLogic.Instance.GetGameStateGamePlay().Constructor.BluePrintDefinition.Id);
+            GameplayTests.PlayStarterModels(StarterModels);
+            Assert.Equal("screeny", Constructor.BluePrintDefinition.Id);
         }
 
         [Fact]
