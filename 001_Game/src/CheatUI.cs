@@ -200,6 +200,7 @@ public class CheatUI : MonoBehaviourSingleton<CheatUI>
     {
         buttons.Remove(name);
         groups[group].Remove(name);
+        SetDirty();
     }
 
     void CreateSlider(GameObject parent, string name, SliderData sliderData, int idx)
