@@ -54,6 +54,7 @@ namespace Game.Base
         private GameObject _spotRewardFlying;
         private SoundChannel _collectCurrencyTravelChannel;
         private bool _isPlacingItem;
+        private Coroutine _loadBlueprintRoutine;
 
         public string Id { get { return _spot.Id; } }
         public bool Collecting { get; private set; }
@@ -355,7 +356,8 @@ namespace Game.Base
 
         private void OnPlacedItem(InventoryItem item, bool showAnim)
         {
-            StartCoroutine(LoadBlueprint(item.BlueprintId, item.BlueprintVersion, item.Type));
+            _bpDefinition = null;
+            _loadBlueprintRoutine = StartCoroutine(LoadBlueprint(item.BlueprintId, item.BlueprintVersion, item.Type));
             StartCoroutine(LoadTexture(item.BlueprintId, item.BlueprintVersion, showAnim));
             DestroyProductionStatusGameobject();
             InstantiateProductionStatusGameobject();
@@ -465,6 +467,7 @@ namespace Game.Base
             var getTexture = BlueprintsManager.GetBlueprintTexture(blueprintId, blueprintVersion);
 
             yield return getTexture;
+            yield return _loadBlueprintRoutine;
 
             if (getTexture.Success)
             {
@@ -485,7 +488,7 @@ namespace Game.Base
 
                 Texture2D texture = getTexture.Data;
 
-                if (_modelSprite != null)
+                if (_modelSprite != null && _bpDefinition != null)
                 {
                     _modelSprite.sprite =
                         Sprite.Create(
