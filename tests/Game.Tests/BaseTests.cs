@@ -155,6 +155,7 @@ namespace Game.Tests
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/NoMoreCurrencyPopup") != null);
             Assert.Equal("You don't have enough gems.", Text("UI/Canvas/Popups/NoMoreCurrencyPopup/Info"));
             Assert.Null(GameObject.Find(Lot1 + "Patch_b/Spot_1/SpotView(Clone)"));
+            Assert.Null(GameObject.Find(Lot1 + "Patch_b/Decorations")); // the patch looks unbought again
             Assert.Equal(10, WalletFacade.Instance.GetHardCurrency());
             Engine.RunSeconds(0.5f);
             Pointer.Click(GameObject.Find("UI/Canvas/Popups/NoMoreCurrencyPopup/CloseButton"));

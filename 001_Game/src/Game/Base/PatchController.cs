@@ -75,7 +75,10 @@ namespace Game.Base
 
         private void OnDestroy()
         {
-            _animable.OnDestroy();
+            if (_animable != null)
+            {
+                _animable.OnDestroy();
+            }
         }
 
         private void ShowAsUnlocking()
@@ -253,9 +256,13 @@ namespace Game.Base
                 PlaySound("Unlock_stage_SFX");
                 MonoBehaviourSingleton<AnalyticsManager>.Instance.SendEvent(MetricEvents.EVENT_BB_BUY_EXTRA_PATCH, MetricsDataGenerator.DataForBuyingExtraPatch(Id));
             }
-            else if (validation.Cause == RejectCause.CantAfford)
+            else
             {
-                ShowMessagePopupNoGems();
+                _patchStateController.ShowPatch();
+                if (validation.Cause == RejectCause.CantAfford)
+                {
+                    ShowMessagePopupNoGems();
+                }
             }
         }
 
