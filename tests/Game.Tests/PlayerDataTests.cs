@@ -126,7 +126,7 @@ namespace Game.Tests
 
             var cached = Path.Combine(Application.persistentDataPath, "cache", "bp_cube.json");
             File.WriteAllText(cached, File.ReadAllText(cached).Replace("\"Cube\"", "\"Cached cube\""));
-            var second = blueprints.GetBlueprints(new List<string> { "bp_cube", "bp_tower" });
+            var second = blueprints.GetBlueprints(new List<string> { "bp_cube", "bp_removed", "bp_tower" }); // the server leaves out an id it lacks
             RunUntil(() => second.IsDone);
             Assert.Equal(new[] { "Cached cube", "Tower" }, second.Data.Select(b => b.DisplayName));
         }

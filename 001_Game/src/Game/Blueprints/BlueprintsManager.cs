@@ -220,7 +220,7 @@ public class BlueprintsManager : MonoBehaviourSingleton<BlueprintsManager>, IBlu
 	/// downloads from thumbnailUrl, falling back to rendering.
 	/// </summary>
 	public AsyncResult<Texture2D> GetBlueprintThumbnail(string blueprintId, int blueprintVersion, string thumbnailUrl) {
-		CheckCacheVersion(blueprintId, blueprintVersion);
+		CheckCacheVersion(blueprintId, blueprintVersion, true);
 		if (IsCached(blueprintId)) {
 			return new AsyncResult<Texture2D>(GetTextureFromMemoryCache(blueprintId));
 		}
@@ -249,8 +249,10 @@ public class BlueprintsManager : MonoBehaviourSingleton<BlueprintsManager>, IBlu
 			if (texture != null) {
 				result.FillData(texture);
 				CacheBlueprintTexture(blueprintId, blueprintVersion, texture, textureIsThumbnail: true);
+				DeleteFileIfExists(Path.Combine(cacheFolderPath, blueprintId + ".png"));
+			} else {
+				yield return GetBlueprintAndTexture(blueprintId, blueprintVersion, result);
 			}
-			DeleteFileIfExists(Path.Combine(cacheFolderPath, blueprintId + ".png"));
 		} else {
 			yield return GetBlueprintAndTexture(blueprintId, blueprintVersion, result);
 			if (result.Success) {
@@ -355,7 +357,9 @@ public class BlueprintsManager : MonoBehaviourSingleton<BlueprintsManager>, IBlu
 			var loadedBlueprints = new List<BlueprintDefinition>();
 			foreach (var blueprintId in blueprintsIds) {
 				var bp = blueprints.FirstOrDefault(b => b.Id == blueprintId);
-				loadedBlueprints.Add(bp ?? CreateBlueprintDefinitionFromFile(blueprintId));
+				if (bp != null || FileExist(blueprintId)) {
+					loadedBlueprints.Add(bp ?? CreateBlueprintDefinitionFromFile(blueprintId));
+				}
 			}
 
 			OnBlueprintsReceived(loadedBlueprints, result);
