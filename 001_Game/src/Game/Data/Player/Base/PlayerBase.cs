@@ -60,6 +60,8 @@ namespace Game.Data.Player.Base
         {
             spots.Values.ForEach((Spot spot) =>
             {
+                spot.removedItem -= SpotRemovedItem;
+                spot.placedItem -= SpotPlacedItem;
                 spot.removedItem += SpotRemovedItem;
                 spot.placedItem += SpotPlacedItem;
             });
@@ -115,6 +117,12 @@ namespace Game.Data.Player.Base
             this.patches = other.patches;
             this.spots = other.spots;
             this._timeSkipperDefinition = other._timeSkipperDefinition;
+            patches.Values.ForEach((Patch patch) =>
+            {
+                patch.patchActivated -= OnPatchActivated;
+                patch.patchActivated += OnPatchActivated;
+            });
+            AttachToSpotEvents();
         }
 
         [CanBeNull]
