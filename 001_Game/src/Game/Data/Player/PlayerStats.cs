@@ -203,6 +203,7 @@ namespace Game.Data.Player
             HasEverReplacedModel = false;
             HasEverRemovedModel = false;
             HasEverTimeSkipped = false;
+            IsLegacyUser = false;
         }
 
         #region Event Handler Types
