@@ -284,7 +284,10 @@ namespace Game.Logic.Gameplay.Constructor
 
         public void SetPlatformEnable(bool enable)
         {
-            this.platform.SetActive(enable);
+            foreach (GameObject p in Platforms.Values)
+            {
+                p.SetActive(enable);
+            }
         }
 
         public PlatformController GetPlatformController()
