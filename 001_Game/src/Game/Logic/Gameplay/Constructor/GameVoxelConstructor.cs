@@ -556,8 +556,6 @@ namespace Game.Logic.Gameplay.Constructor
                 // so, we need to restore it
                 completedRule.SetEnabled(false);
 
-                OnFinish();
-
                 ChangeState(GameplayState.Finishing);
 
                 GameplayScreen.HideModules();
