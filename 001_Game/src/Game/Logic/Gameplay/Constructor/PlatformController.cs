@@ -57,6 +57,7 @@ public class PlatformController : MonoBehaviour
             time += Time.deltaTime;
             yield return null;
         }
+        this.SetAlpha(alpha);
         yield break;
     }
 
@@ -94,7 +95,8 @@ public class PlatformController : MonoBehaviour
             time += Time.deltaTime;
             yield return null;
         }
-        if (!visible)
+        this.SetAlpha((!visible) ? 0f : 1f);
+        if (!visible && this._isTransparent)
         {
             this._renderer.gameObject.SetActive(false);
         }
