@@ -12,6 +12,8 @@ public class RushGameVoxelConstructor : GameVoxelConstructor
 {
     private bool _isInRushMode;
 
+    private bool _rushModeEndStarted;
+
     public bool IsInRushMode
     {
         get
@@ -67,8 +69,9 @@ public class RushGameVoxelConstructor : GameVoxelConstructor
             {
                 this.UsherStrategy.GetPlatformController().SetAlpha(remainingTimeRatio - 0.2f);
             }
-            if (ruleByType2.GetRemainingTime(this.GameStateData) < 1f)
+            if (!this._rushModeEndStarted && ruleByType2.GetRemainingTime(this.GameStateData) < 1f)
             {
+                this._rushModeEndStarted = true;
                 this.GameplayFacade.GetCamera().SetSecondaryCameraVisible(false, true);
                 Garvotor.Tasks.TaskConfiguredManager.Instance.Execute("FinishExploitMode", new
                 {
@@ -109,6 +112,7 @@ public class RushGameVoxelConstructor : GameVoxelConstructor
     private void StartRushMode()
     {
         this._isInRushMode = true;
+        this._rushModeEndStarted = false;
         Debug.Log("!!!!!!!Chained STREAK!!!!!!!!!");
         this.GameplayFacade.GetCamera().ResetCameraPositionAnim();
         this.GameStateData.AddExploitMode();
