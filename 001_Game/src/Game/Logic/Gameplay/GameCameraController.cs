@@ -37,7 +37,7 @@ namespace Game.Logic.Gameplay
         {
             if (autoRotateHorizontal)
             {
-                RotateHorizontal(autoRotateHorizontalSpeed);
+                RotateHorizontalTwister(autoRotateHorizontalSpeed);
             }
 
             if (isAnimatingWin)
