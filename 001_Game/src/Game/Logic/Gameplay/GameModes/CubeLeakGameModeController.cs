@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Garvotor.Tasks;
 using Game.Logic.Gameplay.Constructor;
 using Game.Logic.Gameplay.GameModes.Definitions;
@@ -69,6 +70,7 @@ namespace Game.Logic.Gameplay.GameModes
         private void RemoveVoxel(LeakController leakController)
         {
             Constructor.ForceRemoveVoxel(leakController.VoxelController.GetPosition());
+            _lastVoxels = new Queue<LeakController>(_lastVoxels.Where(l => l != leakController));
             leakController.Dispose();
             PlayFX(leakController.VoxelController.transform);
         }
