@@ -58,10 +58,10 @@ namespace Game.Logic.Gameplay.GameModes
             }
 
             IGameModeDefinition randomGameModeDefinition = null;
-            var random = Random.Range(0, totalProbability + 1);
+            var random = Random.Range(0, totalProbability);
             foreach (var gameModeDefinition in gameModeDefinitions)
             {
-                if (gameModeDefinition.Probability >= random)
+                if (gameModeDefinition.Probability > random)
                 {
                     randomGameModeDefinition = gameModeDefinition;
                     break;
