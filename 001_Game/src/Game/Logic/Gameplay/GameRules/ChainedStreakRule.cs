@@ -47,7 +47,7 @@ namespace Game.Logic.Gameplay.GameRules
 
         public float GetRemainingTime(GameplayData data)
         {
-            return data.TotalElapsedTime - lastStreakTime;
+            return streakMaxTime - (data.TotalElapsedTime - lastStreakTime);
         }
 
         public float GetRemainingTimeRatio(GameplayData data)
