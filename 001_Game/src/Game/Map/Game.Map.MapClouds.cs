@@ -13,7 +13,7 @@ namespace Game.Map
 
         private void Update()
         {
-            base.transform.Translate(Time.fixedDeltaTime * speed, 0f, 0f);
+            base.transform.Translate(Time.deltaTime * speed, 0f, 0f);
             Vector3 localPosition = base.transform.localPosition;
             if (localPosition.x < -12f)
             {
