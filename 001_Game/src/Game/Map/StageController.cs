@@ -35,6 +35,7 @@ namespace Game.Map
         private SpriteRenderer spriteModel;
         private bool startingLevel;
         private bool isBlueprintLoaded;
+        private Vector3 baseModelScale;
 
         public void Initialize(Stage stage)
         {
@@ -45,6 +46,7 @@ namespace Game.Map
             RegisterComponent();
 
             this.spriteModel = this.transform.Find("modelParent").Find("model").GetComponent<SpriteRenderer>();
+            this.baseModelScale = this.spriteModel.transform.localScale;
             this.isBlueprintLoaded = false;
 
             stage.stageActivated += OnStageActivated;
@@ -242,8 +244,8 @@ namespace Game.Map
 
         private void FixScale(Texture2D image)
         {
-            float value = 256f * this.spriteModel.transform.localScale.x / image.width;
-            this.spriteModel.transform.localScale = new Vector2(value, value);
+            float value = 256f * this.baseModelScale.x / image.width;
+            this.spriteModel.transform.localScale = new Vector3(value, value, this.baseModelScale.z);
         }
 
         public void BuyAndPlayLevel()
