@@ -47,6 +47,9 @@ namespace Game.PlayerData
         {
             this.islands = other.islands;
             this.stages = other.stages;
+            IslandsActivated = islands.Values.Count(island => island.State == IslandState.Activated);
+            StagesCompleted =
+                stages.Values.Count(stage => stage.State == StageState.Completed);
             
             this.stages.Values.ToList().ForEach(stage =>
             {
