@@ -123,7 +123,7 @@ namespace Garvotor.Tweening
             enabled = true;
         }
 
-        private bool Loops
+        internal bool Loops
         {
             get { return style != Style.Once || method == Method.ONCE_PING_PONG_FOREVER || method == Method.BackwardForwardLoop; }
         }

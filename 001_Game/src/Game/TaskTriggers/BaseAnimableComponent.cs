@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -73,11 +74,13 @@ namespace Game.TaskTriggers
         public void RunTweens(bool forward = true, Action onComplete = null)
         {
             Garvotor.Tweening.Tweener [] tweens = this.GetComponentsInChildren<Garvotor.Tweening.Tweener>();
+            int remaining = tweens.Count(tween => !tween.Loops);
+            Action onAllFinished = () => { if (--remaining == 0) onComplete(); };
             foreach(var tween in tweens)
             {
                 if (onComplete != null)
                 {
-                    tween.onFinished = onComplete;
+                    tween.onFinished = onAllFinished;
                 }
                 tween.Play(forward);
             }
@@ -112,7 +115,7 @@ namespace Game.TaskTriggers
             }
             else
             {
-                this.gameObject.transform.localScale = Vector3.one;
+                this.gameObject.transform.localScale = initialScale;
                 Garvotor.Tweening.TweenScale.Begin(this.gameObject, 0.5f, this.transform.localScale * 1.2f ).SetPlayStyle(Garvotor.Tweening.Tweener.Style.LoopReverse);
             }
         }
