@@ -35,9 +35,10 @@ namespace Game.Tasks.Base
 
 			if (anyInventoryItem == null)
 			{
-				// When nothing qualifies, an error is logged and the null item is still passed on
-				// to PlaceItem below.
+				// When nothing qualifies, an error is logged and the step ends without placing
+				// anything.
 				Debug.LogError("Can not find any inventory item to place");
+				yield break;
 			}
 
 			var spot = AbstractFacade<BaseFacade>.Instance.GetSpotController(spotId);
