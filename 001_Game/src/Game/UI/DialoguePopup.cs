@@ -196,8 +196,8 @@ namespace Game.UI
             TextRight.ShowNextPage -= OnShowNextPage;
             if (_showExitTween)
             {
-                TweenPosition.Begin(Character, TWEENTIME, _charInitialPosition).SetPlayMethod(_playMethod).SetOnFinished(OnExitTweenCompleted);
-                TweenPosition.Begin(_currentDialogueBox.gameObject, TWEENTIME, _dialogueBoxInitialPosition).SetPlayMethod(_playMethod).SetDelay(_dialogDelay);
+                TweenPosition.Begin(Character, TWEENTIME, _charInitialPosition).SetPlayMethod(_playMethod);
+                TweenPosition.Begin(_currentDialogueBox.gameObject, TWEENTIME, _dialogueBoxInitialPosition).SetPlayMethod(_playMethod).SetOnFinished(OnExitTweenCompleted).SetDelay(_dialogDelay);
             } else
             {
                 OnExitTweenCompleted();
