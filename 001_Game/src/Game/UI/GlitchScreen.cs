@@ -55,7 +55,14 @@ namespace Game.UI
                 _glitchSound = null;
             }
             
-            Camera.main.GetComponent<CameraGlitchController>().EnableGlitch = false;
+            if (Camera.main != null)
+            {
+                CameraGlitchController controller = Camera.main.GetComponent<CameraGlitchController>();
+                if (controller != null)
+                {
+                    controller.EnableGlitch = false;
+                }
+            }
             base.OnClosing();
         }
 
