@@ -37,7 +37,7 @@ namespace Game.UI
 					}
 	
 				}
-				if (!anim)
+				else if (!anim)
 				{
 					GradesDisabled[i].SetActive(true);
 					GradesDisabled[i].transform.localScale = Vector3.one;
