@@ -53,6 +53,7 @@ namespace Game.UI
         public void Download(string imageUrl)
         {
             _imageUrl = imageUrl;
+            _retries = 3;
             _error = null;
             _texture = null;
             if (_cacheImage && _imageCache.IsInCache(imageUrl))
@@ -117,11 +118,13 @@ namespace Game.UI
         private void Fail()
         {
             _error = _loadingImageWebRequest.error;
+            _loadingImageWebRequest.Dispose();
             _loadingImageWebRequest = null;
         }
 
         private void RetryDownload()
         {
+            _loadingImageWebRequest.Dispose();
             _loadingImageWebRequest = null;
             _retries--;
             Debug.LogFormat("Retrying image download from {0}", _imageUrl);
@@ -139,6 +142,7 @@ namespace Game.UI
                 Debug.LogErrorFormat("Error trying to get downloaded image from {0} : {1}", _imageUrl, e.Message);
                 _error = e.Message;
             }
+            _loadingImageWebRequest.Dispose();
             _loadingImageWebRequest = null;
             if (_cacheImage && _texture != null)
             {
@@ -148,7 +152,7 @@ namespace Game.UI
 
         private bool IsImageDownloadOk()
         {
-            return !_loadingImageWebRequest.isNetworkError;
+            return !_loadingImageWebRequest.isNetworkError && !_loadingImageWebRequest.isHttpError;
         }
 
         private bool IsImageDownloadComplete()
