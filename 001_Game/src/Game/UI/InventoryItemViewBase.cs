@@ -138,8 +138,14 @@ namespace Game.UI
 
         private IEnumerator LoadTexture(string blueprintId, int blueprintVersion)
         {
+            InventoryItem requestedItem = _item;
             AsyncResult<Texture2D> getTexture = MonoBehaviourSingleton<BlueprintsManager>.Instance.GetBlueprintTexture(blueprintId, blueprintVersion);
             yield return getTexture;
+
+            if (requestedItem != _item)
+            {
+                yield break;
+            }
 
             if (getTexture.Success)
             {
