@@ -96,7 +96,7 @@ namespace Game.UI
 		}
 
 		private void MoveScrollToTab(int tab) {
-			if (!_actualRarity.Equals (tab)) {
+			if ((int)_actualRarity != tab) {
 				SlideScrollRect.GoToScreen (tab);
 				OnTabSelected (tab);
 			}
