@@ -80,7 +80,9 @@ namespace Game.UI
 			challenge = castedParameters.ChallengeDefinition;
 			loseRule = castedParameters.LoseRule;
 			_gamemMode = castedParameters.GamemMode;
-			cost = ((TimeLimitRule) loseRule).Extension.Cost;
+			var timeLimitRule = loseRule as TimeLimitRule;
+			if (timeLimitRule != null && timeLimitRule.Extension != null)
+				cost = timeLimitRule.Extension.Cost;
 
 			LocalizationHelper.RefreshTemplateLabels(gameObject, new Dictionary<string, object>
 			{
