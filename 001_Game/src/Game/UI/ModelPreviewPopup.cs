@@ -42,6 +42,8 @@ namespace Game.UI
 
         private int currentIdx;
 
+        private PreviewItemData pendingPreviewItem;
+
         protected string CurrentBlueprintId;
 
         private InventoryFacade InventoryFacade
@@ -171,9 +173,13 @@ namespace Game.UI
         private IEnumerator ShowModel(PreviewItemData previewItemData)
         {
 	        
+            pendingPreviewItem = previewItemData;
             var getBlueprint = BlueprintsManager.Instance.GetBlueprintDefinition(previewItemData.BlueprintId, previewItemData.BlueprintVersion);
             yield return getBlueprint;
             
+            if (pendingPreviewItem != previewItemData)
+                yield break;
+
             if (getBlueprint.Success)
                 ShowModel(getBlueprint.Data);
             else
