@@ -110,7 +110,12 @@ namespace Game.UI
                 {
                     image.texture = downloadedImage;
                     SetImageVisibility(true);
+                    return;
                 }
+            }
+            if (loading != null)
+            {
+                loading.SetActive(false);
             }
         }
 
