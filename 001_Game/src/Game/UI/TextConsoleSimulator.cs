@@ -75,6 +75,11 @@ namespace Game.UI
             // Stopping all coroutines ends both a running reveal and the cursor blink before the
             // page changes.
             StopAllCoroutines();
+            if (soundChannel != null)
+            {
+                soundChannel.Stop();
+                soundChannel = null;
+            }
             _currentText++;
             if (!gameObject.activeSelf) return;
             if (_currentText >= _textsToShow.Count)
@@ -93,6 +98,12 @@ namespace Game.UI
         public void ClearAll()
         {
             StopAllCoroutines();
+            if (soundChannel != null)
+            {
+                soundChannel.Stop();
+                soundChannel = null;
+            }
+            _status = Status.IDLE;
             _textComponent.text = string.Empty;
         }
 
