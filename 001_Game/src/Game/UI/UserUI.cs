@@ -123,7 +123,10 @@ namespace Game.UI
 
         private void OnDestroy()
         {
-            HudsCount--;
+            if (IsCurrentHud)
+            {
+                HudsCount--;
+            }
             if (!DeferredRefresh)
             {
                 WalletFacade.RemoveSoftCurrencyChangedListener(OnSoftCurrencyChanged);
@@ -254,6 +257,7 @@ namespace Game.UI
             MonoBehaviourSingleton<SoundManager>.Instance.PlayFxSound(reward, transform);
             yield return new WaitForSeconds(delay);
             var xpAnim = Resources.Load<AudioClip>(string.Format("{0}{1}", FxPath, AddXp));
+            StopSoundChannel(_xpSoundChannel);
             _xpSoundChannel = MonoBehaviourSingleton<SoundManager>.Instance.PlayLoopeableUISound(xpAnim, 1);
         }
 
