@@ -32,8 +32,7 @@ namespace Game.UI.Utils
 
         public void OnPointerUp(PointerEventData eventData)
         {			
-            if (MyButton.interactable)
-                _isHolding = false;
+            _isHolding = false;
         }
 
         public void SetInteractable(bool isInteractable)
