@@ -170,7 +170,10 @@ namespace Game.Tests
 
             Engine.RunSeconds(1); // the popup opens
             Pointer.Click(GameObject.Find("UI/Canvas/Popups/WinStagePopup/ContinueButton"));
+            Device.Next(new Touch[0], KeyCode.Escape); // a back press after Continue ranks nothing more
+            Engine.RunFrames(2);
             RunUntil(() => GameObject.Find("UI/Canvas/Popups/WinStagePopup/Ranking/Ranking(Clone)") != null); // the first win of a model ranks it
+            Assert.Equal(1, GameObject.Find("UI/Canvas/Popups/WinStagePopup/Ranking").transform.childCount);
             RunUntil(() => GameLogic.Instance.State == GameState.Main && GameObject.Find("Map/map_2(Clone)/Stage_1/Stage(Clone)") != null);
             Assert.Null(GameObject.Find("EmptyLevel(Clone)"));
             Assert.Null(GameObject.Find("UI/Canvas/Front/WaitBlocker"));

@@ -45,6 +45,7 @@ namespace Game.UI
 		private System.Action _onContinue;
 		private System.Action _onRebuild;
 		public float SecondsToCloseRanking = 5f;
+		private bool _buttonsActive;
 		
 		public override bool UseBlocker => false;
 		
@@ -97,6 +98,7 @@ namespace Game.UI
 			portrait.texture = texture;
 			BtnBackToMain.onClick.AddListener(OnContinue);
 			BtnRebuild.onClick.AddListener(OnRebuild);
+			_buttonsActive = true;
 		}
 
 		private StageStats GetStageStats(StageCompletedData stageCompletedData)
@@ -130,6 +132,7 @@ namespace Game.UI
 		
 		private void RemoveButtonListeners()
 		{
+			_buttonsActive = false;
 			BtnBackToMain.onClick.RemoveAllListeners();
 			BtnRebuild.onClick.RemoveAllListeners();
 		}
@@ -184,6 +187,10 @@ namespace Game.UI
 		
 		public override void OnAndroidBackKey()
 		{
+			if (!_buttonsActive)
+			{
+				return;
+			}
 			OnContinue();
 		}
 
