@@ -58,13 +58,12 @@ namespace Game.Utils.Collections
         }
 
         /// <summary>
-        /// On a duplicate key, Dictionary.Add throws, but only after the key list has already
-        /// received the extra entry.
+        /// On a duplicate key, Dictionary.Add throws before the key list receives an entry.
         /// </summary>
         public void Add(K key, V value)
         {
-            keys.Add(key);
             dictionary.Add(key, value);
+            keys.Add(key);
         }
 
         public bool Remove(K key)
@@ -178,7 +177,7 @@ namespace Game.Utils.Collections
                 // The value is the text after the first '=' up to the first '#', trimmed; for
                 // example, "name = Bob # note" gives key "name" and value "Bob".
                 string value = (commentPos < 0 ? line.Substring(separatorPos + 1) : line.Substring(separatorPos + 1, commentPos - separatorPos - 1)).Trim();
-                if ((value.StartsWith("\"") && value.EndsWith("\"")) || (value.StartsWith("'") && value.EndsWith("'")))
+                if (value.Length >= 2 && ((value.StartsWith("\"") && value.EndsWith("\"")) || (value.StartsWith("'") && value.EndsWith("'"))))
                 {
                     value = value.Substring(1, value.Length - 2);
                 }
