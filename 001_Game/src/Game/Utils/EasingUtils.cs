@@ -807,7 +807,7 @@ namespace Game.Utils
 			{
 				elapsedTime = totalTime;
 			}
-			float t = elapsedTime / totalTime;
+			float t = (elapsedTime >= totalTime) ? 1f : elapsedTime / totalTime;
 			return Tween(source, target, t, func);
 		}
 
@@ -822,7 +822,7 @@ namespace Game.Utils
 			{
 				elapsedTime = totalTime;
 			}
-			float t = elapsedTime / totalTime;
+			float t = (elapsedTime >= totalTime) ? 1f : elapsedTime / totalTime;
 			return Tween(source, target, t, func);
 		}
 
