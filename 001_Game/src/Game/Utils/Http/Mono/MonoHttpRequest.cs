@@ -109,7 +109,7 @@ namespace Game.Utils.Http.Mono {
 			try {
 				return (HttpWebResponse)webRequest.GetResponse();
 			} catch (WebException e) {
-				if (e.Response != null && e.Response.ContentLength > 0) {
+				if (e.Response != null) {
 					Debug.LogException(e);
 					return (HttpWebResponse)e.Response;
 				}
