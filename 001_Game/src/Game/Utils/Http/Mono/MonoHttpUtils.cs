@@ -73,7 +73,7 @@ namespace Game.Utils.Http.Mono {
 		}
 
 		public static Encoding GetEncoding(HttpWebResponse response, Encoding defaultEncoding) {
-			return GetEncoding(response.ContentEncoding, defaultEncoding);
+			return GetEncoding(response.CharacterSet, defaultEncoding);
 		}
 
 		public static IWebProxy GetSystemProxy() {
@@ -96,34 +96,37 @@ namespace Game.Utils.Http.Mono {
 			if (AndroidJNI.AttachCurrentThread() == 0) { //AttachCurrentThread es requerido desde mono
 				{// http://developer.android.com/reference/java/lang/System.html#getProperties()
 					try {
-					var javaSystem = new AndroidJavaClass("java.lang.System");
+					using (var javaSystem = new AndroidJavaClass("java.lang.System")) {
 					var javaHost = javaSystem.CallStatic<string>("getProperty", "http.proxyHost");
 					var javaPort = javaSystem.CallStatic<string>("getProperty", "http.proxyPort");
 						int port;
 					if (Uri.CheckHostName(javaHost) != UriHostNameType.Unknown && Int32.TryParse(javaPort, out port)) {
 						return new WebProxy(javaHost, port);
 					}
+					}
 					} catch (Exception) { /* IGNORED */ }
 				}
 				{// http://developer.android.com/reference/android/net/Proxy.html#getDefaultHost()
 					try {
-					var androidProxy = new AndroidJavaClass("android.net.Proxy");
+					using (var androidProxy = new AndroidJavaClass("android.net.Proxy")) {
 					var androidHost = androidProxy.CallStatic<string>("getDefaultHost");
 					var androidPort = androidProxy.CallStatic<int>("getDefaultPort");
 					if (Uri.CheckHostName(androidHost) != UriHostNameType.Unknown) {
 						return new WebProxy(androidHost, androidPort);
 					}
+					}
 					} catch (Exception) { /* IGNORED */ }
 				}
 				{// http://developer.android.com/reference/android/net/Proxy.html#getHost(android.content.Context)
 					try {
-						var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-						var mainActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-					var androidProxy = new AndroidJavaClass("android.net.Proxy");
+						using (var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+						using (var mainActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+					using (var androidProxy = new AndroidJavaClass("android.net.Proxy")) {
 					var androidHost = androidProxy.CallStatic<string>("getHost", mainActivity);//Requires MainActivity as param!!
 					var androidPort = androidProxy.CallStatic<int>("getPort", mainActivity);
 					if (Uri.CheckHostName(androidHost) != UriHostNameType.Unknown) {
 						return new WebProxy(androidHost, androidPort);
+					}
 					}
 					} catch (Exception) { /* IGNORED */ }
 				}
