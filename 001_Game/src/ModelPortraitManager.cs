@@ -126,6 +126,7 @@ public class ModelPortraitManager : Draggable
         System.IO.Directory.CreateDirectory(dirPath);
         string _photoPath = String.Format("{0}/temporal_model_thumb.{1}", dirPath, SCREENSHOT_EXTENSION);
         System.IO.File.WriteAllBytes(_photoPath, texture.EncodeToPNG());
+        Destroy(texture);
 
         screenshotCamera.backgroundColor = Color.clear;
         screenshotCamera.gameObject.SetActive(false);
