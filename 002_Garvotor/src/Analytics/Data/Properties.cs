@@ -81,8 +81,8 @@ namespace Garvotor.Analytics.Data
 
             var properties = (Properties)obj;
 
-            return _data.Keys.All(
-                dataKey => properties.ContainsKey(dataKey) && properties[dataKey].Equals(_data[dataKey]));
+            return _data.Count == properties._data.Count && _data.Keys.All(
+                dataKey => properties.ContainsKey(dataKey) && object.Equals(properties[dataKey], _data[dataKey]));
         }
 
         public string GetLog()
@@ -92,7 +92,16 @@ namespace Garvotor.Analytics.Data
 
         public override int GetHashCode()
         {
-            return _data.GetHashCode();
+            var hash = 0;
+            foreach (var kvp in _data)
+            {
+                unchecked
+                {
+                    hash += kvp.Key.GetHashCode() ^ (kvp.Value?.GetHashCode() ?? 0);
+                }
+            }
+
+            return hash;
         }
     }
 }
