@@ -29,7 +29,6 @@ namespace Garvotor.Analytics.User
         public void UpdateProperty(string key, object value)
         {
             UpdateProperties(new Properties{{key, value}});
-            NotifyUpdate();
         }
 
         public void UpdateProperties(Properties properties)
