@@ -49,11 +49,12 @@ namespace Garvotor.Localization
                     else if (line.StartsWith(TextIdQuotedKey))
                     {
                         string[] split = line.Split(Spliter);
-                        // This path removes only the first character of the key field and of the
-                        // value field. It assumes both fields exist, so a quoted line without ';'
-                        // makes split[1] throw.
-                        currentKey = split[0].Substring(1, split[0].Length - 1).ToUpper();
-                        dic[currentKey] = split[1].Substring(1, split[1].Length - 1);
+                        // This path removes the quotes around the key field, and the value field's
+                        // opening quote and its closing one when the field ends with it. It assumes
+                        // both fields exist, so a quoted line without ';' makes split[1] throw.
+                        currentKey = split[0].Substring(1, split[0].Length - 2).ToUpper();
+                        string value = split[1].Substring(1);
+                        dic[currentKey] = value.EndsWith("\"") ? value.Substring(0, value.Length - 1) : value;
                     }
                     else if (!string.IsNullOrEmpty(line))
                     {
