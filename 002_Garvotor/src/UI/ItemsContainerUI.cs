@@ -19,7 +19,7 @@ namespace Garvotor.UI
 
         /// <summary>
         /// Its order matches the container's child order, since adding appends to both and
-        /// inserting uses the same index for both.
+        /// inserting places the view just before the one already at that list index.
         /// </summary>
         List<ItemUIT> uiItems = new List<ItemUIT>();
         public List<ItemUIT> UIItems { get { return uiItems; } }
@@ -135,7 +135,10 @@ namespace Garvotor.UI
             uiItem.transform.SetParent(container, false);
             // index must lie between 0 and the current count, or List.Insert throws. The sibling
             // index keeps hierarchy order the same as list order.
-            uiItem.transform.SetSiblingIndex(index);
+            if(index < uiItems.Count)
+            {
+                uiItem.transform.SetSiblingIndex(uiItems[index].transform.GetSiblingIndex());
+            }
             uiItems.Insert(index, uiItem);
 
             InitUIItem(uiItem, item);
