@@ -70,6 +70,7 @@ namespace Garvotor.UI
 
         OnPopupClosedDelegate popupClosedCallback;
         protected Dictionary<string, Button> buttonsList;
+        readonly HashSet<Button> _pressListenedButtons = new HashSet<Button>();
         BlockerController _blockerController;
 
         public void Init(UIBaseParameters parameters, BlockerController blockerController)
@@ -235,8 +236,8 @@ namespace Garvotor.UI
         /// <summary>
         /// Keys are the ButtonId's Id when the button has one, otherwise the GameObject name, and
         /// inactive children are included. On a duplicate key, the button found first in hierarchy
-        /// order wins and later ones are logged and skipped. Each call adds another press listener
-        /// to every kept button, on top of those from earlier calls. That listener passes the
+        /// order wins and later ones are logged and skipped. Each kept button gets its press listener
+        /// only once, however many times this is called. That listener passes the
         /// GameObject name even when the key came from ButtonId.
         /// </summary>
         public void UpdateButtonsList()
@@ -263,7 +264,10 @@ namespace Garvotor.UI
                 else
                 {
                     buttonsList[id] = button;
-                    button.onClick.AddListener(()=>OnButtonPress(button.name));
+                    if(_pressListenedButtons.Add(button))
+                    {
+                        button.onClick.AddListener(()=>OnButtonPress(button.name));
+                    }
                 }
             }
         }
