@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Events;
 using Garvotor.UI.Groups;
 using Garvotor.Xml.Utils.Collections;
 using Garvotor.Tasks;
@@ -17,6 +18,7 @@ namespace Garvotor.UI
     public class UIScreen : UIBase, IButtonsContainer, IGroupContainer
     {
         protected Dictionary<string, Button> buttonsList;
+        Dictionary<Button, UnityAction> buttonActions;
         /// <summary>
         /// A multi-map because several groups may share one name, and SetGroupVisible switches all
         /// of them together.
@@ -43,10 +45,21 @@ namespace Garvotor.UI
         /// <summary>
         /// Keys come from ButtonId.Id, or else the GameObject name, and inactive buttons are
         /// included. A repeated key keeps the first button found in hierarchy order and logs the
-        /// rest. Repeated calls stack another press listener on each kept button.
+        /// rest. Repeated calls replace the press listener added by the previous call.
         /// </summary>
         public void UpdateButtonsList()
         {
+            if(buttonActions != null)
+            {
+                foreach(var pair in buttonActions)
+                {
+                    if(pair.Key != null)
+                    {
+                        pair.Key.onClick.RemoveListener(pair.Value);
+                    }
+                }
+            }
+            buttonActions = new Dictionary<Button, UnityAction>();
             buttonsList = new Dictionary<string, Button>();
 
             Button[] buttons = GetComponentsInChildren<Button>(true);
@@ -69,7 +82,9 @@ namespace Garvotor.UI
                 else
                 {
                     buttonsList[id] = button;
-                    button.onClick.AddListener(()=>OnButtonPress(button.name));
+                    UnityAction action = ()=>OnButtonPress(button.name);
+                    buttonActions[button] = action;
+                    button.onClick.AddListener(action);
                 }
             }
         }
