@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Garvotor.Tweening;
 using UnityEngine;
 
@@ -35,11 +36,13 @@ namespace Game.TaskTriggers
         public void RunTweens(bool forward = true, Action onComplete = null)
         {
             Tweener[] tweeners = GetGameObject().GetComponentsInChildren<Tweener>();
+            int remaining = tweeners.Count(tweener => !tweener.Loops);
+            Action onAllFinished = () => { if (--remaining == 0) onComplete(); };
             foreach (Tweener tweener in tweeners)
             {
                 if (onComplete != null)
                 {
-                    tweener.onFinished = onComplete;
+                    tweener.onFinished = onAllFinished;
                 }
                 tweener.Play(forward);
             }
@@ -104,7 +107,7 @@ namespace Game.TaskTriggers
             }
             else
             {
-                _gameObject.transform.localScale = Vector3.one;
+                _gameObject.transform.localScale = _initialScale;
                 TweenScale.Begin(_gameObject, 0.5f, _gameObject.transform.localScale * 1.2f).SetPlayStyle(Tweener.Style.PingPong);
             }
         }
