@@ -295,7 +295,7 @@ namespace Game.Logic
             AsyncResult<List<BlueprintDefinition>> getBlueprints = MonoBehaviourSingleton<BlueprintsManager>.Instance.GetBlueprints(blueprintsIds);
             yield return getBlueprints;
 
-            if (getBlueprints.Success)
+            if (getBlueprints.Success && blueprintsIds.All(id => getBlueprints.Data.Any(bp => bp.Id == id)))
             {
                 BlueprintDefinition blueprint = null;
                 SequenceChallengeDefinition sequence = null;
