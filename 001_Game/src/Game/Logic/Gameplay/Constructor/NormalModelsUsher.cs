@@ -43,19 +43,19 @@ public class NormalModelsUsher : IGameplayModelsUsher, IModelsUsher
         this.bpDef = _bpDef;
         this.parent = _parent;
         this.totalVoxels = _bpDef.VoxelsDef.Length;
-        bool flag = this.bpDef.Width % 2 == 0;
-        bool flag2 = this.bpDef.Depth % 2 == 0;
-        if (flag && flag2)
+        bool widthIsEven = this.bpDef.Width % 2 == 0;
+        bool depthIsEven = this.bpDef.Depth % 2 == 0;
+        if (widthIsEven && depthIsEven)
         {
             this.CreatePlatform(_parent, "plataforma10x10", Resources.Load<Texture>(platformTextureName), 0);
         }
-        else if (!flag && !flag2)
+        else if (!widthIsEven && !depthIsEven)
         {
             this.CreatePlatform(_parent, "plataforma11x11", Resources.Load<Texture>(platformTextureName), 0);
         }
         else
         {
-            this.CreatePlatform(_parent, "plataforma10x11", Resources.Load<Texture>(platformTextureName), (!flag) ? 0 : 90);
+            this.CreatePlatform(_parent, "plataforma10x11", Resources.Load<Texture>(platformTextureName), (!widthIsEven) ? 0 : 90);
         }
         this.CreateVoxelContainers();
     }
