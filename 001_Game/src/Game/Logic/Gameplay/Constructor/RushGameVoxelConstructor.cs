@@ -39,9 +39,9 @@ public class RushGameVoxelConstructor : GameVoxelConstructor
         Game.Logic.Gameplay.GameRules.IGameRule[] challengeRules = base.GetChallengeRules();
         if (Game.Facades.AbstractFacade<FeatureService>.Instance.IsFeatureEnable("exploitMode"))
         {
-            bool flag = this.LvlDefinition is RandomChallengeDefinition;
+            bool isRandomChallenge = this.LvlDefinition is RandomChallengeDefinition;
             StageChallengeDefinition stageChallengeDefinition = this.LvlDefinition as StageChallengeDefinition;
-            if (flag || (stageChallengeDefinition != null && stageChallengeDefinition.StageData.Island.Number > 1))
+            if (isRandomChallenge || (stageChallengeDefinition != null && stageChallengeDefinition.StageData.Island.Number > 1))
             {
                 Array.Resize<Game.Logic.Gameplay.GameRules.IGameRule>(ref challengeRules, challengeRules.Length + 1);
                 challengeRules[challengeRules.Length - 1] = new Game.Logic.Gameplay.GameRules.ChainedStreakRule();
@@ -53,23 +53,23 @@ public class RushGameVoxelConstructor : GameVoxelConstructor
     protected override void UpdateHud()
     {
         base.UpdateHud();
-        Game.Logic.Gameplay.GameRules.ChainedStreakRule ruleByType = this.RulesManager.GetRuleByType<Game.Logic.Gameplay.GameRules.ChainedStreakRule>();
-        if (ruleByType != null)
+        Game.Logic.Gameplay.GameRules.ChainedStreakRule chainedStreakRule = this.RulesManager.GetRuleByType<Game.Logic.Gameplay.GameRules.ChainedStreakRule>();
+        if (chainedStreakRule != null)
         {
-            ChainedStreakModule chainedStreakModule = this.GameplayScreen.GetScreenModule(ruleByType.GetScreenModuleName()) as ChainedStreakModule;
-            chainedStreakModule.UpdateView(ruleByType.GetCurrentStreak(), false, ruleByType.GetRemainingTimeRatio(this.GameStateData), ruleByType.GetStreakProgressRatio());
+            ChainedStreakModule chainedStreakModule = this.GameplayScreen.GetScreenModule(chainedStreakRule.GetScreenModuleName()) as ChainedStreakModule;
+            chainedStreakModule.UpdateView(chainedStreakRule.GetCurrentStreak(), false, chainedStreakRule.GetRemainingTimeRatio(this.GameStateData), chainedStreakRule.GetStreakProgressRatio());
         }
-        Game.Logic.Gameplay.GameRules.GameRushModeRule ruleByType2 = this.RulesManager.GetRuleByType<Game.Logic.Gameplay.GameRules.GameRushModeRule>();
-        if (ruleByType2 != null)
+        Game.Logic.Gameplay.GameRules.GameRushModeRule rushModeRule = this.RulesManager.GetRuleByType<Game.Logic.Gameplay.GameRules.GameRushModeRule>();
+        if (rushModeRule != null)
         {
-            float remainingTimeRatio = ruleByType2.GetRemainingTimeRatio(this.GameStateData);
-            ChainedStreakModule chainedStreakModule2 = this.GameplayScreen.GetScreenModule(ruleByType2.GetScreenModuleName()) as ChainedStreakModule;
-            chainedStreakModule2.UpdateView(0, true, 1f - remainingTimeRatio, 1f);
-            if (ruleByType2.GetRemainingTimeRatio(this.GameStateData) > 0.3f)
+            float remainingTimeRatio = rushModeRule.GetRemainingTimeRatio(this.GameStateData);
+            ChainedStreakModule rushModeModule = this.GameplayScreen.GetScreenModule(rushModeRule.GetScreenModuleName()) as ChainedStreakModule;
+            rushModeModule.UpdateView(0, true, 1f - remainingTimeRatio, 1f);
+            if (rushModeRule.GetRemainingTimeRatio(this.GameStateData) > 0.3f)
             {
                 this.UsherStrategy.GetPlatformController().SetAlpha(remainingTimeRatio - 0.2f);
             }
-            if (!this._rushModeEndStarted && ruleByType2.GetRemainingTime(this.GameStateData) < 1f)
+            if (!this._rushModeEndStarted && rushModeRule.GetRemainingTime(this.GameStateData) < 1f)
             {
                 this._rushModeEndStarted = true;
                 this.GameplayFacade.GetCamera().SetSecondaryCameraVisible(false, true);
