@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The debug and cheat tools (J36) from the player's start, with allowCheats in the local properties.</summary>
+    /// <summary>The debug and cheat tools from the player's start, with allowCheats in the local properties.</summary>
     public class CheatTests : ServedGameTest
     {
         const string Panel = "UI/Canvas/Front/Cheats/Panel/CheatGroup Main/";
