@@ -97,17 +97,17 @@ namespace Game.Map
         {
             if (_playedDefinition.LastPlayedStage != null && _playedDefinition.LastPlayedStage.State == StageState.Completed)
             {
-                foreach (IslandController value in _islandsByNumber.Values)
+                foreach (IslandController islandController in _islandsByNumber.Values)
                 {
-                    Island island = MapFacade.GetIsland(value.IslandNumber);
+                    Island island = MapFacade.GetIsland(islandController.IslandNumber);
                     if (!island.IsCompleted)
                     {
-                        IEnumerable<Stage> enumerable = island.Stages.Where((Stage stage) => stage.State == StageState.Unknown && !stage.AnimateActivatedDone);
-                        foreach (Stage item in enumerable)
+                        IEnumerable<Stage> stagesToActivate = island.Stages.Where((Stage stage) => stage.State == StageState.Unknown && !stage.AnimateActivatedDone);
+                        foreach (Stage stage in stagesToActivate)
                         {
-                            if (!item.IsLocked)
+                            if (!stage.IsLocked)
                             {
-                                item.AnimateActivated = true;
+                                stage.AnimateActivated = true;
                             }
                         }
                     }
@@ -117,33 +117,33 @@ namespace Game.Map
 
         private void UpdateIslandStagesViews()
         {
-            foreach (IslandController value in _islandsByNumber.Values)
+            foreach (IslandController islandController in _islandsByNumber.Values)
             {
-                if (value.IsActivated)
+                if (islandController.IsActivated)
                 {
-                    value.UpdateStagesView();
+                    islandController.UpdateStagesView();
                 }
             }
         }
 
         public void AnimateActivatedStages()
         {
-            foreach (IslandController value in _islandsByNumber.Values)
+            foreach (IslandController islandController in _islandsByNumber.Values)
             {
-                if (value.IsActivated)
+                if (islandController.IsActivated)
                 {
-                    value.AnimateActivatedStages();
+                    islandController.AnimateActivatedStages();
                 }
             }
         }
 
         public void AnimateCompletedStages()
         {
-            foreach (IslandController value in _islandsByNumber.Values)
+            foreach (IslandController islandController in _islandsByNumber.Values)
             {
-                if (value.IsActivated)
+                if (islandController.IsActivated)
                 {
-                    value.AnimateCompletedStages();
+                    islandController.AnimateCompletedStages();
                 }
             }
         }

@@ -119,11 +119,11 @@ public class FloorVoxelController : ClickeableGameObject, IVoxelController
         {
             return null;
         }
-        GameObject gameObject = this.CreateNodeGameObject();
-        gameObject.transform.SetParent(this.sphereContainer.transform, false);
-        VoxelNodeController component = gameObject.GetComponent<VoxelNodeController>();
-        component.Setup(neighborDefinition.Color, neighborDefinition, new Action<Voxel.Side>(this.OnClickNode), new Action(this.OnHold), side);
-        return component;
+        GameObject nodeGameObject = this.CreateNodeGameObject();
+        nodeGameObject.transform.SetParent(this.sphereContainer.transform, false);
+        VoxelNodeController node = nodeGameObject.GetComponent<VoxelNodeController>();
+        node.Setup(neighborDefinition.Color, neighborDefinition, new Action<Voxel.Side>(this.OnClickNode), new Action(this.OnHold), side);
+        return node;
     }
 
     public void TintNode(string color)
