@@ -20,35 +20,35 @@ namespace Game.Map
 
         private const int DEFAULT_TIME_SCALE = 1;
 
-        protected override string Group => "Main";
+        protected override string Group => CHEAT_GROUP;
 
         protected override void AddCheatButtons()
         {
-            AddButton("CloseUI", OnCloseUI, "Main");
-            AddButton("Clear all data", OnClearAllData, "Main");
-            AddButton("Clear Cache", OnClearCache, "Main");
-            cheatUI.AddInputText("BlueprintId", null, "Main", cheatTool.CustomBlueprintId);
-            AddButton("Editor", OnEditor, "Main");
-            AddButton("Preview", OnPreview, "Main");
-            AddButton("AutoComplete", OnStageAuto, "Main");
+            AddButton("CloseUI", OnCloseUI, CHEAT_GROUP);
+            AddButton("Clear all data", OnClearAllData, CHEAT_GROUP);
+            AddButton("Clear Cache", OnClearCache, CHEAT_GROUP);
+            cheatUI.AddInputText("BlueprintId", null, CHEAT_GROUP, cheatTool.CustomBlueprintId);
+            AddButton("Editor", OnEditor, CHEAT_GROUP);
+            AddButton("Preview", OnPreview, CHEAT_GROUP);
+            AddButton("AutoComplete", OnStageAuto, CHEAT_GROUP);
             SetAutoCompleteText();
-            AddButton("Tutorial", OnAutoTutorial, "Main");
-            AddButton("PlayRandoms", OnPlayRandoms, "Main");
-            AddButton("PlayStages", OnPlayStages, "Main");
-            AddButton("TimeScale", OnTimeScale, "Main");
-            AddButton("GameMode", OnGameMode, "Main");
-            AddButton("Debugcolor", OnDebugColor, "Main");
+            AddButton("Tutorial", OnAutoTutorial, CHEAT_GROUP);
+            AddButton("PlayRandoms", OnPlayRandoms, CHEAT_GROUP);
+            AddButton("PlayStages", OnPlayStages, CHEAT_GROUP);
+            AddButton("TimeScale", OnTimeScale, CHEAT_GROUP);
+            AddButton("GameMode", OnGameMode, CHEAT_GROUP);
+            AddButton("Debugcolor", OnDebugColor, CHEAT_GROUP);
             SetDebugColorText();
             SetAutoTutorialText();
             SetPlayRandomsText();
             SetPlayStagesText();
             SetTimeScaleText();
             SetGameModeText();
-            cheatUI.AddInputText("Proxy", null, "Main", GameSettings.ProxyName);
-            AddButton("UseProxy", OnUseProxy, "Main");
+            cheatUI.AddInputText("Proxy", null, CHEAT_GROUP, GameSettings.ProxyName);
+            AddButton("UseProxy", OnUseProxy, CHEAT_GROUP);
             SetUseProxyText();
-            cheatUI.AddInputText("CompleteManyStages", null, "Main", string.Empty);
-            AddButton("CompleteStages", OnCompleteStages, "Main");
+            cheatUI.AddInputText("CompleteManyStages", null, CHEAT_GROUP, string.Empty);
+            AddButton("CompleteStages", OnCompleteStages, CHEAT_GROUP);
         }
 
         private void OnCloseUI()
@@ -86,26 +86,26 @@ namespace Game.Map
 
         private void OnEditor()
         {
-            string inputTextValue = cheatUI.GetInputTextValue("BlueprintId");
-            if (string.IsNullOrEmpty(inputTextValue))
+            string blueprintId = cheatUI.GetInputTextValue("BlueprintId");
+            if (string.IsNullOrEmpty(blueprintId))
             {
                 return;
             }
-            cheatTool.SetText("BlueprintId", inputTextValue);
+            cheatTool.SetText("BlueprintId", blueprintId);
             MainScreen mainScreen = MonoBehaviourSingleton<UIManager>.Instance.GetVisibleScreen() as MainScreen;
             if (mainScreen != null)
             {
-                mainScreen.OnCustomChallengeButtonClick(inputTextValue.ToLower());
+                mainScreen.OnCustomChallengeButtonClick(blueprintId.ToLower());
             }
         }
 
         private void OnPreview()
         {
-            string inputTextValue = cheatUI.GetInputTextValue("BlueprintId");
-            if (!string.IsNullOrEmpty(inputTextValue))
+            string blueprintId = cheatUI.GetInputTextValue("BlueprintId");
+            if (!string.IsNullOrEmpty(blueprintId))
             {
-                cheatTool.SetText("BlueprintId", inputTextValue);
-                MonoBehaviourSingleton<GameLogic>.Instance.GetGameStateMain().PreviewModel(inputTextValue.ToLower(), 1, "StageModelPreviewPopup", null);
+                cheatTool.SetText("BlueprintId", blueprintId);
+                MonoBehaviourSingleton<GameLogic>.Instance.GetGameStateMain().PreviewModel(blueprintId.ToLower(), 1, "StageModelPreviewPopup", null);
             }
         }
 
@@ -147,17 +147,17 @@ namespace Game.Map
 
         private void OnTimeScale()
         {
-            if (Time.timeScale < 1f)
+            if (Time.timeScale < DEFAULT_TIME_SCALE)
             {
-                Time.timeScale = 1f;
+                Time.timeScale = DEFAULT_TIME_SCALE;
             }
-            else if (Time.timeScale < 8f)
+            else if (Time.timeScale < MAX_TIME_SCALE)
             {
                 Time.timeScale += 1f;
             }
             else
             {
-                Time.timeScale = 0.5f;
+                Time.timeScale = MIN_TIME_SCALE;
             }
             SetTimeScaleText();
         }
@@ -256,8 +256,7 @@ namespace Game.Map
         {
             if (string.IsNullOrEmpty(GameSettings.ProxyName))
             {
-                string inputTextValue = cheatUI.GetInputTextValue("Proxy");
-                GameSettings.ProxyName = inputTextValue;
+                GameSettings.ProxyName = cheatUI.GetInputTextValue("Proxy");
             }
             else
             {
