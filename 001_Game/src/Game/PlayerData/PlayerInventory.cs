@@ -166,8 +166,8 @@ namespace Game.PlayerData
             string cheat = LocalProperties.GetString("cheat.inventory");
             if (Debug.isDebugBuild && !string.IsNullOrEmpty(cheat))
             {
-                string[] _cheatModels = cheat.Split(',');
-                foreach (string modelId in _cheatModels)
+                string[] cheatModelIds = cheat.Split(',');
+                foreach (string modelId in cheatModelIds)
                 {
                     HypercubeInventoryItem item = new HypercubeInventoryItem(modelId, modelId, modelId, 1, ModelRarity.COMMON, 1);
                     _items.Add(item);

@@ -18,16 +18,16 @@ namespace Game.Tasks
 
 		public override IEnumerator Update()
 		{
-			var bd = GameLogic.Instance.GetGameStateMain()?.GetStagePlayedNextIsland();
-			if (bd != null)
+			var nextIsland = GameLogic.Instance.GetGameStateMain()?.GetStagePlayedNextIsland();
+			if (nextIsland != null)
 			{
-				TrySetParameterValue("island", bd.Number);
-				TrySetParameterValue("lastStageNumber", bd.Stages.Count);
+				TrySetParameterValue("island", nextIsland.Number);
+				TrySetParameterValue("lastStageNumber", nextIsland.Stages.Count);
 				TrySetParameterValue("replaceIslandId", new object[]
 				{
-					bd.Id
+					nextIsland.Id
 				});
-				TrySetParameterValue("audioIslandId", bd.Id);
+				TrySetParameterValue("audioIslandId", nextIsland.Id);
 			}
 
 			yield return null;

@@ -11,10 +11,10 @@ namespace Game.UI
 			var animator = GetComponent<Animator>();
 			if (anim)
 			{
-				var goAux = (GameObject)Instantiate(AssetsManager.LoadPrefab("Prefabs/Maps/StagesRatingGlow"), transform);
-				var goAnimator = goAux.GetComponent<Animator>();
+				var glow = Instantiate(AssetsManager.LoadPrefab("Prefabs/Maps/StagesRatingGlow"), transform);
+				var glowAnimator = glow.GetComponent<Animator>();
 				var animName = $"grade_{grade}";
-				StartCoroutine(AnimWithDelay(animator, goAnimator, animName));
+				StartCoroutine(AnimWithDelay(animator, glowAnimator, animName));
 			}
 			else
 			{

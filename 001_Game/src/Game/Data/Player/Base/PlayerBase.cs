@@ -29,11 +29,11 @@ namespace Game.Data.Player.Base
             {
                 clock = new Utils.Infrastructure.SystemClock();
             }
-            lots = (from lotData in data["lots"].AsArray.Childs.Select((lotData, index) =>
+            lots = (from lot in data["lots"].AsArray.Childs.Select((lotData, index) =>
                       {
                           return new Lot(this, lotData, index, clock);
                       })
-                    select lotData).ToDictionary((Lot lot) => lot.Id);
+                    select lot).ToDictionary((Lot lot) => lot.Id);
             patches = (from patch in lots.Values.SelectMany((Lot lot) => lot.Patches) select patch).ToDictionary((Patch patch) => patch.Id);
             patches.Values.ForEach((Patch patch) =>
             {

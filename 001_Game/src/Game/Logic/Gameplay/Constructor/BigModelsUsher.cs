@@ -168,18 +168,18 @@ namespace Game.Logic.Gameplay.Constructor
 
         private void CreateVoxelContainer(string name, int fromX, int fromZ, int toX, int toZ)
         {
-            Transform aux = new GameObject().transform;
-            aux.name = string.Format("VoxelsContainer_{0}", name);
-            aux.parent = parent;
+            Transform voxelsContainer = new GameObject().transform;
+            voxelsContainer.name = string.Format("VoxelsContainer_{0}", name);
+            voxelsContainer.parent = parent;
 
-            Transform innerTr = new GameObject().transform;
+            Transform innerVoxelsContainer = new GameObject().transform;
 
-            innerTr.name = string.Format("InnerVoxelsContainer_{0}", name);
-            innerTr.parent = aux.transform;
+            innerVoxelsContainer.name = string.Format("InnerVoxelsContainer_{0}", name);
+            innerVoxelsContainer.parent = voxelsContainer.transform;
 
-            aux.localPosition = VoxelContainerPosition;
-            VoxelsContainers.Add(name, aux);
-            InnerVoxelContainers.Add(name, innerTr);
+            voxelsContainer.localPosition = VoxelContainerPosition;
+            VoxelsContainers.Add(name, voxelsContainer);
+            InnerVoxelContainers.Add(name, innerVoxelsContainer);
 
             Limits.Add(name, new Limit(fromX, fromZ, toX, toZ));
         }
