@@ -151,10 +151,10 @@ namespace Game.Base
                 var lot = _lotsById[lotId];
                 var patch = lot.GetPatchController(patchId);
 
-                float x = patch.GetCenter().y;
-                float y = patch.GetCenter().x;
+                float y = patch.GetCenter().y;
+                float x = patch.GetCenter().x;
 
-                return new Vector3(x, y, MapCameraController.Position.z);
+                return new Vector3(y, x, MapCameraController.Position.z);
             }
 
             return Vector3.zero;
@@ -167,10 +167,10 @@ namespace Game.Base
                 var lot = _lotsById[lotId];
                 var patch = lot.GetPatchController(patchId);
 
-                float x = patch.GetCenter().y;
-                float y = patch.GetCenter().x;
+                float y = patch.GetCenter().y;
+                float x = patch.GetCenter().x;
 
-                MapCameraController.ScrollTo(x, onScrollFinish, duration, forceXToZero, y);
+                MapCameraController.ScrollTo(y, onScrollFinish, duration, forceXToZero, x);
             }
         }
             
@@ -182,10 +182,10 @@ namespace Game.Base
                 var patch = lot.GetPatchController(patchId);
                 var spot = patch.GetSpotController(spotId);
 
-                float x = spot.transform.position.y;
-                float y = spot.transform.position.x;
+                float y = spot.transform.position.y;
+                float x = spot.transform.position.x;
 
-                MapCameraController.ScrollTo(x, onScrollFinish, duration, forceXToZero, y);
+                MapCameraController.ScrollTo(y, onScrollFinish, duration, forceXToZero, x);
             }
         }
 
