@@ -121,7 +121,7 @@ public class NormalModelsUsher : IGameplayModelsUsher, IModelsUsher
 
     private float PositionByVoxelCount(int count)
     {
-        return (float)(-(float)count) * 0.5f + ((count % 2 != 0) ? 0f : 0.5f);
+        return -(float)count * 0.5f + ((count % 2 != 0) ? 0f : 0.5f);
     }
 
     public void CenterAtPlatform(string platId, int x, int z)

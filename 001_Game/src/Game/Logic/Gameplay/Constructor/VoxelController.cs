@@ -572,8 +572,8 @@ namespace Game.Logic.Gameplay.Constructor
 
             if (giveImpulse)
             {
-                this.transform.localRotation = Quaternion.Euler((float)UnityEngine.Random.Range(-15, 15), (float)UnityEngine.Random.Range(-15, 15), (float)UnityEngine.Random.Range(-15, 15));
-                rigidBody.AddForce((float)UnityEngine.Random.Range(-40, 40), (float)UnityEngine.Random.Range(10, 20), (float)UnityEngine.Random.Range(-40, 40), ForceMode.Impulse);
+                this.transform.localRotation = Quaternion.Euler(UnityEngine.Random.Range(-15, 15), UnityEngine.Random.Range(-15, 15), UnityEngine.Random.Range(-15, 15));
+                rigidBody.AddForce(UnityEngine.Random.Range(-40, 40), UnityEngine.Random.Range(10, 20), UnityEngine.Random.Range(-40, 40), ForceMode.Impulse);
             }
 
             StartCoroutine(ResetAfterExplotion(rigidBody, visibleAfterExplotion));

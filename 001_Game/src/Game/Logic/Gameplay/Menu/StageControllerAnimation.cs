@@ -89,7 +89,7 @@ namespace Game.Logic.Gameplay.Menu
 		{
 			string fxPrefabPath = "Particles/Map/" + prefabName;
 			GameObject pfb = AssetsManager.LoadPrefab (fxPrefabPath);
-			GameObject instance = Instantiate (pfb, pfb.transform.position, pfb.transform.rotation) as GameObject;
+			GameObject instance = Instantiate (pfb, pfb.transform.position, pfb.transform.rotation);
 			instance.transform.SetParent (transform, false);
 		}
 
