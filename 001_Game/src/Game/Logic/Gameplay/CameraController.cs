@@ -397,7 +397,7 @@ namespace Game.Logic.Gameplay
 
         public void SetZoom(float zoomRatio){
            
-            float newFOV = 65 - 40*zoomRatio;
+            float newFOV = MAX_FOV - 40*zoomRatio;
             cam.fieldOfView = newFOV;
         }
 

@@ -127,7 +127,7 @@ namespace Game.Logic.Gameplay.Constructor
 
         public void Initialize(BlueprintDefinition bpDef, ChallengeDefinition lvlDefinition, Action<IGameStateParameter> onFinishGame, Action onRebuild, Action<IGameStateParameter> onGoToBaseBuilding, GameObject levelContainer)
         {
-            if (bpDef.Width > 11 || bpDef.Depth > 11)
+            if (bpDef.Width > PlatformSizeLimit || bpDef.Depth > PlatformSizeLimit)
             {
                 UsherStrategy = new BigModelsUsher();
             }

@@ -21,7 +21,7 @@ public class PlatformController : MonoBehaviour
     {
         this._renderer = base.GetComponentInChildren<Renderer>();
         this._material = this._renderer.sharedMaterial;
-        this.SetAlpha(1f);
+        this.SetAlpha(NO_TRANSPARENT);
         this._isTransparent = false;
     }
 
@@ -44,7 +44,7 @@ public class PlatformController : MonoBehaviour
             return;
         }
         this._isTransparent = transparent;
-        base.StartCoroutine(this.SetAlpha((float)((!transparent) ? 1 : TRANSPARENT), 0.5f));
+        base.StartCoroutine(this.SetAlpha((!transparent) ? NO_TRANSPARENT : TRANSPARENT, 0.5f));
     }
 
     private IEnumerator SetAlpha(float alpha, float duration)
