@@ -25,10 +25,10 @@ namespace Garvotor.UI
         [SerializeField] public PopupAnimationType AnimType = PopupAnimationType.CenteredScale;
 
         [SerializeField] public Tweener.Method IntroEaseType = Tweener.Method.BackInOut;
-        [SerializeField] public float IntroDuration = (float)0.3;
+        [SerializeField] public float IntroDuration = 0.3f;
 
         [SerializeField] public Tweener.Method OutroEaseType = Tweener.Method.BackInOut;
-        [SerializeField] public float OutroDuration = (float)0.3;
+        [SerializeField] public float OutroDuration = 0.3f;
 
         public void Init(UIPopup parentPopup)
         {

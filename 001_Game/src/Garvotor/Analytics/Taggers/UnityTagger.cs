@@ -32,7 +32,7 @@ namespace Garvotor.Analytics.Taggers
 
         public void TagEvent(string eventKey, Data.Properties properties)
         {
-            UnityEngine.Analytics.Analytics.CustomEvent(eventKey, (System.Collections.Generic.IDictionary<string, object>)properties.Data);
+            UnityEngine.Analytics.Analytics.CustomEvent(eventKey, properties.Data);
         }
 
         public void UpdateUserInfo(UserInfo userinfo)
