@@ -87,10 +87,10 @@ public class CheatTool
 
 	/// <summary>
 	/// State is read again after activation, so completion is sent only if the stage now reports
-	/// Activated. onSeCompleted runs right after the command is sent, not on a reply, and finishing
+	/// Activated. onStageCompleted runs right after the command is sent, not on a reply, and finishing
 	/// the island's last stage switches the game to Main.
 	/// </summary>
-	public void CompleteStage(Stage stage, System.Action onSeCompleted)
+	public void CompleteStage(Stage stage, System.Action onStageCompleted)
 	{
 		Debug.Log("Cheat stage");
 		if (stage.State == StageState.Deactivated)
@@ -99,7 +99,7 @@ public class CheatTool
 		{
 			var data = new StageCompletedData(stage.Id, 3);
 			GameInstances.commandsManager.CompleteStage(data, null, null);
-			onSeCompleted();
+			onStageCompleted();
 
 			if (stage.Number == stage.Island.Stages.Count)
 			{

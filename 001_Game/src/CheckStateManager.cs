@@ -138,8 +138,8 @@ public class CheckStateManager
     /// </summary>
     public void CheckCompleteStage(CheckingState previousState, List<IEffect> effects, string stageId)
     {
-        string currentStageLevel = MapFacade.GetStage(stageId).State.ToString();
-        CheckResult(CheckType.StageState, currentStageLevel, StageState.Completed.ToString());
+        string currentStageState = MapFacade.GetStage(stageId).State.ToString();
+        CheckResult(CheckType.StageState, currentStageState, StageState.Completed.ToString());
         
         CheckEffects(previousState, effects);
     }

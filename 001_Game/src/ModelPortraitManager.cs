@@ -24,7 +24,7 @@ public class ModelPortraitManager : Draggable
     public Camera screenshotCamera;
     private ModelPreview modelPreview;
 
-    private string bpName;
+    private string bpId;
     private int bpVersion;
 
     public Transform subCamHolder;
@@ -69,15 +69,15 @@ public class ModelPortraitManager : Draggable
 
     public void GenerateAndSaveThumb(float delay = 0.0f, Action<Texture2D> callback = null)
     {
-        GenerateAndSaveThumb(bpName, delay, callback);
+        GenerateAndSaveThumb(bpId, delay, callback);
     }
 
-    public void GenerateAndSaveThumb(string modelName, float delay = 0.0f, Action<Texture2D> callback = null)
+    public void GenerateAndSaveThumb(string blueprintId, float delay = 0.0f, Action<Texture2D> callback = null)
     {
-        StartCoroutine(WaitGenerateAndSaveThumb(modelName, delay, callback));
+        StartCoroutine(WaitGenerateAndSaveThumb(blueprintId, delay, callback));
     }
 
-    IEnumerator WaitGenerateAndSaveThumb(string modelName, float delay, Action<Texture2D> callback)
+    IEnumerator WaitGenerateAndSaveThumb(string blueprintId, float delay, Action<Texture2D> callback)
     {
         screenshotCamera.gameObject.SetActive(true);
         screenshotCamera.backgroundColor = Color.clear;
@@ -94,7 +94,7 @@ public class ModelPortraitManager : Draggable
         texture.filterMode = FilterMode.Point;
         texture.Apply();
         //Save screenshot in Cache
-        BlueprintsManager.Instance.CacheBlueprintTexture(modelName, bpVersion, texture, false);
+        BlueprintsManager.Instance.CacheBlueprintTexture(blueprintId, bpVersion, texture, false);
 
         Resources.UnloadUnusedAssets();
 
@@ -223,7 +223,7 @@ public class ModelPortraitManager : Draggable
     {
         StopAllCoroutines();
 
-        this.bpName = bpDef.Id;
+        this.bpId = bpDef.Id;
         this.bpVersion = bpDef.Version;
 
         SetupCamera(bpDef);

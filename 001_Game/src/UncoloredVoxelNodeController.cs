@@ -8,8 +8,8 @@ public class UncoloredVoxelNodeController : VoxelNodeController
 {
     protected override void SetupTexture(VoxelDefinition definition)
     {
-        MeshRenderer componentInChildren = base.GetComponentInChildren<MeshRenderer>();
+        MeshRenderer meshRenderer = base.GetComponentInChildren<MeshRenderer>();
         string tintColor = TextureChanger.PREFIX_NODE + AbstractFacade<GameplayFacade>.Instance.GetUncoloredDefault();
-        TextureChanger.Instance.TintTexture(componentInChildren, tintColor);
+        TextureChanger.Instance.TintTexture(meshRenderer, tintColor);
     }
 }

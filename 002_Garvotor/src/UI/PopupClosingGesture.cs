@@ -36,18 +36,18 @@ namespace Garvotor.UI
                     // Only the touch's movement in its last update counts, scaled by frame time,
                     // not the distance from where the touch began. A swipe therefore counts only
                     // if the finger is still moving as it lifts.
-                    var posNormalized = this.NormalizePosition(touch);
-                    float xPos = posNormalized.x;
-                    float yPos = posNormalized.y;
+                    var normalizedDelta = this.NormalizePosition(touch);
+                    float deltaX = normalizedDelta.x;
+                    float deltaY = normalizedDelta.y;
 
                     // Each direction needs movement past the threshold along its own axis, and
                     // more movement on that axis than on the other. With bottom-to-top, a release
                     // delta of (10, 40) qualifies if 40 exceeds the threshold, while (50, 40)
                     // never does.
-                    if(_gestureType == PopupClosingGestureType.SwipeBottomToTop && yPos > DragThreshold && Mathf.Abs(xPos) < Mathf.Abs(yPos) ||
-                        _gestureType == PopupClosingGestureType.SwipeTopToBottom && yPos < -DragThreshold && Mathf.Abs(xPos) < Mathf.Abs(yPos) ||
-                        _gestureType == PopupClosingGestureType.SwipeLeftToRight && xPos > DragThreshold && Mathf.Abs(yPos) < Mathf.Abs(xPos) ||
-                        _gestureType == PopupClosingGestureType.SwipeRightToLeft && xPos < -DragThreshold && Mathf.Abs(yPos) < Mathf.Abs(xPos))
+                    if(_gestureType == PopupClosingGestureType.SwipeBottomToTop && deltaY > DragThreshold && Mathf.Abs(deltaX) < Mathf.Abs(deltaY) ||
+                        _gestureType == PopupClosingGestureType.SwipeTopToBottom && deltaY < -DragThreshold && Mathf.Abs(deltaX) < Mathf.Abs(deltaY) ||
+                        _gestureType == PopupClosingGestureType.SwipeLeftToRight && deltaX > DragThreshold && Mathf.Abs(deltaY) < Mathf.Abs(deltaX) ||
+                        _gestureType == PopupClosingGestureType.SwipeRightToLeft && deltaX < -DragThreshold && Mathf.Abs(deltaY) < Mathf.Abs(deltaX))
                     {
                         _parentPopup.ClosePopup(UIPopupResult.Cancel);
                     }

@@ -51,9 +51,9 @@ namespace Garvotor.UI
             {
                 // Counted before any vertex is added. The loop therefore visits only original
                 // vertices, and this number is the index where the copies start.
-                var vertexCount2 = toFill.currentVertCount;
+                var vertexCount = toFill.currentVertCount;
 
-                for (int i = 0; i < vertexCount2; i++)
+                for (int i = 0; i < vertexCount; i++)
                 {
                     //Create temp vertex
                     UIVertex vt;
@@ -73,7 +73,7 @@ namespace Garvotor.UI
                 }
 
                 //Every quad is made of 4 vertices and 2 triangles
-                int triCounter = vertexCount2 / 4;
+                int triCounter = vertexCount / 4;
                 // Relies on the mesh being quads of four consecutive vertices. Copies are added in
                 // the same order, so each new group of four forms two triangles like the
                 // originals. For a simple image, 4 vertices give copies at indices 4 to 7, with
@@ -81,10 +81,10 @@ namespace Garvotor.UI
                 for (int i = triCounter; i > 0; i--)
                 {
                     //Triangle 1
-                    toFill.AddTriangle (vertexCount2, vertexCount2 + 1, vertexCount2 + 2);
+                    toFill.AddTriangle (vertexCount, vertexCount + 1, vertexCount + 2);
                     //Triangle 2
-                    toFill.AddTriangle (vertexCount2 + 2, vertexCount2 + 3, vertexCount2);
-                    vertexCount2 += 4;
+                    toFill.AddTriangle (vertexCount + 2, vertexCount + 3, vertexCount);
+                    vertexCount += 4;
                 }
             }
 

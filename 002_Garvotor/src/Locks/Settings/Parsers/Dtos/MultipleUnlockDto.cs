@@ -57,8 +57,8 @@ namespace Garvotor.Locks.Settings.Parsers.Dtos
 				foreach (var device in DeviceUnlockConditions)
 					list.Add(device);
 
-				foreach (var sessionFlags in TaskTriggerIDUnlockConditions)
-					list.Add(sessionFlags);
+				foreach (var taskTrigger in TaskTriggerIDUnlockConditions)
+					list.Add(taskTrigger);
 
 				foreach (var sessionFlags in SessionFlagsUnlockConditions)
 					list.Add(sessionFlags);

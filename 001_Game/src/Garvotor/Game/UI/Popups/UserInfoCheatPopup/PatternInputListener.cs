@@ -11,8 +11,8 @@ namespace Garvotor.Game.UI.Popups.UserInfoCheatPopup
     {
         public PatternType Pattern;
 
-        private int _widthSize;
-        private int _hightSize;
+        private int _halfScreenWidth;
+        private int _halfScreenHeight;
 
         private List<Tuple<InputPosition, bool>> _inputPositionBuffer;
         private List<BasePatternStrategy> _patternStrategies;
@@ -20,8 +20,8 @@ namespace Garvotor.Game.UI.Popups.UserInfoCheatPopup
 
         private void Awake()
         {
-            _widthSize = Screen.width / 2;
-            _hightSize = Screen.height / 2;
+            _halfScreenWidth = Screen.width / 2;
+            _halfScreenHeight = Screen.height / 2;
             _inputPositionBuffer = new List<Tuple<InputPosition, bool>>();
 
             _enableInput = true;
@@ -37,9 +37,9 @@ namespace Garvotor.Game.UI.Popups.UserInfoCheatPopup
             }
         }
 
-        private void ProcessTouch(InputPosition calculateTouchPosition)
+        private void ProcessTouch(InputPosition touchPosition)
         {
-            var shouldShowGiveMeMoneyButton = _patternStrategies.First(ps => ps.Find(Pattern)).Apply(_inputPositionBuffer, calculateTouchPosition);
+            var shouldShowGiveMeMoneyButton = _patternStrategies.First(ps => ps.Find(Pattern)).Apply(_inputPositionBuffer, touchPosition);
 
             if (shouldShowGiveMeMoneyButton)
             {
@@ -56,7 +56,7 @@ namespace Garvotor.Game.UI.Popups.UserInfoCheatPopup
 
         private InputPosition CalculateTouchPosition()
         {
-            return InputPositionExtensions.GetInputPosition(Input.GetTouch(0).position.x, _widthSize, Input.GetTouch(0).position.y, _hightSize);
+            return InputPositionExtensions.GetInputPosition(Input.GetTouch(0).position.x, _halfScreenWidth, Input.GetTouch(0).position.y, _halfScreenHeight);
         }
 
         private void InitStrategies()
