@@ -237,8 +237,8 @@ public class BlueprintsManager : MonoBehaviourSingleton<BlueprintsManager>, IBlu
 	/// <summary>
 	/// autoDispose is off, so the downloader stays alive while WaitUntil polls it each frame. A
 	/// downloaded image is returned and saved to the thumbnails folder, and any rendered PNG for
-	/// the id in the main folder is deleted. A failed download runs GetBlueprintAndTexture to
-	/// completion inside this coroutine, which fills the same result.
+	/// the id in the main folder is deleted. A failed download, or one that gives no image, runs
+	/// GetBlueprintAndTexture to completion inside this coroutine, which fills the same result.
 	/// </summary>
 	private IEnumerator DownloadOrCreateThumbnail(string blueprintId, int blueprintVersion, string thumbnailUrl, AsyncResult<Texture2D> result) {
 		var imageDownloaderAndCache = new ImageDownloader(cacheImage: false);
@@ -340,9 +340,9 @@ public class BlueprintsManager : MonoBehaviourSingleton<BlueprintsManager>, IBlu
 
 	/// <summary>
 	/// Only ids without a cached JSON are requested. The reply is rebuilt in the order of
-	/// blueprintsIds, taking the server copy when present and reading the disk file otherwise. For
-	/// ids a and b with only a on disk, the server is asked for b and the list becomes a from disk,
-	/// then b from the server. All entries, disk copies included, are rewritten by
+	/// blueprintsIds, taking the server copy when present and reading the disk file otherwise; an id
+	/// found in neither is left out. For ids a and b with only a on disk, the server is asked for b
+	/// and the list becomes a from disk, then b from the server. All entries, disk copies included, are rewritten by
 	/// OnBlueprintsReceived.
 	/// </summary>
 	public AsyncResult<List<BlueprintDefinition>> GetBlueprints(List<string> blueprintsIds) {
