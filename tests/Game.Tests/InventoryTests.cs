@@ -155,6 +155,24 @@ namespace Game.Tests
         static bool Live(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Button>().interactable;
 
         [Fact]
+        public void ASaleTheRulesRejectGivesThePreviewItsButtonsAndItsCloseBack()
+        {
+            const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
+            Tap(MapTab + "Dock/InventoryButton");
+            RunUntil(() => Cells(0).Length == 2);
+            Engine.RunSeconds(0.5f);
+            Pointer.Click(Cells(0)[0].gameObject);
+            Tap(Preview + "SellButton");
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
+            InventoryFacade.Instance.TakeItem(InventoryFacade.Instance.GetItemByModelId("bp_duck")); // gone before the sale is confirmed
+            Tap("UI/Canvas/Front/ConfirmationPopup/OkButton");
+            RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") == null);
+            Assert.True(Live(Preview + "SellButton") && Live(Preview + "PlaceButton"));
+            Tap(Preview + "CloseButton");
+            RunUntil(() => GameObject.Find(Preview + "CloseButton") == null);
+        }
+
+        [Fact]
         public void APreviewOfAModelThePlayerHasNoneOfShowsPlaceAndSellDisabledAndAPlacedPersonalModelsShowsPlaceDisabled()
         {
             const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";

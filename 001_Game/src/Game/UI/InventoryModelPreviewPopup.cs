@@ -165,6 +165,11 @@ namespace Game.UI
                                 MetricEvents.EVENT_INV_SELL_MODEL, dataForSellItem);
                             StartCoroutine(ShowCoinAnimationHeader(item));
                         }
+                        else
+                        {
+                            SetButtonsEnabled(true);
+                            _actionsEnabled = true;
+                        }
                     });
                 }
                 else
