@@ -25,7 +25,11 @@ namespace Game.Social
 
         public ISocialAdapter SocialAdapter()
         {
+#if PLAY_GAMES
             return new PlayGamesAdapter();
+#else
+            return new DummySocialAdapter();
+#endif
         }
     }
 }
