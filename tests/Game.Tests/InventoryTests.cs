@@ -18,6 +18,7 @@ namespace Game.Tests
     {
         const string MapTab = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabMap(Clone)/";
         const string Tabs = "UI/Canvas/Screens/MainScreen/Subscreens/MainsScreenTabInventory(Clone)/Tabs/";
+        const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
 
         public InventoryTests()
         {
@@ -102,7 +103,6 @@ namespace Game.Tests
         [Fact]
         public void ACellOpensItsPreviewWithThePortraitWhoseArrowsWalkTheTabAndAPersonalModelOpensItsOwnPreview()
         {
-            const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
             var saved = SaveCubeAsPersonalModelAndRestart();
 
             Tap(MapTab + "Dock/InventoryButton");
@@ -132,15 +132,8 @@ namespace Game.Tests
         [Fact]
         public void SellingAsksFirstThenPaysTheRarityCoinsAndTheSoldOutModelLeavesTheInventoryWhereEmptyModelsHide()
         {
-            const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
             FeatureService.Instance.SetFeatures(new[] { "sellModels", "freeSpots", "hideEmptyModels" }); // as the server would list them
-            Tap(MapTab + "Dock/InventoryButton");
-            RunUntil(() => Cells(0).Length == 2);
-            Engine.RunSeconds(0.5f);
-            Pointer.Click(Cells(0)[0].gameObject);
-
-            Tap(Preview + "SellButton");
-            RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
+            AskToSellTheDuck();
             Assert.Equal("Sell this model for 15 coins?", Text("UI/Canvas/Front/ConfirmationPopup/Message"));
             Tap("UI/Canvas/Front/ConfirmationPopup/OkButton");
             RunUntil(() => WalletFacade.Instance.GetSoftCurrency() == 215);
@@ -154,16 +147,21 @@ namespace Game.Tests
 
         static bool Live(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Button>().interactable;
 
-        [Fact]
-        public void ASaleTheRulesRejectGivesThePreviewItsButtonsAndItsCloseBack()
+        /// <summary>Opens the first common cell's (the duck's) preview and presses Sell, up to the confirmation.</summary>
+        static void AskToSellTheDuck()
         {
-            const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
             Tap(MapTab + "Dock/InventoryButton");
             RunUntil(() => Cells(0).Length == 2);
             Engine.RunSeconds(0.5f);
             Pointer.Click(Cells(0)[0].gameObject);
             Tap(Preview + "SellButton");
             RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") != null);
+        }
+
+        [Fact]
+        public void ASaleTheRulesRejectGivesThePreviewItsButtonsAndItsCloseBack()
+        {
+            AskToSellTheDuck();
             InventoryFacade.Instance.TakeItem(InventoryFacade.Instance.GetItemByModelId("bp_duck")); // gone before the sale is confirmed
             Tap("UI/Canvas/Front/ConfirmationPopup/OkButton");
             RunUntil(() => GameObject.Find("UI/Canvas/Front/ConfirmationPopup/OkButton") == null);
@@ -175,12 +173,7 @@ namespace Game.Tests
         [Fact]
         public void APreviewOfAModelThePlayerHasNoneOfShowsPlaceAndSellDisabledAndAPlacedPersonalModelsShowsPlaceDisabled()
         {
-            const string Preview = "UI/Canvas/Popups/InventoryModelPreviewPopup/";
-            Tap(MapTab + "Dock/InventoryButton");
-            RunUntil(() => Cells(0).Length == 2);
-            Engine.RunSeconds(0.5f);
-            Pointer.Click(Cells(0)[0].gameObject);
-            Tap(Preview + "SellButton");
+            AskToSellTheDuck();
             Tap("UI/Canvas/Front/ConfirmationPopup/OkButton");
             RunUntil(() => Text(Preview + "Name") == "Duck x0"); // the server lists no hideEmptyModels: the sold-out model stays
             Assert.False(Live(Preview + "PlaceButton"));
